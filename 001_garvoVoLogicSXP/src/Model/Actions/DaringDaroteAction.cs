@@ -1,0 +1,16 @@
+using System;
+
+namespace garvoVo.Logic.SXP.Model.Actions 
+{
+    /// <summary>
+    /// An action for this investor; only its Type is set.
+    /// </summary>
+    [Serializable]
+    public class  DaringDaroteAction: SXPActionBase
+    {
+        public DaringDaroteAction()
+        {
+            this.Type = ActionType.DaringDarote;
+        }
+    }
+}

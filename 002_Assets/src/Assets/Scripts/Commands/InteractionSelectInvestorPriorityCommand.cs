@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using Assets.Scripts.AIBehaveRuntime;
+using garvoVo.Logic.SXP;
+using garvoVo.Logic.SXP.AI;
+using garvoVo.Logic.SXP.Messages.Signals;
+using garvoVo.Logic.SXP.Model;
+using Promises;
+
+namespace Assets.Scripts.Commands {
+	/// <summary>
+	/// Turn step where only an AI orders its investors; human players get no screen and the step
+	/// resolves straight away.
+	/// </summary>
+	public class InteractionSelectInvestorPriorityCommand : ICommand {
+		private Guid PlayerId { get; set; }
+		private List<InvestorType> Investors { get; set; }
+
+		public InteractionSelectInvestorPriorityCommand(Guid playerId, List<InvestorType> investors) {
+			PlayerId = playerId;
+			Investors = investors;
+		}
+
+		public Promise<Exception> Execute() {
+			var def = new Deferred<Exception>();
+			try {
+				DoExecute(def);
+			} catch (Exception e) {
+				def.Reject(e);
+			}
+			return def.Promise();
+		}
+
+		private void DoExecute(Deferred<Exception> def) {
+			var data = GameStadiumHolderBase.Instance.GetCurrentGameData();
+
+			MainGameScreenManager.Instance.InteractionAllowed = true;
+			MainGameScreenManager.Instance.LastStadium = new Game(data.Data);
+
+			if ((data.IsLocal && data.AiPlayers.Contains(PlayerId)) || (AIHolderBase.Instance.AlwaysAI && data.LocalPlayers.Contains(PlayerId))) {
+				// The AI slot is the player's index in PlayerGuidsSorted.
+				var aiIndex = data.Data.PlayerGuidsSorted.IndexOf(PlayerId);
+
+				AIHolderBase.Instance.SelectedAI(aiIndex)
+					.AI.DoSelectInvestorPriority(GameHolderBase.Instance.GetCurrentGameData().Data
+						, MessageManager.Instance
+						, PlayerId, Investors);
+
+				def.Resolve();
+			} else {
+				// A human player's priority is not asked for here; the step just resolves.
+				def.Resolve();
+			}
+		}
+
+		public string MessageAsString() {
+			return string.Empty;
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using Assets.Scripts.UI.Shared.CustomControls;
+
+namespace Assets.Scripts.Shared
+{
+	/// <summary>
+	/// Singleton with no members of its own.
+	/// </summary>
+	public class MovementLayerManager : zfMonoBehaviourSingleton<MovementLayerManager>
+	{
+	}
+}

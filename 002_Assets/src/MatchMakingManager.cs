@@ -1,0 +1,24 @@
+using System;
+using garvoVo.BaseLogic.BaseController;
+using garvoVo.BaseLogic.BaseModel;
+using garvoVo.BaseLogic.BaseNetwork;
+using garvoVo.Logic.SXP.Controller;
+using garvoVo.Logic.SXP.Model;
+using garvoVo.Logic.SXP.Network;
+using garvoVo.UnityUtils;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Component = UnityEngine.Component;
+using Random = UnityEngine.Random;
+
+public class MatchmakingManager
+	: MatchMakingManagerBase<Game, Player, Statistics>
+{
+    /// <summary>
+    /// Invitations do nothing here, so calling this for any player id, including null, has no
+    /// effect.
+    /// </summary>
+    public override void InvitePlayerForGame(string playerid)
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace Promises {
+	public class Deferred : Deferred<object> {
+	}
+}

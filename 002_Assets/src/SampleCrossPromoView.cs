@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using NordadexNet.Foundation;
+using NordadexDigital.Common.Plugin.Utils;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SampleCrossPromoView : MonoBehaviour 
+{
+    [Serializable]
+    public class UI
+    {
+        public Text ConnectButtonText;
+        public Text StatusConnection;
+    }
+    public UI ui;
+
+    [Tooltip("Used for Amplitude analytics")]
+    public string AmplitudeAPIKey;
+    [Tooltip("You can write the CrossPromoView here, or anywhere else. This reference is used to get the 'ScreenNameForAnalytics'.")]
+    public global::NordadexDigital.CrossPromo.Plugin.View.CrossPromoView		CrossPromoView;
+
+    private void Awake()
+    {
+		// Amplitude is configured in Awake so the client exists before Start subscribes and any
+		// promotion event is forwarded to it.
+		Amplitude amplitude = Amplitude.Instance;
+		amplitude.logging = false;
+		amplitude.init(AmplitudeAPIKey);
+    }
+
+	private void Start()
+	{
+		// The handler is never removed here, so the analytics manager keeps a reference to this
+		// view after the scene unloads.
+		CoreApplication.Instance.AnalyticsManager.AnalyticsEvent += Instance_AnalyticsEvent;
+		// CrossPromoView must be assigned in the inspector; a null reference throws here before
+		// the screen is reported.
+		CoreApplication.Instance.AnalyticsManager.SetCurrentScreen(CrossPromoView.ScreenNameForAnalytics, "not_applicable", null);
+	}
+
+	/// <summary>
+	/// This will receive AnalyticsItem provided by the CrossPromoPlugin SDK and transform it to this proper project dependency implementation
+	/// </summary>
+	/// <param name="analyticsItem">Analytics item.</param>
+	private void Instance_AnalyticsEvent(NordadexDigital.CrossPromo.Plugin.Domain.AnalyticsItem analyticsItem)
+	{
+		Dictionary<string, object> dic = analyticsItem.ToDictionary();
+		Amplitude.Instance.logEvent(analyticsItem.MetricName, dic);
+	}
+    /// <summary>
+    /// Cancels the request and returns to Menu.
+    /// </summary>
+    public void GoBackToHub()
+    {
+        AsmoLogger.Trace("SampleCrossPromoView", "GoBackToHub", null);
+
+        // With no CoreApplication there is no scene transition manager, so the back action does
+        // nothing.
+        if (NordadexNet.Foundation.CoreApplication.Instance == null)
+        {
+            return;
+        }
+
+        CoreApplication.Instance.SceneTransitionManager.DisplayScene("0_ExampleHub", SceneTransitionManager.TransitionType.FadeOutIn, 1f);
+    }
+}

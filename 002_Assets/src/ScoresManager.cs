@@ -1,0 +1,19 @@
+using UnityEngine;
+using I2.Loc;
+using GalleLix.Util;
+using garvoVo.BaseLogic.BaseModel;
+using Assets.Scripts.Data;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals;
+using Promises;
+
+/// <summary>
+/// Singleton with an empty Init; calls to it have no effect.
+/// </summary>
+public class ScoresManager : zfMonoBehaviourSingleton<ScoresManager>
+{
+
+	public void Init(garvoVo.Logic.SXP.Model.Game data, bool b)
+	{
+	}
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using Zenject;
+
+public class SteamManager
+{
+	static public bool Initialized { get; set; }
+}
