@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using garvoVo.BaseLogic.AI;
 using garvoVo.Logic.SXP.Model;
-using garvoVo.BaseLogic.Model.Actions;
 
 namespace garvoVo.Logic.SXP.AI
 {

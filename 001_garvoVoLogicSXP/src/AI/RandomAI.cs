@@ -4,7 +4,6 @@ using System.Linq;
 using garvoVo.Logic.SXP.Model;
 using garvoVo.Logic.SXP.Model.Actions;
 using garvoVo.BaseLogic.AI;
-using garvoVo.BaseLogic.Model.Actions;
 
 namespace garvoVo.Logic.SXP.AI
 {

@@ -1135,8 +1135,8 @@ namespace garvoVo.Logic.SXP.AI
                     continue;
                 }
                 bool lastRound = game.CurrentRoundIndex == game.EndRoundIndex;
-                // Under optional rule 0, Goldman is held until the last round.
-                if ((game.OptionalRules[0]) && (i == (int)StockType.Goldman) && !lastRound)
+                // Under optional rule 0, StanfordSteel is held until the last round.
+                if ((game.OptionalRules[0]) && (i == (int)StockType.StanfordSteel) && !lastRound)
                     continue;
                 // minority stock people want to hang on for a while, in case we go bust, unless I have I what I want out of it
                 // and protect against not selling it forever in case someone was hooking me that round
@@ -1702,7 +1702,7 @@ namespace garvoVo.Logic.SXP.AI
                 // tweak deltas for cards in the pile
                 foreach (var stockpileCard in pile)
                 {
-                    if ((stockpileCard.CardType == CardType.Action)
+                    if ((stockpileCard.CardType == CardType.Stock)
                         && (stockpileCard.KnownBy.Contains(thinkingPlayer.Id))
                         && (stockpileCard.KnownBy.Contains(player.Id)))
                         actualShareDeltas[(int)stockpileCard.StockType]+=1.0;
@@ -2498,8 +2498,8 @@ namespace garvoVo.Logic.SXP.AI
                     maximumEstimatedValue = myValue;
                     maximumEstimatedStock = i;
                 }
-                // extra smarts on advanced golman
-                if (game.OptionalRules[0] && (i == (int)StockType.Goldman))
+                // extra smarts on advanced StanfordSteel
+                if (game.OptionalRules[0] && (i == (int)StockType.StanfordSteel))
                     myValue *= BaseSXPAI.StockVolitility(game, i, false) / BaseSXPAI.StockVolitility(game, i, true);
                 if (myValue < minimumEstimatedValue)
                 {

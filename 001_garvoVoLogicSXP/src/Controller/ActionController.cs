@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using garvoVo.Logic.SXP.ClientMessages;
 using garvoVo.Logic.SXP.Model;
 using garvoVo.Logic.SXP.Model.Actions;
 using garvoVo.Logic.SXP.Model.Preconditions;

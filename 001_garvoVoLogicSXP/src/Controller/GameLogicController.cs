@@ -7,7 +7,6 @@ using garvoVo.BaseLogic.BaseController;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.MatchMaking;
-using garvoVo.BaseLogic.Social;
 using garvoVo.BaseLogic.Tools;
 using garvoVo.Logic.SXP.AI;
 using garvoVo.Logic.SXP.Messages;
@@ -293,7 +292,13 @@ namespace garvoVo.Logic.SXP.Controller
 
         public override IBaseGameBase CreateNewGame(IAdditionalGameData additionalGameData)
         {
-            return CreateNewGame(additionalGameData);
+            return CreateNewGame(new CustomGameDescription
+            {
+                GameType = additionalGameData.GameType, GameId = additionalGameData.GameId,
+                TurnTimeInMinutes = additionalGameData.TurnTimeInMinutes,
+                SortedPlayerNamePairs = additionalGameData.SortedPlayerNamePairs,
+                AdditionalGameData = additionalGameData
+            });
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using garvoVo.Logic.Base.garvoVoMessaging.MessageHandlers;
 using garvoVo.BaseLogic.BaseController;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.Logic.SXP.Controller;

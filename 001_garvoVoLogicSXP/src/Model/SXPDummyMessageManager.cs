@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using garvoVo.Logic.SXP.Messaging.Messages;
 using garvoVo.Logic.SXP.Model;
 
 namespace garvoVo.Logic.SXP.Model {

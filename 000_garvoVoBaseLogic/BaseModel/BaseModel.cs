@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+
+namespace garvoVo.BaseLogic.BaseModel
+{
+    public enum GameType
+    {
+        Online = 0,
+        OnlinePrivate = 1,
+        Local2Players = 2,
+        Tutorial = 3,
+        OnlineOpen = 4,
+        Replay = 5
+    }
+
+    /// <summary>
+    /// A view of a game that does not depend on its rules, for the server, the time helper and
+    /// reloading.
+    /// </summary>
+    public interface IBaseGameBase
+    {
+        Guid Id { get; set; }
+        MetaGameInfos MetaGameInfos { get; set; }
+        NetworkGameInfos NetworkGameInfos { get; set; }
+        List<TurnStep> TurnSteps { get; set; }
+        Dictionary<Guid, IBasePlayerBase> BasePlayersDict();
+    }
+
+    public interface IBaseGame<TGame, TPlayer, TStats> : IBaseGameBase
+        where TGame : IBaseGame<TGame, TPlayer, TStats>
+        where TPlayer : IBasePlayer<TPlayer, TStats>
+        where TStats : IGameStatistics
+    {
+        Dictionary<Guid, TPlayer> Players { get; set; }
+        TGame PreviousState { get; set; }
+    }
+
+    public interface IBasePlayerBase
+    {
+        Guid Id { get; set; }
+        string Name { get; set; }
+        string ImageUrl { get; set; }
+        bool IsAI { get; set; }
+        bool DroppedOut { get; set; }
+        IGameStatistics BaseStatistics();
+    }
+
+    public interface IBasePlayer<TPlayer, TStats> : IBasePlayerBase
+        where TPlayer : IBasePlayer<TPlayer, TStats>
+        where TStats : IGameStatistics
+    {
+        TStats Stats { get; set; }
+    }
+
+    public interface IGameStatistics
+    {
+        int PlayedMatches { get; set; }
+        int WonMatches { get; set; }
+        int LostMatches { get; set; }
+        int PlayedFriendlyMatches { get; set; }
+        int WonFriendlyMatches { get; set; }
+        int LostFriendlyMatches { get; set; }
+        int HighestELOScore { get; set; }
+        int CurrentELOScore { get; set; }
+        IGameStatistics Combine(IGameStatistics first, IGameStatistics second);
+    }
+
+    /// <summary>
+    /// A game's setup data. The base fills in the part every game has (type, id, turn length,
+    /// seats, deadlines); each game adds its own options in a subclass.
+    /// </summary>
+    [Serializable]
+    public abstract class IAdditionalGameData
+    {
+        public GameType GameType { get; set; }
+
+        public Guid GameId { get; set; }
+
+        public int TurnTimeInMinutes { get; set; }
+
+        public List<PlayerIdNamePic> SortedPlayerNamePairs { get; set; }
+
+        public Dictionary<Guid, DateTime> PlayerDueTimes { get; set; }
+    }
+
+    /// <summary>
+    /// What the server keeps of an online game; local games have none.
+    /// </summary>
+    [Serializable]
+    public class NetworkGameInfos
+    {
+        public IAdditionalGameData AdditionalGameData { get; set; }
+
+        public NetworkGameInfos() { }
+
+        /// <summary>
+        /// Accepts null, so that copying a local game works.
+        /// </summary>
+        public NetworkGameInfos(NetworkGameInfos copy)
+        {
+            if (copy == null)
+                return;
+            AdditionalGameData = copy.AdditionalGameData;
+        }
+    }
+
+    [Serializable]
+    public class PlayerIdNamePic
+    {
+        public Guid Id { get; set; }
+
+        public string Name { get; set; }
+
+        public string ImageUrl { get; set; }
+    }
+}
