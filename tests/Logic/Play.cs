@@ -24,10 +24,21 @@ namespace Tests.Logic
                 .ToList();
         }
 
-        public static Game NewGame(int players, bool rules, int seed = 7)
+        public static Game NewGame(int players, bool rules, int seed = 7, bool investorBidding = true)
         {
             return GameLogicController.CreateNewGame(GameType.Local2Players, Guid.NewGuid(), 5, Seats(players),
-                rules, rules, rules, rules, rules, rules, seed);
+                rules, rules, rules, rules, rules, rules && investorBidding, seed);
+        }
+
+        /// <summary>
+        /// Starts the game on a scripted manager and answers with RandomAI until stop() holds.
+        /// </summary>
+        public static Scripted Until(Game game, Func<bool> stop, int aiSeed = 1)
+        {
+            var mm = Scripted.For(game);
+            new GameLogicController().StartGame(game, mm.Self);
+            mm.Answer(new RandomAI(), aiSeed, stop);
+            return mm;
         }
 
         /// <summary>
@@ -57,6 +68,8 @@ namespace Tests.Logic
         public ISXPMessageManager Self;
         public readonly Queue<KeyValuePair<string, object[]>> Pending = new Queue<KeyValuePair<string, object[]>>();
         public readonly List<garvoVoMessageBase> Recorded = new List<garvoVoMessageBase>();
+        /// <summary>False for a record-only manager, as the server's end-turn switch needs.</summary>
+        public bool Apply = true;
 
         public static Scripted For(Game game)
         {
@@ -75,6 +88,7 @@ namespace Tests.Logic
             {
                 var type = typeof(RequestEndTurnMessage).Assembly.GetType(typeof(RequestEndTurnMessage).Namespace + "." + method.Name + "Message");
                 Recorded.Add((garvoVoMessageBase)Activator.CreateInstance(type, args));
+                if (!Apply) return null;
                 var logic = typeof(GameLogicController).GetMethod(method.Name, BindingFlags.Public | BindingFlags.Static);
                 var call = new List<object> { Game, args[0], Self };
                 call.AddRange(args.Skip(1));
