@@ -128,11 +128,12 @@ namespace Tests.Logic
             var bidder = game.GetCurrentPlayer();
             var other = game.PlayerGuidsSorted.First(id => id != bidder && game.Players[id].KnownForecasts.Count > 0);
             Assert.Equal("Wrong Player", Assert.Throws<Exception>(() => GameLogicController.RequestMayKnowMartha(game, other, mm.Self, bidder, 0)).Message);
-            Assert.StartsWith("Wrong phase", Assert.Throws<Exception>(() => Own(game, bidder, InvestorType.CrazyCramer, () =>
-                GameLogicController.RequestCrazyCramer(game, bidder, mm.Self, StockType.CosmicComputers, true))).Message);
+            Play.Own(game, bidder, InvestorType.CrazyCramer);
+            Assert.StartsWith("Wrong phase", Assert.Throws<Exception>(() => GameLogicController.RequestCrazyCramer(game, bidder, mm.Self, StockType.CosmicComputers, true)).Message);
 
             var known = game.Players[bidder].KnownForecasts.Count;
-            Own(game, bidder, InvestorType.MayknowMartha, () => GameLogicController.RequestMayKnowMartha(game, bidder, mm.Self, other, 0));
+            Play.Own(game, bidder, InvestorType.MayknowMartha);
+            GameLogicController.RequestMayKnowMartha(game, bidder, mm.Self, other, 0);
             Assert.Equal(known + 1, game.Players[bidder].KnownForecasts.Count);
             Assert.Equal(game.Players[other].KnownForecasts[0].StockType, game.Players[bidder].KnownForecasts.Last().StockType);
             GameLogicController.RequestEndTurn(game, bidder, mm.Self);
@@ -145,27 +146,48 @@ namespace Tests.Logic
             var actor = game.GetCurrentPlayer();
             var stock = Enumerable.Range(0, 6).First(i => game.StockValues[i] < 5);
             var value = game.StockValues[stock];
-            Own(game, actor, InvestorType.CrazyCramer, () => GameLogicController.RequestCrazyCramer(game, actor, mm.Self, (StockType)stock, true));
+            Play.Own(game, actor, InvestorType.CrazyCramer);
+            GameLogicController.RequestCrazyCramer(game, actor, mm.Self, (StockType)stock, true);
             Assert.Equal(value + 1, game.StockValues[stock]);
             Assert.Equal("CrazyCramer already used", Assert.Throws<Exception>(() =>
                 GameLogicController.RequestCrazyCramer(game, actor, mm.Self, (StockType)stock, true)).Message);
 
+            game.Players[actor].Investors.Remove(InvestorType.CleverChanda);
             Assert.Equal("Player doesnt have CleverChanda", Assert.Throws<Exception>(() =>
                 GameLogicController.RequestCleverChanda(game, actor, mm.Self, StockType.None, StockType.None, false)).Message);
             var seat = game.PlayerGuidsSorted.IndexOf(actor);
             game.Players[actor].NumberRegularShares[seat][stock] = 2;
-            Own(game, actor, InvestorType.CleverChanda, () => GameLogicController.RequestCleverChanda(game, actor, mm.Self, (StockType)stock, (StockType)stock, false));
+            Play.Own(game, actor, InvestorType.CleverChanda);
+            GameLogicController.RequestCleverChanda(game, actor, mm.Self, (StockType)stock, (StockType)stock, false);
             Assert.Equal(0, game.Players[actor].NumberRegularShares[seat][stock]);
             Assert.Equal(1, game.Players[actor].NumberSplitShares[seat][stock]);
         }
 
-        /// <summary>Hands the player the investor (unless someone holds it) and runs the call.</summary>
-        private static void Own(Game game, Guid player, InvestorType investor, Action call)
+        [Fact]
+        public void Mayknow_Martha_after_the_bid_leaves_one_end_turn_to_give()
         {
-            foreach (var p in game.Players.Values)
-                p.Investors.Remove(investor);
-            game.Players[player].Investors.Add(investor);
-            call();
+            var game = Play.NewGame(3, true, investorBidding: false);
+            var mm = Play.Until(game, () => game.RoundDescription.ActionToComplete?.Type == ActionType.Bid);
+            var bidder = game.GetCurrentPlayer();
+            mm.Answer(new garvoVo.Logic.SXP.AI.RandomAI(), 1, () => game.RoundDescription.ActionToComplete.Type == ActionType.EndTurn);
+            Assert.Equal(bidder, game.GetCurrentPlayer());
+            var other = game.PlayerGuidsSorted.First(id => id != bidder && game.Players[id].KnownForecasts.Count > 0);
+
+            Play.Own(game, bidder, InvestorType.MayknowMartha);
+            GameLogicController.RequestMayKnowMartha(game, bidder, mm.Self, other, 0);
+            Assert.Equal(new[] { bidder }, game.AwaitingEndTurnFromPlayers);
+            GameLogicController.RequestEndTurn(game, bidder, mm.Self);
+            Assert.NotEqual(bidder, game.GetCurrentPlayer());
+        }
+
+        [Fact]
+        public void The_setup_data_for_a_rebuild_keeps_investor_bidding_and_the_seed()
+        {
+            var game = Play.NewGame(2, true);
+            game.NetworkGameInfos = new NetworkGameInfos { AdditionalGameData = new SXPAdditionalData { Bonds = true, InvestorBidding = true, RandomSeed = 77 } };
+            var data = (SXPAdditionalData)new GameLogicController().GetAdditionalGameData(game);
+            Assert.True(data.Bonds && data.InvestorBidding);
+            Assert.Equal(77, data.RandomSeed);
         }
     }
 }

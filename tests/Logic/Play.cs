@@ -41,6 +41,14 @@ namespace Tests.Logic
             return mm;
         }
 
+        /// <summary>Hands the player the investor, taking it from whoever held it.</summary>
+        public static void Own(Game game, Guid player, InvestorType investor)
+        {
+            foreach (var p in game.Players.Values)
+                p.Investors.Remove(investor);
+            game.Players[player].Investors.Add(investor);
+        }
+
         /// <summary>
         /// Plays the whole game with one AI through AIMessageManager, as a headless caller does.
         /// </summary>
@@ -68,6 +76,7 @@ namespace Tests.Logic
         public ISXPMessageManager Self;
         public readonly Queue<KeyValuePair<string, object[]>> Pending = new Queue<KeyValuePair<string, object[]>>();
         public readonly List<garvoVoMessageBase> Recorded = new List<garvoVoMessageBase>();
+        public readonly List<KeyValuePair<string, object[]>> Displayed = new List<KeyValuePair<string, object[]>>();
         /// <summary>False for a record-only manager, as the server's end-turn switch needs.</summary>
         public bool Apply = true;
 
@@ -82,7 +91,9 @@ namespace Tests.Logic
 
         protected override object Invoke(MethodInfo method, object[] args)
         {
-            if (method.Name.StartsWith("Interaction"))
+            if (method.Name.StartsWith("Display"))
+                Displayed.Add(new KeyValuePair<string, object[]>(method.Name, args));
+            else if (method.Name.StartsWith("Interaction"))
                 Pending.Enqueue(new KeyValuePair<string, object[]>(method.Name, args));
             else if (method.Name.StartsWith("Request"))
             {

@@ -10,8 +10,8 @@ namespace Tests.Logic
         [Fact]
         public void Statistics_combine_sums_counters_keeps_the_highest_score_and_any_trigger()
         {
-            var first = new Statistics { PlayedMatches = 2, WonMatches = 1, HighestELOScore = 1200, MoneyCollected = 50 };
-            var second = new Statistics { PlayedMatches = 3, LostMatches = 3, HighestELOScore = 1100, MoneyCollected = 20 };
+            var first = new Statistics { PlayedMatches = 2, WonMatches = 1, HighestELOScore = 1200, CurrentELOScore = 1150, MoneyCollected = 50 };
+            var second = new Statistics { PlayedMatches = 3, LostMatches = 3, HighestELOScore = 1100, CurrentELOScore = 1080, MoneyCollected = 20 };
             first.InvestorTriggered[3] = true;
             second.InvestorTriggered[15] = true;
 
@@ -21,8 +21,14 @@ namespace Tests.Logic
             Assert.Equal(1, combined.WonMatches);
             Assert.Equal(3, combined.LostMatches);
             Assert.Equal(1200, combined.HighestELOScore);
+            Assert.Equal(1080, combined.CurrentELOScore);
             Assert.Equal(70, combined.MoneyCollected);
             Assert.True(combined.InvestorTriggered[3] && combined.InvestorTriggered[15] && !combined.InvestorTriggered[0]);
+
+            var snapshot = new Statistics(first);
+            snapshot.InvestorTriggered[0] = true;
+            Assert.True(snapshot.InvestorTriggered[3]);
+            Assert.False(first.InvestorTriggered[0]);
         }
 
         [Fact]

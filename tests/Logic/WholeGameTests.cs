@@ -49,16 +49,48 @@ namespace Tests.Logic
             for (int i = 0; !game.MetaGameInfos.GameEnded; i++)
             {
                 Assert.True(i < 10000);
-                if (game.RoundDescription.ActionToComplete.Type == ActionType.EndTurn)
-                    controller.ServerEndTurn(game, game.AwaitingEndTurnFromPlayers[0], mm);
-                else
+                if (game.AwaitingInputFromPlayers.Count > 0)
                     controller.RunServerAI(game, mm, ai);
+                else
+                    controller.ServerEndTurn(game, game.AwaitingEndTurnFromPlayers[0], mm);
             }
             Assert.Equal(GamePhase.EndPhase, game.Phase);
 
             var human = Play.NewGame(2, false);
             controller.StartGame(human, mm);
             Assert.Equal("No AI Player found, but RunServerAI called.", Assert.Throws<Exception>(() => controller.RunServerAI(human, mm, ai)).Message);
+        }
+
+        [Fact]
+        public void The_end_game_credits_each_player_with_their_own_money()
+        {
+            var game = Play.NewGame(4, false, seed: 3);
+            var mm = Play.Until(game, () => game.CurrentRoundIndex == game.EndRoundIndex && game.Phase == GamePhase.SellingPhase
+                && game.RoundDescription.ActionToComplete.Type == ActionType.EndTurn
+                && game.RoundDescription.EnqueuedActions.All(a => a.Type != ActionType.ChangePlayer));
+            var before = game.Players.Values.ToDictionary(p => p.Id, p => new { p.Cash, p.Stats.MoneyCollected, Shares = p.NumberRegularShares[game.PlayerGuidsSorted.IndexOf(p.Id)].Sum() });
+            mm.Answer(new RandomAI());
+
+            Assert.True(game.MetaGameInfos.GameEnded);
+            foreach (var player in game.Players.Values)
+            {
+                var collected = player.Stats.MoneyCollected - before[player.Id].MoneyCollected;
+                Assert.InRange(collected, before[player.Id].Shares > 0 ? 1 : 0, player.Cash - before[player.Id].Cash);
+            }
+        }
+
+        [Fact]
+        public void Discount_Donald_is_announced_for_the_holder_who_pays_less()
+        {
+            var game = Play.NewGame(3, true, seed: 4, investorBidding: false);
+            var mm = Play.Until(game, () => game.Phase == GamePhase.SupplyPhase);
+            var holder = game.PlayerGuidsSorted[1];
+            Play.Own(game, holder, InvestorType.DiscountDonald);
+            mm.Answer(new RandomAI());
+
+            var announced = mm.Displayed.Where(d => d.Key == "DisplayInvestorTriggered" && (InvestorType)d.Value[1] == InvestorType.DiscountDonald).ToList();
+            Assert.NotEmpty(announced);
+            Assert.All(announced, d => Assert.Equal(holder, (Guid)d.Value[0]));
         }
 
         [Fact]

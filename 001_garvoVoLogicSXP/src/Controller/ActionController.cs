@@ -853,7 +853,7 @@ namespace garvoVo.Logic.SXP.Controller
                     {
                         messageManager.DisplayPlayerSoldBonds(player.Id, player.Bonds, cashForBonds);
                         player.Cash += cashForBonds;
-                        activeplayer.Stats.MoneyCollected += cashForBonds;
+                        player.Stats.MoneyCollected += cashForBonds;
                         player.Bonds = 0;
                     }
                 }
@@ -901,7 +901,7 @@ namespace garvoVo.Logic.SXP.Controller
                 {
                     valueMajority = 10;
                     game.Players[bestPlayerId[0]].Cash += valueMajority;
-                    activeplayer.Stats.MoneyCollected += valueMajority;
+                    game.Players[bestPlayerId[0]].Stats.MoneyCollected += valueMajority;
                 }
                 else if (bestPlayerId.Count > 1)
                 {
@@ -909,7 +909,7 @@ namespace garvoVo.Logic.SXP.Controller
                     foreach (var majoritypayer in bestPlayerId)
                     {
                         game.Players[majoritypayer].Cash += valueMajority;
-                        activeplayer.Stats.MoneyCollected += valueMajority;
+                        game.Players[majoritypayer].Stats.MoneyCollected += valueMajority;
                     }
                 }
 
@@ -963,7 +963,7 @@ namespace garvoVo.Logic.SXP.Controller
                 }
 
                 player.Cash += value;
-                activeplayer.Stats.MoneyCollected += value;
+                player.Stats.MoneyCollected += value;
 
                 if (player.Investors.Contains(InvestorType.GoldenGraham))
                     messageManager.DisplayInvestorTriggered(member, InvestorType.GoldenGraham);
@@ -1072,7 +1072,7 @@ namespace garvoVo.Logic.SXP.Controller
                 }
 
                 player.Cash += income;
-                activeplayer.Stats.MoneyCollected += income;
+                player.Stats.MoneyCollected += income;
 
                 messageManager.DisplayBondsPayout(player.Id, income);
             }
@@ -1083,6 +1083,7 @@ namespace garvoVo.Logic.SXP.Controller
         private static void CompleteDividendDeborahAction(Game game, Player activeplayer, ISXPMessageManager messageManager)
         {
             var action = (DividendDeborahAction)game.RoundDescription.ActionToComplete;
+            game.AwaitingInputFromPlayers.Remove(activeplayer.Id);
 
             game.InvestorsTriggered.Add(InvestorType.DividendDeborah);
 
@@ -1220,6 +1221,7 @@ namespace garvoVo.Logic.SXP.Controller
         private static void CompleteSellingAction(Game game, Player activeplayer, ISXPMessageManager messageManager)
         {
             var a = (SellingAction)game.RoundDescription.ActionToComplete;
+            game.AwaitingInputFromPlayers.Remove(activeplayer.Id);
 
             var command = game.RoundDescription.IntergerListReply;
 
@@ -1476,7 +1478,7 @@ namespace garvoVo.Logic.SXP.Controller
 
                             if (!game.InvestorsTriggered.Contains(InvestorType.DiscountDonald))
                                 game.InvestorsTriggered.Add(InvestorType.DiscountDonald);
-                            messageManager.DisplayInvestorTriggered(activeplayer.Id, InvestorType.DiscountDonald);
+                            messageManager.DisplayInvestorTriggered(player.Id, InvestorType.DiscountDonald);
                         }
 
                         player.Cash -= price;
@@ -1897,7 +1899,8 @@ namespace garvoVo.Logic.SXP.Controller
 
             game.RoundDescription.ActionToComplete = a;
 
-            game.AwaitingEndTurnFromPlayers.Add(activeplayer.Id);
+            if (!game.AwaitingEndTurnFromPlayers.Contains(activeplayer.Id))
+                game.AwaitingEndTurnFromPlayers.Add(activeplayer.Id);
 
             messageManager.InteractionEndTurn(activeplayer.Id);
         }

@@ -196,8 +196,7 @@ namespace garvoVo.Logic.SXP.Controller
 
         public override IAdditionalGameData GetAdditionalGameData(Game game)
         {
-            // Only the option flags are copied; InvestorBidding, the seed and the player list are
-            // not included.
+            // The option flags and the seed are copied; the player list is not included.
             var originaldata = (SXPAdditionalData) game.NetworkGameInfos.AdditionalGameData;
             return new SXPAdditionalData
             {
@@ -205,7 +204,9 @@ namespace garvoVo.Logic.SXP.Controller
                 Bonds = originaldata.Bonds,
                 CommoditiesAndTaxes = originaldata.CommoditiesAndTaxes,
                 Investors = originaldata.Investors,
-                ForecastDie = originaldata.ForecastDie
+                ForecastDie = originaldata.ForecastDie,
+                InvestorBidding = originaldata.InvestorBidding,
+                RandomSeed = originaldata.RandomSeed
             };
         }
 

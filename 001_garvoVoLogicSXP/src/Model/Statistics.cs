@@ -15,11 +15,11 @@ namespace garvoVo.Logic.SXP.Model {
         public bool[] InvestorTriggered = new bool[16];
 
         /// <summary>
-        /// InvestorTriggered is not copied; the copy starts with its own all-false array from the
-        /// field initializer.
+        /// InvestorTriggered is copied into an array of the copy's own.
         /// </summary>
         public Statistics(Statistics copy)
         {            
+            this.InvestorTriggered = (bool[])copy.InvestorTriggered.Clone();
             this.PlayedMatches = copy.PlayedMatches;
             this.WonMatches = copy.WonMatches;
             this.LostMatches = copy.LostMatches;
@@ -54,8 +54,7 @@ namespace garvoVo.Logic.SXP.Model {
         /// <summary>
         /// Both arguments must be Statistics or the casts throw. Counters are summed,
         /// HighestELOScore takes the larger value, and CurrentELOScore is taken from
-        /// second.HighestELOScore. Example: highest scores 1200 and 1100 give a highest of 1200 and
-        /// a current of 1100.
+        /// second.CurrentELOScore, the later of the two.
         /// </summary>
         public IGameStatistics Combine(IGameStatistics first, IGameStatistics second)
         {
@@ -63,7 +62,7 @@ namespace garvoVo.Logic.SXP.Model {
             var stat2 = (Statistics)second;
             var cStat = new Statistics()
             {
-                CurrentELOScore = stat2.HighestELOScore,
+                CurrentELOScore = stat2.CurrentELOScore,
                 HighestELOScore = (stat1.HighestELOScore > stat2.HighestELOScore) ? stat1.HighestELOScore : stat2.HighestELOScore,
                 LostMatches = stat1.LostMatches + stat2.LostMatches,
                 PlayedMatches = stat1.PlayedMatches + stat2.PlayedMatches,
