@@ -9,10 +9,10 @@ public class AccountInformationHolder : zfMonoBehaviourSingleton<AccountInformat
         {
             // && binds tighter than ||. The id is refreshed when it is empty, or when the identity
             // manager holds a different non-empty id.
-            if (_id == Guid.Empty || _id != garvoVoIdentityManager.Instance.garvoVoId &&
-                garvoVoIdentityManager.Instance.garvoVoId!= Guid.Empty)
+            if (_id == Guid.Empty || _id != garvoVoIdentityManagervNext.Instance.garvoVoId &&
+                garvoVoIdentityManagervNext.Instance.garvoVoId!= Guid.Empty)
             {
-                _id = garvoVoIdentityManager.Instance.garvoVoId;
+                _id = garvoVoIdentityManagervNext.Instance.garvoVoId;
             }
             if (_id == Guid.Empty)
             {

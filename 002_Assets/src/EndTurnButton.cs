@@ -52,7 +52,7 @@ public class EndTurnButton : zfMonoBehaviourSingleton<EndTurnButton>
         // A click while a card is still being dragged is ignored so the drop is not lost by ending
         // the turn underneath it.
         if (CardDragController.draggedObject != null &&
-            CardDragController.draggedObject.DragState != CardDragController.EDragState.NONE)
+            CardDragController.draggedObject.DragState != DragState.Waiting)
         {
             return;
         }

@@ -60,7 +60,7 @@ public class GameDownloader : MonoBehaviour
             game.MetaGameInfos.GameType = GameType.Online;
             MessageManager._.AddLocalGameForDebugging(game);
 
-            garvoVoIdentityManager.Instance.SetDebugId(game.AwaitingInputFromPlayers.First());
+            garvoVoIdentityManagervNext.Instance.SetDebugId(game.AwaitingInputFromPlayers.First());
             AccountInformationHolder.Instance.Id = game.AwaitingInputFromPlayers.First();
         }); 
     }

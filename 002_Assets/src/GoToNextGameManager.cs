@@ -54,7 +54,7 @@ public class GoToNextGameManager : zfMonoBehaviourSingleton<GoToNextGameManager>
                     if (kvp.Value.IsLocal ||
                         kvp.Value.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.TUTORIAL ||
                         kvp.Key == GameHolder.Instance.CurrentGameGuid ||
-                        !kvp.Value.Data.AwaitingInputFromPlayers.Contains(garvoVoIdentityManager.Instance.garvoVoId) ||
+                        !kvp.Value.Data.AwaitingInputFromPlayers.Contains(garvoVoIdentityManagervNext.Instance.garvoVoId) ||
                         MainGameScreenManager.Instance.InTutorial ||
                         kvp.Value.Data.MetaGameInfos.GameEnded)
                     {
@@ -77,7 +77,7 @@ public class GoToNextGameManager : zfMonoBehaviourSingleton<GoToNextGameManager>
                 gameObject.SetActive(true);
 
                 // Assumes a second player exists; First throws if none differs from this player.
-                Player oppo = nextgame.Players.Values.First(player => player.Id != garvoVoIdentityManager.Instance.garvoVoId);
+                Player oppo = nextgame.Players.Values.First(player => player.Id != garvoVoIdentityManagervNext.Instance.garvoVoId);
 
                 ProfilePicsRepo.Instance.GetProfilePic(oppo.ImageUrl).Done(
                     delegate(zfTuple<string, Texture2D> tuple) { profilePic.texture = tuple.Item2; });

@@ -75,7 +75,7 @@ public class LPManager : zfMonoBehaviourSingleton<LPManager> {
 	public void Logout() {
 		zfMonoBehaviourSingleton<SRManager>.Instance.Logout();
 		zfMonoBehaviourSingleton<ProfileRepo>.Instance.Logout();
-        if (ParameterHolder.Instance.IsAsmodee)
+        if (ParameterHolder.Instance.IsNordadex)
             CoreApplication.Instance.OAuthGate.LogOut();
 	}
 

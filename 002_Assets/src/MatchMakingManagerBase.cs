@@ -74,7 +74,7 @@ public abstract class MatchMakingManagerBase<T, Q, R> : zfMonoBehaviourSingleton
             var foundMatch = msg.Message as MatchMakingQueueJoinedStreamMessage;
             // Keeps the server clock in sync with the time stamp on the queue-joined message.
             ServerTimeHolder._.Time = foundMatch.ServerTime.ToUniversalTime();
-            NetHelpers.CheckIfUserIsInRankedQueue(garvoVoIdentityManager._.GamePrefix);
+            NetHelpers.CheckIfUserIsInRankedQueue(garvoVoIdentityManagervNext._.GamePrefix);
         });
 
         LPManager._.AddListener(typeof(MatchMakedGameCreatedStreamMessage), (sender, msg) =>
@@ -93,7 +93,7 @@ public abstract class MatchMakingManagerBase<T, Q, R> : zfMonoBehaviourSingleton
             {
                 LoadingBlockerManager._.ShowBlock(I2.Loc.ScriptLocalization.Get("MatchMakingAborted"),
                     I2.Loc.ScriptLocalization.Get("OkAndNeverMore"),
-                    () => { this.gameCancelCallbackAction(cancelMessage.GameId); }, closeButton: garvoVoIdentityManager._.QuitButton.Hours4 > 0);
+                    () => { this.gameCancelCallbackAction(cancelMessage.GameId); }, closeButton: garvoVoIdentityManagervNext._.QuitButton.Hours4 > 0);
 
             }
             else
@@ -126,7 +126,7 @@ public abstract class MatchMakingManagerBase<T, Q, R> : zfMonoBehaviourSingleton
             // update rank queue status
             Run.After(1f, () =>
             {
-                NetHelpers.CheckIfUserIsInRankedQueue(garvoVoIdentityManager._.GamePrefix);
+                NetHelpers.CheckIfUserIsInRankedQueue(garvoVoIdentityManagervNext._.GamePrefix);
             });
         });
     }

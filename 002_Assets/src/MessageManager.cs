@@ -485,7 +485,7 @@ public class MessageManager : ClientMessageManagerBase<Game, Player, Statistics,
         // The assembly holding RequestCleverChandaMessage is the one handed to the connection
         // together with the hub.
         var assembly = typeof(RequestCleverChandaMessage).Assembly;
-        zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.SetGamePrefix("sxp");
+        zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>.Instance.SetGamePrefix("sxp");
         GameHub = new garvoVoGameSXPHub();
         zfMonoBehaviourSingleton<SRManager>._.SetConnection(assembly, "sxp", GameHub);
         // Fills the shared holder with the singletons typed to this game's Game, Player and

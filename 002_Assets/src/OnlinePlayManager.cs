@@ -51,7 +51,7 @@ public class OnlinePlayManager : OnlinePlayManagerBase<Game, Player, Statistics>
 
 	public override void MyGamesAPICall(Guid focusid)
 	{
-		zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.RegisterOrLogin().Done(() =>
+		zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>.Instance.RegisterOrLogin().Done(() =>
 		{
 			// If loading stalls the only way out is an app restart; the cancel button shows after
 			// 7 seconds.
@@ -63,7 +63,7 @@ public class OnlinePlayManager : OnlinePlayManagerBase<Game, Player, Statistics>
 
 			MessageManager.GameHub.MyGamesAsTurnSteps(onlyTurnstepsSignal).Done(mygamessignal =>
 			{
-				Assets._GarvoVoLibs.Net.Net.Social.RequestNotificationsThreadForUser(new StringSignal(zfMonoBehaviourSingleton<garvoVoIdentityManager>._.GamePrefix)).Done(chatThreadSignal =>
+				Assets._GarvoVoLibs.Net.Net.Social.RequestNotificationsThreadForUser(new StringSignal(zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>._.GamePrefix)).Done(chatThreadSignal =>
 				{
 
 					var archived = new List<Game>();
@@ -119,7 +119,7 @@ public class OnlinePlayManager : OnlinePlayManagerBase<Game, Player, Statistics>
 					zfMonoBehaviourSingleton<ServerTimeHolder>.Instance.Time = mygamessignal.ServerTime.ToUniversalTime();
 
 					zfMonoBehaviourSingleton<AccountInformationHolder>.Instance.Id = mygamessignal.UserId;
-					var myid = zfMonoBehaviourSingleton<garvoVoIdentityManager>._.garvoVoId;
+					var myid = zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>._.garvoVoId;
 					// Keeps only running games and puts those waiting on this player first;
 					// OrderByDescending on a bool sorts true before false.
 					unarchivedEnded = unarchivedEnded.Where(game => !game.MetaGameInfos.GameEnded).OrderByDescending(game => game.AwaitingInputFromPlayers.Contains(myid)).ToList();

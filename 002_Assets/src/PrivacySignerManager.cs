@@ -121,7 +121,7 @@ public class PrivacySignerManager : zfMonoBehaviourSingleton<PrivacySignerManage
     {
         // The menu action runs before logout, and the dialog is dismissed last.
         zfMonoBehaviourSingleton<MenuScreenManagerBase<Game, Player, Statistics>>.Instance.PlayClicked();
-        zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.Logout();
+        zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>.Instance.Logout();
         this.Tweener.StartTransition("Exit", null);
     }
 }

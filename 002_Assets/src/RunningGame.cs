@@ -64,7 +64,7 @@ public class RunningGame : RunningGameBase<garvoVo.Logic.SXP.Model.Game, garvoVo
                 ActionPending.gameObject.SetActive(true);
                 // Green means the local player owes an action; white means the row waits on
                 // someone else.
-                bool b = g.AwaitingInputFromPlayers.Contains(garvoVoIdentityManager.Instance.garvoVoId);
+                bool b = g.AwaitingInputFromPlayers.Contains(garvoVoIdentityManagervNext.Instance.garvoVoId);
                 if (b)
                 {
                     ActionPending.text = ScriptLocalization.Get("Waiting for Action");
@@ -152,7 +152,7 @@ public class RunningGame : RunningGameBase<garvoVo.Logic.SXP.Model.Game, garvoVo
                 TimeLeft.text = ScriptLocalization.Get("Out of Time");
                 // Victory is offered only when the late player is someone else and the local
                 // player owes nothing themselves.
-                if (billyOutOfTime != garvoVoIdentityManager.Instance.garvoVoId && !game.AwaitingInputFromPlayers.Contains(garvoVoIdentityManager.Instance.garvoVoId))
+                if (billyOutOfTime != garvoVoIdentityManagervNext.Instance.garvoVoId && !game.AwaitingInputFromPlayers.Contains(garvoVoIdentityManagervNext.Instance.garvoVoId))
                 {
                     SurrenderButton.gameObject.SetActive(false);
                     VictoryButton.gameObject.SetActive(true);

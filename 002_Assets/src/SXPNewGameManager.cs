@@ -175,7 +175,7 @@ public class SXPNewGameManager : NewGameManager
         // Each step runs only after the previous one is done: identity login, then the LP login,
         // then the profile, then the friend list; if any step never completes, the lobby stays
         // empty.
-        garvoVoIdentityManager.Instance.RegisterOrLogin().
+        garvoVoIdentityManagervNext.Instance.RegisterOrLogin().
             Done(() =>
             {
                 LPManager.Instance.Login().
@@ -219,7 +219,7 @@ public class SXPNewGameManager : NewGameManager
 
                                     // Only friends who have this game's prefix are listed, and of
                                     // those only ones accepted on both sides get a seat.
-                                    var friends = signal.Friends.Where(friendInfo => friendInfo.GamesInfo.Games.Contains(garvoVoIdentityManager.Instance.GamePrefix));
+                                    var friends = signal.Friends.Where(friendInfo => friendInfo.GamesInfo.Games.Contains(garvoVoIdentityManagervNext.Instance.GamePrefix));
 
                                     foreach (var friend in friends)
                                     {

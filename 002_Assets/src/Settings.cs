@@ -14,8 +14,8 @@ public class Settings : ScriptableObject, Assets._GarvoVoLibs.TestHelpers.Tests.
     {
         if (zfMonoBehaviourSingleton<WebServiceHelper>.Instance.BaseUrl.Contains("live"))
         {
-            if (zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.CreateAlwaysNewUserForTesting)
-                throw new Exception("garvoVoIdentityManager.Instance.CreateAlwaysNewUserForTesting = true");
+            if (zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>.Instance.CreateAlwaysNewUserForTesting)
+                throw new Exception("garvoVoIdentityManagervNext.Instance.CreateAlwaysNewUserForTesting = true");
 
             if (zfMonoBehaviourSingleton<WebServiceHelper>.Instance.BaseUrl != "https://live.boardgames.example/")
                 throw new Exception("Wrong WebServiceHelper.Instance.BaseUrl: " + zfMonoBehaviourSingleton<WebServiceHelper>.Instance.BaseUrl);

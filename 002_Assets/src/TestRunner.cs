@@ -25,10 +25,10 @@ public class TestRunner : MonoBehaviour
         Settings settingstest = ScriptableObject.CreateInstance<Settings>();
         Run.After(5, () =>
         {
-            zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.DisableSteam = true;
+            zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>.Instance.DisableSteam = true;
             zfMonoBehaviourSingleton<ParameterHolder>.Instance.IsNordadex = false;
             zfMonoBehaviourSingleton<ParameterHolder>.Instance.IsDRARINIX = false;
-            zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.UnitTestingMode = true;
+            zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>.Instance.UnitTestingMode = true;
             BaseManagerHolder.IntroManager.SkipAll();
             Run.After(5, () =>
             {

@@ -95,9 +95,9 @@ public class TopPanelManager : zfMonoBehaviourSingleton<TopPanelManager>
                     Guid idToCheck;
                     // The local player's own deadline takes priority; otherwise the countdown
                     // shows whichever awaited player is due first.
-                    if (gameData.Data.AwaitingInputFromPlayers.Contains(zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.garvoVoId))
+                    if (gameData.Data.AwaitingInputFromPlayers.Contains(zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>.Instance.garvoVoId))
                     {
-                        idToCheck = zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.garvoVoId;
+                        idToCheck = zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>.Instance.garvoVoId;
                     }
                     else
                     {
@@ -128,7 +128,7 @@ public class TopPanelManager : zfMonoBehaviourSingleton<TopPanelManager>
                     TimeSpan timerDue = gameData.Data.MetaGameInfos.PlayerDueTimes[idToCheck].ToUniversalTime() - ServerTimeHolder.Instance.Time;
                     if (GameHolder.Instance.GetCurrentGameData().
                             Data.AwaitingInputFromPlayers.Contains(
-                                zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.garvoVoId))
+                                zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>.Instance.garvoVoId))
                     {
                         // Yellow means the local player must act; green means the bar is waiting
                         // on an opponent.
@@ -151,7 +151,7 @@ public class TopPanelManager : zfMonoBehaviourSingleton<TopPanelManager>
                                     Data.AwaitingInputFromPlayers.
                                     Contains(
                                         zfMonoBehaviourSingleton
-                                            <garvoVoIdentityManager>.Instance.
+                                            <garvoVoIdentityManagervNext>.Instance.
                                             garvoVoId) && !
                                                                      MainGameScreenManager.Instance.Reloading &&
                                                                      !victoryData.Data.

@@ -79,12 +79,12 @@ namespace _GarvoVoLibs {
 		public static Promise<string> TryUploadLog(Guid gameGuid, string description, string prefix, bool ignoreconnectionerror = true) {
 			var def = new Deferred<string>();
 
-			if (garvoVoIdentityManager.Instance.CheckAccessTokenValid()) {
+			if (garvoVoIdentityManagervNext.Instance.CheckAccessTokenValid()) {
 				UploadLog(gameGuid, def, description, ignoreconnectionerror, prefix);
 			} else {
 				if (!ignoreconnectionerror) {
 					YesNoActionPanelManager.Instance.Init("Can we upload your Bugreport?",
-																								() => garvoVoIdentityManager.Instance.RegisterOrLogin().
+																								() => garvoVoIdentityManagervNext.Instance.RegisterOrLogin().
 																									Done(s =>{
 																										UploadLog(gameGuid, def, description, ignoreconnectionerror, prefix);
 																									}).Fail(s => {

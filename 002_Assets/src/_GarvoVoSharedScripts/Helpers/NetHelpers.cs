@@ -83,11 +83,11 @@ namespace _GarvoVoSharedScripts.Helpers
             MessageManager.GameHub.MyRunningGamesWithMyTurnCount(new EmptySignal()).Done(signal =>
             {
                 //check if new open games are added
-                Net.Social.RequestNotificationsThreadForUser(new StringSignal(garvoVoIdentityManager._.GamePrefix)).Done(ct =>
+                Net.Social.RequestNotificationsThreadForUser(new StringSignal(garvoVoIdentityManagervNext._.GamePrefix)).Done(ct =>
                 {
                     // Counts notifications for this game prefix that announce a new custom
                     // two-player game and adds them to the server's my-turn count.
-                    var count = ct.ChatThread.ChatMessages.Count(msg => msg.Notification != null && msg.Notification.GamePrefix == garvoVoIdentityManager._.GamePrefix && msg.Notification.MessageType == "garvoVo.BaseLogic.garvoVoMessaging.NotifyCustomTwoPlayerGameCreated");
+                    var count = ct.ChatThread.ChatMessages.Count(msg => msg.Notification != null && msg.Notification.GamePrefix == garvoVoIdentityManagervNext._.GamePrefix && msg.Notification.MessageType == "garvoVo.BaseLogic.garvoVoMessaging.NotifyCustomTwoPlayerGameCreated");
                     BaseManagerHolder.OnlinePlayManager.SetOpenOnlineGames(signal.Integer + count);
 
                 }).Fail(() =>

@@ -115,10 +115,10 @@ namespace Assets.Scripts.Commands
 			// The current game guid is set before InitGameScreen, which is passed the same guid.
 			GameHolder.Instance.CurrentGameGuid = guid;
 			// If the player never picked a profile image, the game's standard image is used.
-			game.Players[player1Id].ImageUrl = PlayerPrefs.GetString("ProfileImage", garvoVoIdentityManager._.GamePrefix + "_STD");
+			game.Players[player1Id].ImageUrl = PlayerPrefs.GetString("ProfileImage", garvoVoIdentityManagervNext._.GamePrefix + "_STD");
             
-			MenuScreenManager.Instance.gameObject.SetActive(false);
-			MenuScreenManager.Instance.AdditionalBackgrounds.SetActive(false);
+			(MenuScreenManagerBase<Game, Player, Statistics>.Instance as MenuManager).gameObject.SetActive(false);
+			(MenuScreenManagerBase<Game, Player, Statistics>.Instance as MenuManager).AdditionalBackgrounds.SetActive(false);
 			MainGameScreenManager.Instance.gameObject.SetActive(true);
 			// Tutorial and TutorialStep are set only once the screen has initialised and the start
 			// transition has finished. AdvanceTutorial then moves on from step 0.
@@ -168,10 +168,10 @@ namespace Assets.Scripts.Commands
 				};
 			}
 			GameHolder.Instance.CurrentGameGuid = guid;
-			game.Players[player1Id].ImageUrl = PlayerPrefs.GetString("ProfileImage", garvoVoIdentityManager._.GamePrefix + "_STD");
+			game.Players[player1Id].ImageUrl = PlayerPrefs.GetString("ProfileImage", garvoVoIdentityManagervNext._.GamePrefix + "_STD");
 
-			MenuScreenManager.Instance.gameObject.SetActive(false);
-			MenuScreenManager.Instance.AdditionalBackgrounds.SetActive(false);
+			(MenuScreenManagerBase<Game, Player, Statistics>.Instance as MenuManager).gameObject.SetActive(false);
+			(MenuScreenManagerBase<Game, Player, Statistics>.Instance as MenuManager).AdditionalBackgrounds.SetActive(false);
 			MainGameScreenManager.Instance.gameObject.SetActive(true);
 
 			// There is one entry per stock type, and it lines up with the second index of the
@@ -249,10 +249,10 @@ namespace Assets.Scripts.Commands
 			// These are fixed portrait keys for the two tutorial opponents.
 			game.Players[player2Id].ImageUrl = "SXP_tut_01"; //Montgomery
 			game.Players[player3Id].ImageUrl = "SXP_tut_02"; //Rudolph
-			game.Players[player1Id].ImageUrl = PlayerPrefs.GetString("ProfileImage", garvoVoIdentityManager._.GamePrefix + "_STD");
+			game.Players[player1Id].ImageUrl = PlayerPrefs.GetString("ProfileImage", garvoVoIdentityManagervNext._.GamePrefix + "_STD");
 
-			MenuScreenManager.Instance.gameObject.SetActive(false);
-			MenuScreenManager.Instance.AdditionalBackgrounds.SetActive(false);
+			(MenuScreenManagerBase<Game, Player, Statistics>.Instance as MenuManager).gameObject.SetActive(false);
+			(MenuScreenManagerBase<Game, Player, Statistics>.Instance as MenuManager).AdditionalBackgrounds.SetActive(false);
 			MainGameScreenManager.Instance.gameObject.SetActive(true);
 
 			game.StockValues = new int[6]{2,5,5,5,5,5};
@@ -326,10 +326,10 @@ namespace Assets.Scripts.Commands
 			GameHolder.Instance.CurrentGameGuid = guid;
 			game.Players[player2Id].ImageUrl = "SXP_tut_01"; //Montgomery
 			game.Players[player3Id].ImageUrl = "SXP_tut_02"; //Rudolph
-			game.Players[player1Id].ImageUrl = PlayerPrefs.GetString("ProfileImage", garvoVoIdentityManager._.GamePrefix + "_STD");
+			game.Players[player1Id].ImageUrl = PlayerPrefs.GetString("ProfileImage", garvoVoIdentityManagervNext._.GamePrefix + "_STD");
 
-			MenuScreenManager.Instance.gameObject.SetActive(false);
-			MenuScreenManager.Instance.AdditionalBackgrounds.SetActive(false);
+			(MenuScreenManagerBase<Game, Player, Statistics>.Instance as MenuManager).gameObject.SetActive(false);
+			(MenuScreenManagerBase<Game, Player, Statistics>.Instance as MenuManager).AdditionalBackgrounds.SetActive(false);
 			MainGameScreenManager.Instance.gameObject.SetActive(true);
 
 			game.StockValues = new int[6]{3,5,5,3,9,5};

@@ -34,22 +34,22 @@ namespace Assets.Scripts.Commands {
 		}
 
 		private void DoExecute(Deferred<Exception> def) {
-			var data = GameStadiumHolderBase.Instance.GetCurrentGameData();
+			var data = GameHolderBase<Game, Player, garvoVo.Logic.SXP.Model.Statistics>.Instance.GetCurrentGameData();
 
 			MainGameScreenManager.Instance.InteractionAllowed = true;
 			MainGameScreenManager.Instance.LastStadium = new Game(data.Data);
 
 			// The AI decides for AI seats in a local game, and for every local seat when AlwaysAI
 			// is set.
-			if ((data.IsLocal && data.AiPlayers.Contains(PlayerId)) || (AIHolderBase.Instance.AlwaysAI && data.LocalPlayers.Contains(PlayerId))) {
+			if ((data.IsLocal && data.AiPlayers.Contains(PlayerId)) || (AIHolderBase<IAIObject<ISXPAI, Game>, ISXPAI, Game>.Instance.AlwaysAI && data.LocalPlayers.Contains(PlayerId))) {
 				MainGameScreenManager.Instance.SetCallToAction(ScriptLocalization.Get("CTA_waiting"));
 
 				// The AI slot is chosen by the player's position in PlayerGuidsSorted; a player
 				// missing from that list gives -1.
 				var aiIndex = data.Data.PlayerGuidsSorted.IndexOf(PlayerId);
 
-				AIHolderBase.Instance.SelectedAI(aiIndex)
-					.AI.DoMaverickMark(GameHolderBase.Instance.GetCurrentGameData().Data
+				AIHolderBase<IAIObject<ISXPAI, Game>, ISXPAI, Game>.Instance.SelectedAI(aiIndex)
+					.AI.DoMaverickMark(GameHolderBase<Game, Player, garvoVo.Logic.SXP.Model.Statistics>.Instance.GetCurrentGameData().Data
 						, MessageManager.Instance
 						, PlayerId);
 

@@ -36,18 +36,18 @@ namespace Assets.Scripts.Commands {
 		}
 
 		private void DoExecute(Deferred<Exception> def) {
-			var data = GameStadiumHolderBase.Instance.GetCurrentGameData();
+			var data = GameHolderBase<Game, Player, garvoVo.Logic.SXP.Model.Statistics>.Instance.GetCurrentGameData();
 
 			MainGameScreenManager.Instance.InteractionAllowed = true;
 			MainGameScreenManager.Instance.LastStadium = new Game(data.Data);
 
-			if ((data.IsLocal && data.AiPlayers.Contains(PlayerId)) || (AIHolderBase.Instance.AlwaysAI && data.LocalPlayers.Contains(PlayerId))) {
+			if ((data.IsLocal && data.AiPlayers.Contains(PlayerId)) || (AIHolderBase<IAIObject<ISXPAI, Game>, ISXPAI, Game>.Instance.AlwaysAI && data.LocalPlayers.Contains(PlayerId))) {
 				MainGameScreenManager.Instance.SetCallToAction(ScriptLocalization.Get("CTA_waiting"));
 
 				var aiIndex = data.Data.PlayerGuidsSorted.IndexOf(PlayerId);
 
-				AIHolderBase.Instance.SelectedAI(aiIndex)
-					.AI.DoPlaceStockpileCardsAction(GameHolderBase.Instance.GetCurrentGameData().Data
+				AIHolderBase<IAIObject<ISXPAI, Game>, ISXPAI, Game>.Instance.SelectedAI(aiIndex)
+					.AI.DoPlaceStockpileCardsAction(GameHolderBase<Game, Player, garvoVo.Logic.SXP.Model.Statistics>.Instance.GetCurrentGameData().Data
 						, MessageManager.Instance
 						, PlayerId, Cardstoplace, ReqHidden);
 

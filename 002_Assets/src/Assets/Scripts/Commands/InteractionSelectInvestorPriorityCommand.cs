@@ -32,17 +32,17 @@ namespace Assets.Scripts.Commands {
 		}
 
 		private void DoExecute(Deferred<Exception> def) {
-			var data = GameStadiumHolderBase.Instance.GetCurrentGameData();
+			var data = GameHolderBase<Game, Player, garvoVo.Logic.SXP.Model.Statistics>.Instance.GetCurrentGameData();
 
 			MainGameScreenManager.Instance.InteractionAllowed = true;
 			MainGameScreenManager.Instance.LastStadium = new Game(data.Data);
 
-			if ((data.IsLocal && data.AiPlayers.Contains(PlayerId)) || (AIHolderBase.Instance.AlwaysAI && data.LocalPlayers.Contains(PlayerId))) {
+			if ((data.IsLocal && data.AiPlayers.Contains(PlayerId)) || (AIHolderBase<IAIObject<ISXPAI, Game>, ISXPAI, Game>.Instance.AlwaysAI && data.LocalPlayers.Contains(PlayerId))) {
 				// The AI slot is the player's index in PlayerGuidsSorted.
 				var aiIndex = data.Data.PlayerGuidsSorted.IndexOf(PlayerId);
 
-				AIHolderBase.Instance.SelectedAI(aiIndex)
-					.AI.DoSelectInvestorPriority(GameHolderBase.Instance.GetCurrentGameData().Data
+				AIHolderBase<IAIObject<ISXPAI, Game>, ISXPAI, Game>.Instance.SelectedAI(aiIndex)
+					.AI.DoSelectInvestorPriority(GameHolderBase<Game, Player, garvoVo.Logic.SXP.Model.Statistics>.Instance.GetCurrentGameData().Data
 						, MessageManager.Instance
 						, PlayerId, Investors);
 

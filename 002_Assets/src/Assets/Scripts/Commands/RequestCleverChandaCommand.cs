@@ -13,7 +13,7 @@ namespace Assets.Scripts.Commands {
         /// The signal is built when the command is created, so it carries the game Guid that is
         /// current at that moment, not when Execute runs.
         /// </summary>
-        private RequestCleverChandaSignal signal = new RequestCleverChandaSignal { GameId = GameStadiumHolderBase.Instance.CurrentGameGuid };
+        private RequestCleverChandaSignal signal = new RequestCleverChandaSignal { GameId = GameHolderBase<Game, Player, garvoVo.Logic.SXP.Model.Statistics>.Instance.CurrentGameGuid };
 		private Guid PlayerId { get; set; }
 		private StockType StockToUpgrade { get; set; }
 		private StockType StockToDiscard { get; set; }
@@ -32,7 +32,7 @@ namespace Assets.Scripts.Commands {
 		public Promise<Exception> Execute() {
 			var def = new Deferred<Exception>();
 			try {
-			    var gameData = GameStadiumHolderBase.Instance.GetCurrentGameData();
+			    var gameData = GameHolderBase<Game, Player, garvoVo.Logic.SXP.Model.Statistics>.Instance.GetCurrentGameData();
 				// Only online games queue the signal, and only for local players, so moves
 				// received from other clients are not sent back.
 				if (!gameData.IsLocal && gameData.LocalPlayers.Contains(PlayerId)) {

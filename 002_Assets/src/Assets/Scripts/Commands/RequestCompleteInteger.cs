@@ -12,7 +12,7 @@ namespace Assets.Scripts.Commands {
         /// <summary>
         /// The GameId is fixed when the command is built, not when it executes.
         /// </summary>
-        private RequestCompleteIntegerSignal signal = new RequestCompleteIntegerSignal { GameId = GameStadiumHolderBase.Instance.CurrentGameGuid };
+        private RequestCompleteIntegerSignal signal = new RequestCompleteIntegerSignal { GameId = GameHolderBase<Game, Player, garvoVo.Logic.SXP.Model.Statistics>.Instance.CurrentGameGuid };
 		private Guid PlayerId { get; set; }
 		private int Interger { get; set; }
 
@@ -25,7 +25,7 @@ namespace Assets.Scripts.Commands {
 		public Promise<Exception> Execute() {
 			var def = new Deferred<Exception>();
 			try {
-			    var gameData = GameStadiumHolderBase.Instance.GetCurrentGameData();
+			    var gameData = GameHolderBase<Game, Player, garvoVo.Logic.SXP.Model.Statistics>.Instance.GetCurrentGameData();
 				// Queued only in online games and only for local players; in local games the
 				// choice is only displayed.
 				if (!gameData.IsLocal && gameData.LocalPlayers.Contains(PlayerId)) {
@@ -51,7 +51,7 @@ namespace Assets.Scripts.Commands {
     /// command.
     /// </summary>
     public class RequestCompleteIntegerListCommand : ICommand {
-        private RequestCompleteIntegerListSignal signal = new RequestCompleteIntegerListSignal { GameId = GameStadiumHolderBase.Instance.CurrentGameGuid };
+        private RequestCompleteIntegerListSignal signal = new RequestCompleteIntegerListSignal { GameId = GameHolderBase<Game, Player, garvoVo.Logic.SXP.Model.Statistics>.Instance.CurrentGameGuid };
 		private Guid PlayerId { get; set; }
 		private System.Collections.Generic.List<int> IntergerList { get; set; }
 
@@ -66,7 +66,7 @@ namespace Assets.Scripts.Commands {
 		public Promise<Exception> Execute() {
 			var def = new Deferred<Exception>();
 			try {
-			    var gameData = GameStadiumHolderBase.Instance.GetCurrentGameData();
+			    var gameData = GameHolderBase<Game, Player, garvoVo.Logic.SXP.Model.Statistics>.Instance.GetCurrentGameData();
 				// Same rule as the single-integer command: only local players in an online game
 				// send to the server.
 				if (!gameData.IsLocal && gameData.LocalPlayers.Contains(PlayerId)) {

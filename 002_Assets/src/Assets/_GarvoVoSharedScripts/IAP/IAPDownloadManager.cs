@@ -35,7 +35,7 @@ namespace Assets._GarvoVoSharedScripts.IAP
 
         public Promise<Texture2D> GetIAP(string id)
         {
-            string dlpath = WebServiceHelper._.BaseUrlContent + garvoVoIdentityManager._.GamePrefix + "-iap/";
+            string dlpath = WebServiceHelper._.BaseUrlContent + garvoVoIdentityManagervNext._.GamePrefix + "-iap/";
 
             var def = new Deferred<Texture2D>();
             // Unused assets are unloaded once the promise settles, whether it succeeds or fails.

@@ -111,7 +111,7 @@ namespace Assets.__garvoVoVNext.Identity.IdentityManager
         {
             var def = new Deferred<string>();
 
-            if (ParameterHolder.instance.IsAsmodee)
+            if (ParameterHolder.instance.IsNordadex)
             {
                 AccountManagementView.Instance.Login()
                     .Done(s => def.Resolve(s))
@@ -426,7 +426,7 @@ namespace Assets.__garvoVoVNext.Identity.IdentityManager
 		    // Each successful call also starts an LPManager login; that login's failure logs out
 		    // through a different identity manager.
 		    singleTokenRequest.Done(()=> {
-			     zfMonoBehaviourSingleton<LPManager>.Instance.Login().Done(s => { /*ok*/ }).Fail(s => { zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.Logout(); zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.ShowBlock("Connection error: " + s, "OK", () => { zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.HideBlock(); }, 0f, true); });
+			     zfMonoBehaviourSingleton<LPManager>.Instance.Login().Done(s => { /*ok*/ }).Fail(s => { zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>.Instance.Logout(); zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.ShowBlock("Connection error: " + s, "OK", () => { zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.HideBlock(); }, 0f, true); });
 		    });
 
 		    // Measures the five-minute interval with local time, while token expiry is checked in

@@ -20,7 +20,7 @@ namespace Assets._GarvoVoLibs.TestHelpers.Tests.Login
             GameObject profilebutton = GameObject.Find("Profile");
 
             TestUtils.TestIsClickable(profilebutton);
-            zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.RegisterOrLogin().Done(res =>
+            zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>.Instance.RegisterOrLogin().Done(res =>
             {
                 Assets._GarvoVoLibs.Net.Net.Social.UnitTestInit(new StringSignal(zfMonoBehaviourSingleton<ParameterHolder>.Instance.Prefix))
                     .Done(es =>
@@ -100,7 +100,7 @@ namespace Assets._GarvoVoLibs.TestHelpers.Tests.Login
                                                             Run.After(5, () =>
                                                             {
                                                                 Assets._GarvoVoLibs.Net.Net.Social.RemoveReplayFromAccount(new RemoveReplayFromAccountSignal(
-                                                                		zfMonoBehaviourSingleton<garvoVoIdentityManager>._.GamePrefix, gameid));
+                                                                		zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>._.GamePrefix, gameid));
                                                             }); 
                                                         }
                                                         else
@@ -112,7 +112,7 @@ namespace Assets._GarvoVoLibs.TestHelpers.Tests.Login
                                                                         .Done(emptySignal =>
                                                                         {
                                                                             Assets._GarvoVoLibs.Net.Net.Social.RemoveReplayFromAccount(new RemoveReplayFromAccountSignal(
-                                                                                    zfMonoBehaviourSingleton<garvoVoIdentityManager>._.GamePrefix, gameid));
+                                                                                    zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>._.GamePrefix, gameid));
                                                                         });
                                                                 });
                                                         }

@@ -1,0 +1,43 @@
+// Stand-in for the Unity engine's Time: the game clock, advanced only by PlayerLoop.Tick.
+using System.Diagnostics;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static readonly Stopwatch realClock = Stopwatch.StartNew();
+        static float scale = 1f;
+
+        /// <summary>Game seconds since the start (scaled by timeScale).</summary>
+        public static float time { get; private set; }
+
+        /// <summary>Game seconds of the current frame (scaled by timeScale).</summary>
+        public static float deltaTime { get; private set; }
+
+        public static int frameCount { get; private set; }
+
+        public static float timeScale
+        {
+            get { return scale; }
+            set { scale = value < 0 ? 0 : value; }
+        }
+
+        /// <summary>Real (wall-clock) seconds since the program started.</summary>
+        public static float realtimeSinceStartup => (float)realClock.Elapsed.TotalSeconds;
+
+        internal static void BeginFrame(float unscaledDelta)
+        {
+            frameCount++;
+            deltaTime = unscaledDelta * scale;
+            time += deltaTime;
+        }
+
+        internal static void Reset()
+        {
+            time = 0;
+            deltaTime = 0;
+            frameCount = 0;
+            scale = 1f;
+        }
+    }
+}
