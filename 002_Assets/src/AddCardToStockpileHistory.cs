@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assets._04_Scripts.Specific.History;
-using TextMeshPro.BelvaRia;
 using UnityEngine;
 using UnityEngine.UI;
 using Game = garvoVo.Logic.SXP.Model.Game;

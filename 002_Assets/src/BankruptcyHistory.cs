@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TextMeshPro.BelvaRia;
 using UnityEngine;
 using UnityEngine.UI;
 using StockType = garvoVo.Logic.SXP.Model.StockType;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Assets._04_Scripts.Specific.History;
 using garvoVo.Logic.SXP.Controller;
-using TextMeshPro.BelvaRia;
 using UnityEngine;
 using UnityEngine.UI;
 using Game = garvoVo.Logic.SXP.Model.Game;

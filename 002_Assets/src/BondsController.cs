@@ -1,6 +1,5 @@
 using System;
 using Assets.Scripts.Shared;
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 

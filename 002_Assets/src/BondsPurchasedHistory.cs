@@ -1,6 +1,5 @@
 using System;
 using Assets._04_Scripts.Specific.History;
-using TextMeshPro.BelvaRia;
 using UnityEngine;
 using UnityEngine.UI;
 using Game = garvoVo.Logic.SXP.Model.Game;

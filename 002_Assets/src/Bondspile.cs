@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts.Shared;
 using garvoVo.Logic.SXP.Model;
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 

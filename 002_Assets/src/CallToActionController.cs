@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using DG.Tweening;
 using garvoVo.Logic.SXP.Model;
 using garvoVo.Logic.SXP;
 using System.Collections.Generic;

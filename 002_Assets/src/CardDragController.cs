@@ -6,12 +6,10 @@ using garvoVo.Logic.SXP.Model;
 using garvoVo.Logic.SXP.Model.Actions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Prime31;
 using Promises;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using zfInject;
 
 /// <summary>
 /// Drag component shared by hand cards, share tokens and the maverick marker; which of the three it
@@ -420,7 +418,7 @@ public class CardDragController : MonoBehaviour, IBeginDragHandler, IDragHandler
 		Go.to(secretText, zfMonoBehaviourSingleton<ParameterHolder>.@_.GUIMovementDuration * 0.5f, new GoTweenConfig().colorProp("color", zfMonoBehaviourSingleton<PlayerInfoController>.@_.GetPlayerInfo(player).GetColor()));
 	}
 	
-	public void SetupCard(StockpileCard card, bool secret) {
+	public void SetupCard(StockpileCard card, bool secret = false) {
         cardData = card;
 		this.playerHighlight.enabled = true;
 		this.playerHighlight.GetComponent<RectTransform>().sizeDelta = Vector2.one * 67;

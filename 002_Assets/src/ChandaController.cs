@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 using UnityEngine.UI;
-using zfInject;
 
 /// <summary>
 /// Drop target for the Clever Chanda action: the first share dropped goes to discard, the next to

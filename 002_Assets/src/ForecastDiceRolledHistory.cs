@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets._04_Scripts.Specific.History;
-using TextMeshPro.BelvaRia;
 using UnityEngine;
 using UnityEngine.UI;
 using ForecastType = garvoVo.Logic.SXP.Model.ForecastType;

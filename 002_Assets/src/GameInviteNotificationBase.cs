@@ -5,7 +5,6 @@ using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Matchmaking;
 using garvoVo.BaseLogic.Profile;
-using Assets._GarvoVoLibs.Net.Net;
 using I2.Loc;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using UnityEngine;

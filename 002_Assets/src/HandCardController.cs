@@ -311,7 +311,7 @@ public class HandCardController: zfMonoBehaviourSingleton<HandCardController>
     /// cards, and step 8 allows dragging all cards. Outside that tutorial, all cards are draggable
     /// and click follows the argument.
     /// </summary>
-    public void ActivateCards(bool click)
+    public void ActivateCards(bool click = false)
     {
         if (MainGameScreenManager._.Tutorial == 2)
         {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Assets._04_Scripts.Specific.History;
 using garvoVo.Logic.SXP.Controller;
 using garvoVo.Logic.SXP.Model.Actions;
-using TextMeshPro.BelvaRia;
 using UnityEngine;
 using UnityEngine.UI;
 using ActionChip = garvoVo.Logic.SXP.Model.Actions.ActionChip;

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using TMPro;
 
 /// <summary>
 /// Drives a looping idle sway of the body, head and both arms by rotating each RectTransform about

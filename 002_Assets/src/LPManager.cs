@@ -4,7 +4,6 @@ using BestHTTP.SignalR.Messages;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Misc;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Interactive;
-using zf.NewUI;
 using System.Linq;
 using Promises;
 using garvoVo.BaseLogic.BaseModel;

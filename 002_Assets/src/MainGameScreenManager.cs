@@ -286,7 +286,7 @@ public class MainGameScreenManager :
     /// becomes Guid.Empty regardless of playerId. The turn sound plays whenever the id matches or a
     /// change happens; a rejected change plays nothing.
     /// </summary>
-    public bool SetActiveLocalPlayer(Guid playerId, bool instantUpdate, string origin = "", bool force = false)
+    public bool SetActiveLocalPlayer(Guid playerId, bool instantUpdate = false, string origin = "", bool force = false)
     {
         if (ActiveLocalPlayer != playerId)
         {

@@ -5,7 +5,6 @@ using garvoVo.BaseLogic.BaseNetwork;
 using garvoVo.Logic.SXP.Controller;
 using garvoVo.Logic.SXP.Model;
 using garvoVo.Logic.SXP.Network;
-using garvoVo.UnityUtils;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Component = UnityEngine.Component;

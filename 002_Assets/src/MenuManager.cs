@@ -8,7 +8,6 @@ using garvoVo.Logic.SXP.Model;
 using garvoVo.Logic.SXP.Model.CustomGame;
 using garvoVo.Logic.SXP.Modes.CustomGameMode;
 using garvoVo.Logic.SXP.Network;
-using garvoVo.UnityUtils;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

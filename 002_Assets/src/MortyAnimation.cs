@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using TMPro;
 
 /// <summary>
 /// Idle animation with a spinning warp, a sway on the body, head and both three-segment arms, eyes

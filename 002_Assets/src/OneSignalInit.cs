@@ -1,4 +1,3 @@
-using OneSignalPush.MiniJSON;
 using garvoVo.Logic.SXP.Model;
 using System;
 using System.Collections.Generic;

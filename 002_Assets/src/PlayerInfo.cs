@@ -636,7 +636,7 @@ public class PlayerInfo : MonoBehaviour
 		shownForeCasts++;
 	}
 
-	public void ShowAlert(bool show, StockType stockType, string message)
+	public void ShowAlert(bool show, StockType stockType, string message = "")
 	{
 		for(int i = 0; i < alertIcons.Length; ++i)
 		{

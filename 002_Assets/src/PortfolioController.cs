@@ -253,7 +253,7 @@ public class PortfolioController : zfMonoBehaviourSingleton<PortfolioController>
     /// can fly into a visible counter. newStocks targets split counters when newSplit is true,
     /// otherwise regular ones.
     /// </summary>
-    public Promise UpdatePositions(List<StockType> newStocks, bool newSplit = false, bool bonds = false, List<CommodityType> newCommodities = null)
+    public Promise UpdatePositions(List<StockType> newStocks = null, bool newSplit = false, bool bonds = false, List<CommodityType> newCommodities = null)
     {
         Deferred def = new Deferred();
         GameData<Game, garvoVo.Logic.SXP.Model.Player, Statistics> gameData = zfMonoBehaviourSingleton<GameHolderBase<Game, garvoVo.Logic.SXP.Model.Player, Statistics>>.Instance.GetCurrentGameData();
@@ -432,7 +432,7 @@ public class PortfolioController : zfMonoBehaviourSingleton<PortfolioController>
     /// Example: amount 1, count 3 moves two tokens, each 0.75 duration apart. Nothing moves when
     /// count does not exceed the amount.
     /// </summary>
-    public Promise RevealStock(Guid playerId, StockType stockType, int count)
+    public Promise RevealStock(Guid playerId, StockType stockType, int count = 1)
     {
         Deferred def = new Deferred();
         SwitchToPlayer(playerId).Done(() =>
@@ -651,7 +651,7 @@ public class PortfolioController : zfMonoBehaviourSingleton<PortfolioController>
     /// Removes regular tokens first; any shortfall is taken from the hidden counter. Split losses
     /// are capped at the split amount, while hidden losses are not capped.
     /// </summary>
-    public Promise LoseStock(Guid playerID, StockType stockType, int regular, int split)
+    public Promise LoseStock(Guid playerID, StockType stockType, int regular = 1, int split = 0)
     {
         Deferred def = new Deferred();
         if (regular == 0 && split == 0)

@@ -39,7 +39,7 @@ public class Prefabholder : zfMonoBehaviourSingleton<Prefabholder>
 	/// <summary>
 	/// Type 1 gives the trash marker, 2 the split marker and any other value the normal marker.
 	/// </summary>
-	public GameObject GetStockMarketMarker(int type)
+	public GameObject GetStockMarketMarker(int type = 0)
 	{
 		if (type == 1) return StockMarketTrashMarker;
 		if (type == 2) return StockMarketSplitMarker;

@@ -78,7 +78,7 @@ public class RadialPricingOption : MonoBehaviour, IDropHandler, IPointerClickHan
 	/// </summary>
 	/// <param name="active">If set to <c>true</c> active.</param>
 	/// <param name="stockPile">Stock pile.</param>
-	public void Setup(bool active, IBiddable stockPile, bool animate, bool interactive)
+	public void Setup(bool active, IBiddable stockPile, bool animate = false, bool interactive = true)
 	{
 		this.stockPile = stockPile;
 

@@ -45,7 +45,7 @@ public class RadialStockOption : MonoBehaviour, IDropHandler, IPointerClickHandl
 	/// </summary>
 	/// <param name="stockSelector">Stock selector.</param>
 	/// <param name="animate">If set to <c>true</c> animate.</param>
-	public void Setup(StockSelector stockSelector, bool animate)
+	public void Setup(StockSelector stockSelector, bool animate = false)
 	{
 		this.stockSelector = stockSelector;
 

@@ -6,7 +6,6 @@ using UnityEngine;
 using garvoVo.Logic.SXP.Controller;
 using garvoVo.Logic.SXP.Model;
 using UnityEngine.UI;
-using Goap;
 using Promises;
 
 /// <summary>

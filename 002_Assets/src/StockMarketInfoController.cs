@@ -311,7 +311,7 @@ public class StockMarketInfoController : zfMonoBehaviourSingleton<StockMarketInf
         return stockMarketInfos[(int)stockType].FlashStock(amount);
     }
 
-    public void ResetStock(StockType stockType, bool afterSplit)
+    public void ResetStock(StockType stockType, bool afterSplit = false)
 	{
 		stockMarketInfos[(int)stockType].ResetStock(afterSplit);
 	}
@@ -651,7 +651,7 @@ public class StockMarketInfoController : zfMonoBehaviourSingleton<StockMarketInf
         return def.Promise();
     }
 
-	public Promise ShowBondInfo(bool show)
+	public Promise ShowBondInfo(bool show = true)
 	{
 		var def = new Deferred();
 
@@ -663,7 +663,7 @@ public class StockMarketInfoController : zfMonoBehaviourSingleton<StockMarketInf
 		return def.Promise();
 	}
 
-    public Promise ShowCommodityInfo(bool show)
+    public Promise ShowCommodityInfo(bool show = true)
 	{
 		var def = new Deferred();
 

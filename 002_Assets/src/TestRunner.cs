@@ -1,4 +1,3 @@
-using Assets._GarvoVoLibs.Db;
 using Assets._GarvoVoLibs.Net;
 using Assets._GarvoVoLibs.Tags;
 using Assets._GarvoVoSharedScripts.Helpers;

@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using calc;
 using garvoVo.Logic.SXP.Model;
-using Hydra.HydraCommon.Extensions;
 using I2.Loc;
-using ZalneLixLogic.PlayerModelData;
 using Promises;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -163,7 +160,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
             });
     }
 
-    public void ShowTutorial(Corner position, string textId, bool isMontgomery, bool advance, bool block, float delay = 1f)
+    public void ShowTutorial(Corner position, string textId, bool isMontgomery = true, bool advance = true, bool block = true, float delay = 1f)
     {
         exitButton.gameObject.SetActive(true);
         switch (position)
@@ -216,7 +213,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
     /// resolves the returned promise about two GUI movement durations later. The advance parameter
     /// sets whether the tutorial may advance afterwards.
     /// </summary>
-    public Promise ShowcaseStock(Corner position, StockType stockType, string tutorialIndex, bool montgomery, bool advance = true)
+    public Promise ShowcaseStock(Corner position, StockType stockType, string tutorialIndex, bool montgomery = true, bool advance = true)
     {
         Deferred def = new Deferred();
 
@@ -466,7 +463,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
             def.Resolve();
     }
 
-    public void AdvanceTutorial(bool input)
+    public void AdvanceTutorial(bool input = false)
     {   
         // A held promise is released only when the screen manager's step equals the step given to
         // HoldPromiseForAdvance, before any advance check, so it resolves even when advance is

@@ -1,6 +1,5 @@
 using System;
 using garvoVo.Logic.SXP.Model;
-using DG.Tweening;
 using Promises;
 using Assets._04_Scripts.Specific.History;
 using UnityEngine;

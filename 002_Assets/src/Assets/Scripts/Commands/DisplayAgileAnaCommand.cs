@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using garvoVo.Logic.SXP.Model;
-using DG.Tweening;
 using Promises;
 using Assets._04_Scripts.Specific.History;
 using UnityEngine;

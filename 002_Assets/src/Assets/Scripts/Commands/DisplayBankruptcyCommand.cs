@@ -1,6 +1,5 @@
 using System;
 using garvoVo.BaseLogic.BaseModel;
-using DG.Tweening;
 using garvoVo.Logic.SXP.Model;
 using Promises;
 using Assets._04_Scripts.Specific.History;

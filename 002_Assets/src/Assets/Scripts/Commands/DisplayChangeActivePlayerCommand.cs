@@ -1,5 +1,4 @@
 using System;
-using DentedPixel;
 using Promises;
 using UnityEngine;
 using _GarvoVoLibs;

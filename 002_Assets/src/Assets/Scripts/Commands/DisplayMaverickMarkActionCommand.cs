@@ -1,6 +1,5 @@
 using System;
 using garvoVo.Logic.SXP.Model;
-using DentedPixel;
 using Promises;
 using UnityEngine;
 using _04_Scripts.Specific.History;

@@ -122,7 +122,7 @@ namespace Assets.Scripts.Commands
 			MainGameScreenManager.Instance.gameObject.SetActive(true);
 			// Tutorial and TutorialStep are set only once the screen has initialised and the start
 			// transition has finished. AdvanceTutorial then moves on from step 0.
-			MainGameScreenManager.Instance.InitGameScreen(false, guid: guid).Done(() =>
+			MainGameScreenManager.Instance.InitGameScreen(false, true, guid).Done(() =>
             {
                 zfTransitionQueueManager.Instance.Play("PlayStart", () =>
 				{
@@ -193,7 +193,7 @@ namespace Assets.Scripts.Commands
             // The forecast order is fixed so the tutorial text can point to a known forecast.
             game.ForecastTypes = new List<ForecastType>{ForecastType.HAMBURG, ForecastType.MUNICH, ForecastType.ESSEN, ForecastType.BERLIN, ForecastType.BONN, ForecastType.FRANKFURT };
             
-			MainGameScreenManager.Instance.InitGameScreen(false, guid: guid).Done(() =>
+			MainGameScreenManager.Instance.InitGameScreen(false, true, guid).Done(() =>
 			{
 				zfTransitionQueueManager.Instance.Play("PlayStart", () =>
 				{
@@ -275,7 +275,7 @@ namespace Assets.Scripts.Commands
 
             game.ForecastTypes = new List<ForecastType>{ForecastType.HAMBURG, ForecastType.MUNICH, ForecastType.ESSEN, ForecastType.BERLIN, ForecastType.BONN, ForecastType.FRANKFURT };
             
-			MainGameScreenManager.Instance.InitGameScreen(false, guid: guid).Done(() =>
+			MainGameScreenManager.Instance.InitGameScreen(false, true, guid).Done(() =>
 			{
 				zfTransitionQueueManager.Instance.Play("PlayStart", () =>
 				{
@@ -352,7 +352,7 @@ namespace Assets.Scripts.Commands
 
             game.ForecastTypes = new List<ForecastType>{ForecastType.HAMBURG, ForecastType.MUNICH, ForecastType.ESSEN, ForecastType.BERLIN, ForecastType.BONN, ForecastType.FRANKFURT };
             
-			MainGameScreenManager.Instance.InitGameScreen(false, guid: guid).Done(() =>
+			MainGameScreenManager.Instance.InitGameScreen(false, true, guid).Done(() =>
 			{
 				zfTransitionQueueManager.Instance.Play("PlayStart", () =>
 				{

@@ -5,7 +5,6 @@ using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using Promises;
 using garvoVo.Logic.SXP.Messages.Signals;
-using Assets.Scripts.garvoVo;
 
 namespace Assets.Scripts.SXPHubs
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Assets._GarvoVoLibs.Db;
 
 namespace Assets.Scripts.UIScripts {
     internal class AchievementsDisplayManager : zfMonoBehaviourSingleton<AchievementsDisplayManager>
