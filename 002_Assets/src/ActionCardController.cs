@@ -128,7 +128,7 @@ public class ActionCardController : zfMonoBehaviourSingleton<ActionCardControlle
 
                 if (pair.Value != -1)
                 {
-                    bool boom = pair.Key.actionCardType == ActionCardType.Boom;
+                    bool boom = pair.Key.actionCardType == ActionCardType.StockBoom;
                     MessageManager.Instance.RequestCrazyCramer(MainGameScreenManager.Instance.ActiveLocalPlayer, (StockType)pair.Value, boom);
                 }
             }
@@ -198,7 +198,7 @@ public class ActionCardController : zfMonoBehaviourSingleton<ActionCardControlle
     public Promise AnimateAction(Guid playerId, bool boom, StockType targetStock)
     {
         Deferred def = new Deferred();
-        GameObject cardObject = TrashMan.spawn(Prefabholder.Instance.GetActionCard(boom ? ActionCardType.Boom : ActionCardType.Bust));
+        GameObject cardObject = TrashMan.spawn(Prefabholder.Instance.GetActionCard(boom ? ActionCardType.StockBoom : ActionCardType.StockBust));
         cardObject.transform.SetParent(PlayerInfoController.Instance.GetPlayerInfo(playerId).GetActionMarker());
         cardObject.transform.localScale = Vector3.one * 0.2f;
         cardObject.transform.localPosition = Vector3.zero;

@@ -74,7 +74,7 @@ public class AddCardToStockpileHistory : MonoBehaviour
         {
             switch (card.CardType)
             {
-                case garvoVo.Logic.SXP.Model.CardType.Share:
+                case garvoVo.Logic.SXP.Model.CardType.Stock:
                     ShareTypes[(int) card.StockType].SetActive(true);
                     break;
                 case garvoVo.Logic.SXP.Model.CardType.Action:

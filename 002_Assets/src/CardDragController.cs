@@ -335,7 +335,7 @@ public class CardDragController : MonoBehaviour, IBeginDragHandler, IDragHandler
 		var data = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData();
 		// While a DiscardCard action is waiting, a card taken off a pile makes that pile take
 		// drops again and pulse; currentSlot is then set to -1 so this happens once.
-		if (data.Data.RoundDescription.ActionToComplete != null && data.Data.RoundDescription.ActionToComplete.Type == ActionType.DiscardCard && this.currentSlot != -1) {
+		if (data.Data.RoundDescription.ActionToComplete != null && data.Data.RoundDescription.ActionToComplete.Type == ActionType.PlaceCommodityCards && this.currentSlot != -1) {
             zfMonoBehaviourSingleton<StockpileController>.@_.GetStockpile(this.currentSlot).AcceptDrop = true;
 			if(zfMonoBehaviourSingleton<StockpileController>.@_.GetStockpile(this.currentSlot).gameObject.activeInHierarchy) {
                 StartCoroutine(zfMonoBehaviourSingleton<StockpileController>.@_.GetStockpile(this.currentSlot).PulseDrag());	
@@ -509,7 +509,7 @@ public class CardDragController : MonoBehaviour, IBeginDragHandler, IDragHandler
 	/// for others, 0 when not secret.
 	/// </summary>
 	public void SetSecret(bool secret, bool activeSecret, bool instant = false) {
-		if (this.cardType == CardType.InsiderInformation) {
+		if (this.cardType == CardType.Commodity) {
 			return;
 		}
 
@@ -535,7 +535,7 @@ public class CardDragController : MonoBehaviour, IBeginDragHandler, IDragHandler
 			return;
 		}
 
-		if(this.cardType != CardType.InsiderInformation) {
+		if(this.cardType != CardType.Commodity) {
 
 			// In tutorial 2, step 6, only hiding a shown card is allowed, and doing so moves the
 			// tutorial forward.
@@ -550,7 +550,7 @@ public class CardDragController : MonoBehaviour, IBeginDragHandler, IDragHandler
 			MonoBehaviourSingleton<SoundManager>.Instance.Play("HideCard");
 			this.SetSecret(!this.isSecret, true);
 			zfMonoBehaviourSingleton<HandCardController>.@_.SetSecret(this, this.isSecret);
-		} else if (zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data.Players[MainGameScreenManager.Instance.ActiveLocalPlayer].Investors.Contains(InvestorType.Insider)) {
+		} else if (zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data.Players[MainGameScreenManager.Instance.ActiveLocalPlayer].Investors.Contains(InvestorType.SecretiveStuart)) {
 			this.SetSecret(true, true);
 			zfMonoBehaviourSingleton<HandCardController>.@_.SetSecret(this, this.isSecret);
 		}

@@ -111,7 +111,7 @@ public class DisplayReloadGameV2Command:DisplayReloadGameV2CommandBase<Game, Pla
             {
                 switch (game.RoundDescription.ActionToComplete.Type)
                 {
-                    case ActionType.WiseWarren:
+                    case ActionType.ActionCard:
 
                         var player = game.Players[game.CurrentPlayer];
 
@@ -119,19 +119,19 @@ public class DisplayReloadGameV2Command:DisplayReloadGameV2CommandBase<Game, Pla
                         // Each bidding investor is offered only if the player owns it and it has
                         // not already been triggered.
                         MessageManager.Instance.InteractionActionCard(game.CurrentPlayer,
-                            player.Investors.Contains(InvestorType.InvestorBidding1) && !game.InvestorsTriggered.Contains(InvestorType.InvestorBidding1),
-                            player.Investors.Contains(InvestorType.InvestorBidding2) && !game.InvestorsTriggered.Contains(InvestorType.InvestorBidding2));
+                            player.Investors.Contains(InvestorType.CrazyCramer) && !game.InvestorsTriggered.Contains(InvestorType.CrazyCramer),
+                            player.Investors.Contains(InvestorType.CleverChanda) && !game.InvestorsTriggered.Contains(InvestorType.CleverChanda));
 
                         break;
-                    case ActionType.Broker:
-                    case ActionType.RogueTraderMackenzie:
+                    case ActionType.Bid:
+                    case ActionType.InvestorBid:
                         StockpileController.Instance.ShowPiles();
                         MessageManager.Instance.DisplayChangeActivePlayer(game.CurrentPlayer);
 
                         MessageManager.Instance.InteractionBid(game.CurrentPlayer);
                         break;
 
-                    case ActionType.BondSeller:
+                    case ActionType.BuyBonds:
                         MessageManager.Instance.DisplayChangeActivePlayer(game.CurrentPlayer);
 
                         MessageManager.Instance.InteractionBuyBonds(game.CurrentPlayer);
@@ -142,7 +142,7 @@ public class DisplayReloadGameV2Command:DisplayReloadGameV2CommandBase<Game, Pla
                         MessageManager.Instance.InteractionDividendDeborah(game.CurrentPlayer);
                         break;
 
-                    case ActionType.Maverick:
+                    case ActionType.MaverickMark:
                         StockpileController.Instance.ShowPiles();
                         MessageManager.Instance.DisplayChangeActivePlayer(game.CurrentPlayer);
                         MessageManager.Instance.InteractionMaverickMark(game.CurrentPlayer);
@@ -165,14 +165,14 @@ public class DisplayReloadGameV2Command:DisplayReloadGameV2CommandBase<Game, Pla
                         MessageManager.Instance.InteractionSelling(game.CurrentPlayer);
                         break;
 
-                    case ActionType.MasterShorty:
+                    case ActionType.WiseWarren:
                         StockpileController.Instance.ShowPiles();
                         MessageManager.Instance.DisplayChangeActivePlayer(game.CurrentPlayer);
                         // MasterShorty reuses the WiseWarren interaction as it stands.
                         MessageManager.Instance.InteractionWiseWarren(game.CurrentPlayer);
                         break;
 
-                    case ActionType.MarkitosAction:
+                    case ActionType.PlaceSupplyCards:
                         StockpileController.Instance.ShowPiles();
                         MessageManager.Instance.DisplayChangeActivePlayer(game.CurrentPlayer);
                         // The last argument is true for MarkitosAction and false for OpenMarket;
@@ -181,7 +181,7 @@ public class DisplayReloadGameV2Command:DisplayReloadGameV2CommandBase<Game, Pla
                             game.CurrentCardsToPlace, true);
                         break;
 
-                    case ActionType.OpenMarket:
+                    case ActionType.PlaceCommodityCards:
                         StockpileController.Instance.ShowPiles();
                         MessageManager.Instance.DisplayChangeActivePlayer(game.CurrentPlayer);
                         MessageManager.Instance.InteractionPlaceStockpileCardsAction(game.CurrentPlayer,

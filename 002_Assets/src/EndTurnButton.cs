@@ -88,12 +88,12 @@ public class EndTurnButton : zfMonoBehaviourSingleton<EndTurnButton>
 
         switch (instance.Data.RoundDescription.ActionToComplete.Type)
         {
-            case garvoVo.Logic.SXP.Model.Actions.ActionType.MAVERICK_REVENUE:
-            case garvoVo.Logic.SXP.Model.Actions.ActionType.NERU_ACTION:
+            case garvoVo.Logic.SXP.Model.Actions.ActionType.ActionCard:
+            case garvoVo.Logic.SXP.Model.Actions.ActionType.CleverChanda:
                 // When the player holds CHANDA and it has not triggered yet, the confirm and
                 // end-turn wait until the Chanda animation completes.
-                if (instance.Data.Players[currentPlayer].Investors.Contains(garvoVo.Logic.SXP.Model.InvestorType.CHANDA) &&
-                    !instance.Data.InvestorsTriggered.Contains(garvoVo.Logic.SXP.Model.InvestorType.CHANDA))
+                if (instance.Data.Players[currentPlayer].Investors.Contains(garvoVo.Logic.SXP.Model.InvestorType.CleverChanda) &&
+                    !instance.Data.InvestorsTriggered.Contains(garvoVo.Logic.SXP.Model.InvestorType.CleverChanda))
                 {
                     ChandaController._.AnimateLocalChanda().Done(
                         delegate
@@ -108,8 +108,8 @@ public class EndTurnButton : zfMonoBehaviourSingleton<EndTurnButton>
                     MessageManager._.RequestEndTurn(currentPlayer);
                 }
                 break;
-            case garvoVo.Logic.SXP.Model.Actions.ActionType.INVESTOR_SELECTION:
-            case garvoVo.Logic.SXP.Model.Actions.ActionType.PLACEMENT:
+            case garvoVo.Logic.SXP.Model.Actions.ActionType.InvestorBid:
+            case garvoVo.Logic.SXP.Model.Actions.ActionType.Bid:
                 // If MarthaController confirms, its confirmation stands in for the stockpile bid;
                 // the bid is confirmed only when it does not.
                 if (MarthaController._.Confirm())
@@ -122,33 +122,33 @@ public class EndTurnButton : zfMonoBehaviourSingleton<EndTurnButton>
                     MessageManager._.RequestEndTurn(currentPlayer);
                 }
                 break;
-            case garvoVo.Logic.SXP.Model.Actions.ActionType.PAY_BOND_YIELD:
+            case garvoVo.Logic.SXP.Model.Actions.ActionType.BuyBonds:
                 BondsController._.ConfirmBid();
                 MessageManager._.RequestEndTurn(currentPlayer);
                 break;
-            case garvoVo.Logic.SXP.Model.Actions.ActionType.IPO:
+            case garvoVo.Logic.SXP.Model.Actions.ActionType.DividendDeborah:
                 ActionCardController._.ConfirmDeborahAction();
                 MessageManager._.RequestEndTurn(currentPlayer);
                 break;
-            case garvoVo.Logic.SXP.Model.Actions.ActionType.SHARK:
+            case garvoVo.Logic.SXP.Model.Actions.ActionType.MaverickMark:
                     InvestorController._.Hide();
                     StockpileController._.ConfirmMaverickMark();
                 MessageManager._.RequestEndTurn(currentPlayer);
                 break;
-            case garvoVo.Logic.SXP.Model.Actions.ActionType.PICK_NERU_EFFECT:
+            case garvoVo.Logic.SXP.Model.Actions.ActionType.PickInvestor:
                 InvestorSelectController._.ConfirmSelection();
                 MessageManager._.RequestEndTurn(currentPlayer);
                 break;
-            case garvoVo.Logic.SXP.Model.Actions.ActionType.SWITCH:
-            case garvoVo.Logic.SXP.Model.Actions.ActionType.TrashCard:
+            case garvoVo.Logic.SXP.Model.Actions.ActionType.PlaceSupplyCards:
+            case garvoVo.Logic.SXP.Model.Actions.ActionType.PlaceCommodityCards:
                 HandCardController._.CompletePlacement();
                 MessageManager._.RequestEndTurn(currentPlayer);
                 break;
-            case garvoVo.Logic.SXP.Model.Actions.ActionType.START_TRADES:
+            case garvoVo.Logic.SXP.Model.Actions.ActionType.Selling:
                 // Trades send no end-turn request here, unlike every other branch.
                 SellingController._.ConfirmTransaction(currentPlayer);
                 break;
-            case garvoVo.Logic.SXP.Model.Actions.ActionType.PUT_BOND:
+            case garvoVo.Logic.SXP.Model.Actions.ActionType.WiseWarren:
                 HandCardController._.CompletePlacement();
                 MessageManager._.RequestEndTurn(currentPlayer);
                 break;

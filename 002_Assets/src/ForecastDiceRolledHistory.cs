@@ -26,44 +26,44 @@ public class ForecastDiceRolledHistory : MonoBehaviour
             dieText.color = Color.green;
             switch (results[i])
             {
-                case ForecastType.P05:
+                case ForecastType.Bust1:
                     dieText.color = Color.red;
                     dieText.text = "-1";
                     break;
-                case ForecastType.P10:
+                case ForecastType.Bust2:
                     dieText.color = Color.red;
                     dieText.text = "-2";
                     break;
-                case ForecastType.P15:
+                case ForecastType.Bust3:
                     dieText.color = Color.red;
                     dieText.text = "-3";
                     break;
-                case ForecastType.P20:
+                case ForecastType.Bust4:
                     dieText.color = Color.red;
                     dieText.text = "-4";
                     break;
-                case ForecastType.Commodity05:
+                case ForecastType.Dividend1:
                     dieText.text = "$";
                     break;
-                case ForecastType.Commodity10:
+                case ForecastType.Dividend2:
                     dieText.text = "$$";
                     break;
-                case ForecastType.Commodity15:
+                case ForecastType.Dividend3:
                     dieText.text = "$$$";
                     break;
-                 case ForecastType.P25:
+                 case ForecastType.Grow1:
                     dieText.text = "+1";
                     break;
-                case ForecastType.P30:
+                case ForecastType.Grow2:
                     dieText.text = "+2";
                     break;
-                case ForecastType.P35:
+                case ForecastType.Grow3:
                     dieText.text = "+3";
                     break;
-                case ForecastType.P40:
+                case ForecastType.Grow4:
                     dieText.text = "+4";
                     break;
-                case ForecastType.P45:
+                case ForecastType.Grow5:
                     dieText.text = "+5";
                     break;
             }

@@ -42,7 +42,7 @@ public class GameDownloader : MonoBehaviour
             Game game = signal.Game;
             // Drops the previous state and marks the game Solitaire so it plays as a local game.
             game.PreviousState = null;
-            game.MetaGameInfos.GameType = GameType.Solitaire;
+            game.MetaGameInfos.GameType = GameType.Local2Players;
             MessageManager._.AddLocalGameForDebugging(game);
         });
     }

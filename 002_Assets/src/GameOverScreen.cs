@@ -72,7 +72,7 @@ public class GameOverScreen : zfMonoBehaviourSingleton<GameOverScreen> {
             zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.Games.Remove(sg.Data.Id);
         }
 
-        if (sg.Data.MetaGameInfos.GameType == GameType.Singleplayer) {
+        if (sg.Data.MetaGameInfos.GameType == GameType.Local2Players) {
             zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.Games.Remove(sg.Data.Id);
             string dataPath = Application.persistentDataPath + "/games/";
             // File.Delete does not throw when the file is absent, but it does throw if the

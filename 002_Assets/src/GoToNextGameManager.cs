@@ -52,7 +52,7 @@ public class GoToNextGameManager : zfMonoBehaviourSingleton<GoToNextGameManager>
                     // Skips local, tutorial, ended and current games, and those not waiting on
                     // this player; during a tutorial every game is skipped.
                     if (kvp.Value.IsLocal ||
-                        kvp.Value.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.TUTORIAL ||
+                        kvp.Value.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.Tutorial ||
                         kvp.Key == GameHolder.Instance.CurrentGameGuid ||
                         !kvp.Value.Data.AwaitingInputFromPlayers.Contains(garvoVoIdentityManagervNext.Instance.garvoVoId) ||
                         MainGameScreenManager.Instance.InTutorial ||

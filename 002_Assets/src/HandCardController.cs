@@ -89,7 +89,7 @@ public class HandCardController: zfMonoBehaviourSingleton<HandCardController>
         // The draw runs after a short delay that follows Clear.
         Run.After(0.1f,()=> {
             float delay = 0;
-            if (game.Data.Phase == GamePhase.ActionCardSelection)
+            if (game.Data.Phase == GamePhase.ActionPhase)
             {
                 for (int i = 0; i < game.Data.StockPiles.Length; i++)
                 {
@@ -111,7 +111,7 @@ public class HandCardController: zfMonoBehaviourSingleton<HandCardController>
 
                 // Cramer adds two cards, positive then negative, so it takes two slots. It applies
                 // only while that investor hasn't triggered yet.
-                if (player.Investors.Contains(InvestorType.CarefulCramer) && !game.Data.InvestorsTriggered.Contains(InvestorType.CarefulCramer))
+                if (player.Investors.Contains(InvestorType.CrazyCramer) && !game.Data.InvestorsTriggered.Contains(InvestorType.CrazyCramer))
                 {
                     delay += ParameterHolder._.GUIMovementDuration;
                     DrawCramerCard(handIndex, true);
@@ -119,9 +119,9 @@ public class HandCardController: zfMonoBehaviourSingleton<HandCardController>
                     DrawCramerCard(handIndex, false);
                     handIndex += 1;
                 }
-            }else if (game.Data.RoundDescription.ActionToComplete.Type == ActionType.BuyShare)
+            }else if (game.Data.RoundDescription.ActionToComplete.Type == ActionType.DividendDeborah)
             {
-                if (player.Investors.Contains(InvestorType.SharpDeborah) && !game.Data.InvestorsTriggered.Contains(InvestorType.SharpDeborah))
+                if (player.Investors.Contains(InvestorType.DividendDeborah) && !game.Data.InvestorsTriggered.Contains(InvestorType.DividendDeborah))
                 {
                     delay += ParameterHolder._.GUIMovementDuration;
                     DrawDeborahCard(handIndex);
@@ -233,7 +233,7 @@ public class HandCardController: zfMonoBehaviourSingleton<HandCardController>
         var rect = obj.GetComponent<RectTransform>();
         rect.anchoredPosition = Vector2.right * 280;
         if (GameHolderBase<Game, Player, Statistics>.Instance.GetCurrentGameData()
-            .Data.Players[MainGameScreenManager.Instance.ActivePlayer].Investors.Contains(InvestorType.Tempter) && card.CardType==CardType.Share)
+            .Data.Players[MainGameScreenManager.Instance.ActivePlayer].Investors.Contains(InvestorType.SecretiveStuart) && card.CardType==CardType.Stock)
         {
             obj.GetComponent<CardDragController>().SetupCard(card,true);
         }
@@ -326,7 +326,7 @@ public class HandCardController: zfMonoBehaviourSingleton<HandCardController>
             {
                 foreach (var c in GetComponentsInChildren<CardDragController>())
                 {
-                    if (c.stockType == StockType.IT)
+                    if (c.stockType == StockType.AmericanAutomotive)
                     {
                         c.DragTriggerDir = DragTriggerDir.Both;
                     }
@@ -369,7 +369,7 @@ public class HandCardController: zfMonoBehaviourSingleton<HandCardController>
             if (currentCards[i] != card)
             {
                 if (GameHolderBase<Game, Player, Statistics>.Instance.GetCurrentGameData()
-                    .Data.Players[MainGameScreenManager.Instance.ActivePlayer].Investors.Contains(InvestorType.Tempter))
+                    .Data.Players[MainGameScreenManager.Instance.ActivePlayer].Investors.Contains(InvestorType.SecretiveStuart))
                 {
                     currentCards[i].SetSecret(true, true, false);
                 }
@@ -417,7 +417,7 @@ public class HandCardController: zfMonoBehaviourSingleton<HandCardController>
             {
                 result.Add(i);
                 result.Add(currentCards[i].currentSlot);
-                if(currentCards[i].cardType!=CardType.Commodity && currentCards[i].cardType != CardType.Token)
+                if(currentCards[i].cardType!=CardType.Commodity && currentCards[i].cardType != CardType.Commodity)
                     result.Add(currentCards[i].isSecret ? 1 : 0);
             }
 

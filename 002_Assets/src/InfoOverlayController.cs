@@ -33,18 +33,18 @@ public class InfoOverlayController : zfMonoBehaviourSingleton<InfoOverlayControl
             var gameData = zfMonoBehaviourSingleton<GameHolderBase<garvoVo.Logic.SXP.Model.Game, garvoVo.Logic.SXP.Model.Player, garvoVo.Logic.SXP.Model.Statistics>>._.GetCurrentGameData();
             // The expansion buttons show for the Expansion rule (but not on wide screens, which
             // show that content elsewhere) or for either of the two other optional rules.
-            expansionButtons.SetActive((gameData.Data.OptionalRules[(int)OptionalRule.Expansion] && !zfMonoBehaviourSingleton<WideScreenScaleController>._.IsWideScreen) ||
-                                        gameData.Data.OptionalRules[(int)OptionalRule.Investorninnenspiegel] ||
-                                        gameData.Data.OptionalRules[(int)OptionalRule.TauschboerseAB]);
+            expansionButtons.SetActive((gameData.Data.OptionalRules[(int)garvoVo.Logic.SXP.Model.OptionalRules.Investors] && !zfMonoBehaviourSingleton<WideScreenScaleController>._.IsWideScreen) ||
+                                        gameData.Data.OptionalRules[(int)garvoVo.Logic.SXP.Model.OptionalRules.Bonds] ||
+                                        gameData.Data.OptionalRules[(int)garvoVo.Logic.SXP.Model.OptionalRules.CommoditiesAndTaxes]);
 
             // Turn time shows only for Official and Challenge games; next game also shows for
             // Private games.
-            turntime.SetActive(gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.Official ||
-                                gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.Challenge);
+            turntime.SetActive(gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.Online ||
+                                gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.OnlineOpen);
 
-            nextGame.SetActive(gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.Official ||
-                                gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.Challenge ||
-                                gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.Private);
+            nextGame.SetActive(gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.Online ||
+                                gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.OnlineOpen ||
+                                gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.OnlinePrivate);
             Go.to(content, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration, new GoTweenConfig().floatProp("alpha", 1f));
         } else {
             // Closing the overlay is the action expected at step 24 of tutorial 2, so it advances

@@ -60,7 +60,7 @@ public class InfoWallController : zfMonoBehaviourSingleton<InfoWallController> {
                 .onComplete(a => {
                     float time = zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration * 0.25f;
                     int index = startIndex;
-                    var taxCounter = zfMonoBehaviourSingleton<PortfolioController>._.GetCommodityCounter((int)CommodityType.Tax);
+                    var taxCounter = zfMonoBehaviourSingleton<PortfolioController>._.GetCommodityCounter((int)CommodityType.Taxes);
                     for (int i = 0; i < stampCount; i++) {
                         // Even counts skip the middle slot 3 so the stamps stay symmetric: for 4
                         // stamps from index 1 the slots are 1, 2, 4, 5.

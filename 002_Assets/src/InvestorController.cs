@@ -20,7 +20,7 @@ public class InvestorController : zfMonoBehaviourSingleton<InvestorController> {
         for (int i = 0; i < Investors.Length; i++) {
             Investors[i].SetActive(false);
         }
-        if (investor == InvestorType.Martha) {
+        if (investor == InvestorType.None) {
             tween.StartTransition("Exit", () => {
                 def.Resolve();
             });

@@ -29,7 +29,7 @@ public class InvestorGlossar : zfMonoBehaviourSingleton<InvestorGlossar> {
             var vec2 = wideScreenScrollView.sizeDelta;
             vec2.y = zfMonoBehaviourSingleton<WideScreenScaleController>._.ScreenHeight * 0.5f - 10f;
             wideScreenScrollView.sizeDelta = vec2;
-            wideScreenScrollView.gameObject.SetActive(gamedata.Data.OptionalRules[(int)OptionalRule.Expansion]);
+            wideScreenScrollView.gameObject.SetActive(gamedata.Data.OptionalRules[(int)OptionalRules.Investors]);
         }
         else {
             MonoBehaviourSingleton<SoundManager>.Instance.Play("InfoSlides");

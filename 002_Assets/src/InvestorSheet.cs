@@ -31,7 +31,7 @@ public class InvestorSheet : MonoBehaviour {
     public void Clicked() {
         // In tutorial 3 only Hermann can be picked, and only while he is not yet approved.
         if (zfMonoBehaviourSingleton<MainGameScreenManager>._.Tutorial == 3) {
-            if (InvestorType != InvestorType.Hermann || ApprovedText.activeSelf) {
+            if (InvestorType != InvestorType.MayknowMartha || ApprovedText.activeSelf) {
                 return;
             }
         }

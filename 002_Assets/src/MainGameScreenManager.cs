@@ -148,19 +148,19 @@ public class MainGameScreenManager :
                 {
                     // C and FCF need no stockpile view on reload, so they are listed only to fall
                     // through with no effect.
-                    case ActionType.C:
+                    case ActionType.PickInvestor:
                         break;
-                    case ActionType.FCF:
+                    case ActionType.BuyBonds:
                         break;
-                    case ActionType.BrawlBuy:
-                    case ActionType.BrawlSell:
-                    case ActionType.A20:
-                    case ActionType.BondIssue:
+                    case ActionType.PlaceSupplyCards:
+                    case ActionType.PlaceCommodityCards:
+                    case ActionType.MaverickMark:
+                    case ActionType.WiseWarren:
                         StockpileController._.ShowPiles();
                         break;
                     // This action also needs bidding reopened for the current player, so the
                     // stockpiles are shown first and bidding is set up after them.
-                    case ActionType.SG24:
+                    case ActionType.Bid:
                         StockpileController._.ShowPiles();
                         StockpileController._.SetupBidding(gd.Data.CurrentPlayer);
                         break;
@@ -367,24 +367,24 @@ public class MainGameScreenManager :
                     TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotLeft, "Tutorial_008", false);
                     break;
                 case 5:
-                    TutorialHelper._.ShowcaseStock(TutorialHelper.Corner.BotLeft, StockType.A, "Tutorial_009", false);
+                    TutorialHelper._.ShowcaseStock(TutorialHelper.Corner.BotLeft, StockType.CosmicComputers, "Tutorial_009", false);
                     break;
                 case 6:
-                    TutorialHelper._.ShowcaseStock(TutorialHelper.Corner.BotRight, StockType.B, "Tutorial_010");
+                    TutorialHelper._.ShowcaseStock(TutorialHelper.Corner.BotRight, StockType.BottomlineBank, "Tutorial_010");
                     break;
                 case 7:
-                    TutorialHelper._.ShowcaseStock(TutorialHelper.Corner.BotLeft, StockType.C, "Tutorial_011", false);
+                    TutorialHelper._.ShowcaseStock(TutorialHelper.Corner.BotLeft, StockType.LeadingLaboratories, "Tutorial_011", false);
                     break;
                 case 8:
-                    TutorialHelper._.ShowcaseStock(TutorialHelper.Corner.BotRight, StockType.D, "Tutorial_012");
+                    TutorialHelper._.ShowcaseStock(TutorialHelper.Corner.BotRight, StockType.AmericanAutomotive, "Tutorial_012");
                     break;
                 case 9:
-                    TutorialHelper._.ShowcaseStock(TutorialHelper.Corner.BotLeft, StockType.E, "Tutorial_013", false);
+                    TutorialHelper._.ShowcaseStock(TutorialHelper.Corner.BotLeft, StockType.StanfordSteel, "Tutorial_013", false);
                     break;
                 case 10:
                     // The next bubble is shown in Done, so it appears only after the stock F
                     // showcase completes.
-                    TutorialHelper._.ShowcaseStock(TutorialHelper.Corner.BotRight, StockType.F, "Tutorial_014", true, false).Done(() =>
+                    TutorialHelper._.ShowcaseStock(TutorialHelper.Corner.BotRight, StockType.EpicElectric, "Tutorial_014", true, false).Done(() =>
                     {
                         TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotLeft, "Tutorial_015", false);
                     });
@@ -422,7 +422,7 @@ public class MainGameScreenManager :
                     // The board moves first, then the next bubble appears and only the boom card
                     // is offered. Clearing before MoveStock keeps the previous card from staying
                     // playable during the animation.
-                    StockMarketInfoController._.MoveStock(StockType.E, 2, false, true).Done(() =>
+                    StockMarketInfoController._.MoveStock(StockType.StanfordSteel, 2, false, true).Done(() =>
                     {
                         TutorialHelper._.ShowTutorial(TutorialHelper.Corner.TopLeft, "Tutorial_023", false, true, false);
                         ActionCardController._.Setup(new List<CardDragController> { TutorialHelper._.boomCard });
@@ -430,7 +430,7 @@ public class MainGameScreenManager :
                     break;
                 case 17:
                     ActionCardController._.Clear();
-                    StockMarketInfoController._.MoveStock(StockType.C, 2, true, true).Done(() =>
+                    StockMarketInfoController._.MoveStock(StockType.LeadingLaboratories, 2, true, true).Done(() =>
                     {
                         TutorialHelper._.ShowTutorial(TutorialHelper.Corner.TopLeft, "Tutorial_024", false, false);
                         Run.After(ParameterHolder._.GUIMovementDuration * 3.5f, () =>
@@ -467,19 +467,19 @@ public class MainGameScreenManager :
                     TutorialHelper._.ShowTutorial(TutorialHelper.Corner.TopLeft, "Tutorial_104", false);
                     // The forecast text can only be highlighted after the reveal finishes and the
                     // text exists.
-                    StockMarketInfoController._.RevealForecast(new ForecastPair{StockType = StockType.A,ForecastType = ForecastType.MostLeast}, false, true).Done(()=>
+                    StockMarketInfoController._.RevealForecast(new ForecastPair{StockType = StockType.CosmicComputers,ForecastType = ForecastType.Bust2}, false, true).Done(()=>
                     {
-                        TutorialHelper._.Highlight(StockMarketInfoController._.GetForeCastText(StockType.A));
+                        TutorialHelper._.Highlight(StockMarketInfoController._.GetForeCastText(StockType.CosmicComputers));
                     });
                     break;
                 case 4:
                     TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotRight, "Tutorial_105", true, false);
                     // The reveal and the second bubble run in parallel here. The timer does not
                     // wait for the reveal promise.
-                    var f = StockMarketInfoController._.RevealForecast(new ForecastPair{StockType = StockType.F,ForecastType = ForecastType.EndGameOrder}, false, false);
+                    var f = StockMarketInfoController._.RevealForecast(new ForecastPair{StockType = StockType.EpicElectric,ForecastType = ForecastType.Bust3}, false, false);
                     f.Done(() =>
                     {
-                        TutorialHelper._.Highlight(StockMarketInfoController._.GetForeCastText(StockType.F));
+                        TutorialHelper._.Highlight(StockMarketInfoController._.GetForeCastText(StockType.EpicElectric));
                     });
                     Run.After(ParameterHolder._.GUIMovementDuration * 3.5f, () =>
                     {
@@ -493,23 +493,23 @@ public class MainGameScreenManager :
                 // player loses its share, and the chain must stay strictly sequential so the two
                 // animations do not overlap.
                 case 6:
-                    StockMarketInfoController._.MoveStock(StockType.A, 2, false, false).Done(() =>
+                    StockMarketInfoController._.MoveStock(StockType.CosmicComputers, 2, false, false).Done(() =>
                     {
-                        StockMarketInfoController._.FlashStock(StockType.A, 2).Done(() =>
+                        StockMarketInfoController._.FlashStock(StockType.CosmicComputers, 2).Done(() =>
                         {
-                            StockMarketInfoController._.BankruptcyAnimation(StockType.A).Done(() =>
+                            StockMarketInfoController._.BankruptcyAnimation(StockType.CosmicComputers).Done(() =>
                             {
-                                StockMarketInfoController._.ResetStock(StockType.A);
-                                PortfolioController._.LoseStock(ActiveLocalPlayer, StockType.A, 1).Done(() =>
+                                StockMarketInfoController._.ResetStock(StockType.CosmicComputers);
+                                PortfolioController._.LoseStock(ActiveLocalPlayer, StockType.CosmicComputers, 1).Done(() =>
                                 {
-                                    StockMarketInfoController._.MoveStock(StockType.F, 2, false, false).Done(() =>
+                                    StockMarketInfoController._.MoveStock(StockType.EpicElectric, 2, false, false).Done(() =>
                                     {
-                                        StockMarketInfoController._.FlashStock(StockType.F, 2).Done(() =>
+                                        StockMarketInfoController._.FlashStock(StockType.EpicElectric, 2).Done(() =>
                                         {
-                                            StockMarketInfoController._.BankruptcyAnimation(StockType.F).Done(() =>
+                                            StockMarketInfoController._.BankruptcyAnimation(StockType.EpicElectric).Done(() =>
                                             {
-                                                StockMarketInfoController._.ResetStock(StockType.F);
-                                                PortfolioController._.LoseStock(ActiveLocalPlayer, StockType.F, 1).Done(() =>
+                                                StockMarketInfoController._.ResetStock(StockType.EpicElectric);
+                                                PortfolioController._.LoseStock(ActiveLocalPlayer, StockType.EpicElectric, 1).Done(() =>
                                                 {
                                                     TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotRight, "Tutorial_108");
                                                 });
@@ -530,19 +530,19 @@ public class MainGameScreenManager :
                     });
                     break;
                 case 8:
-                    TutorialHelper._.Highlight(StockMarketInfoController._.GetStockInfo(StockType.A).trashReset.transform);
-                    TutorialHelper._.Highlight(StockMarketInfoController._.GetStockInfo(StockType.F).trashReset.transform);
+                    TutorialHelper._.Highlight(StockMarketInfoController._.GetStockInfo(StockType.CosmicComputers).trashReset.transform);
+                    TutorialHelper._.Highlight(StockMarketInfoController._.GetStockInfo(StockType.EpicElectric).trashReset.transform);
                     TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotLeft, "Tutorial_111", false);
                     break;
                 case 9:
                     TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotLeft, "Tutorial_112", false);
                     break;
                 case 10:
-                    StockMarketInfoController._.RevealForecast(new ForecastPair{StockType = StockType.C,ForecastType = ForecastType.Dividend}, false, false).Done(()=>
+                    StockMarketInfoController._.RevealForecast(new ForecastPair{StockType = StockType.LeadingLaboratories,ForecastType = ForecastType.Dividend2}, false, false).Done(()=>
                     {
-                        StockMarketInfoController._.FlashStock(StockType.C, 2).Done(() =>
+                        StockMarketInfoController._.FlashStock(StockType.LeadingLaboratories, 2).Done(() =>
                             {
-                                StockMarketInfoController._.DividendAnimation(StockType.C, 2).Done(() =>
+                                StockMarketInfoController._.DividendAnimation(StockType.LeadingLaboratories, 2).Done(() =>
                                 {
                                     PortfolioController._.GetSplitPortfolioStock(2,false).Highlight();
                                     // Sets the local player's displayed cash to 4 after the
@@ -566,30 +566,30 @@ public class MainGameScreenManager :
                     TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotLeft, "Tutorial_114", false);
                     break;
                 case 12:
-                    var g = StockMarketInfoController._.RevealForecast(new ForecastPair{StockType = StockType.D,ForecastType = ForecastType.Top3}, false, false);
+                    var g = StockMarketInfoController._.RevealForecast(new ForecastPair{StockType = StockType.AmericanAutomotive,ForecastType = ForecastType.Grow1}, false, false);
                     g.Done(()=>
                     {
-                        StockMarketInfoController._.MoveStock(StockType.D, 1, true, false).Done(() =>
+                        StockMarketInfoController._.MoveStock(StockType.AmericanAutomotive, 1, true, false).Done(() =>
                         {
-                            TutorialHelper._.Highlight(StockMarketInfoController._.GetStockInfo(StockType.B).splitReset.transform);
+                            TutorialHelper._.Highlight(StockMarketInfoController._.GetStockInfo(StockType.BottomlineBank).splitReset.transform);
                             TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotLeft, "Tutorial_115", false);
                         });
                     });
                     break;
                 case 13:
-                    StockMarketInfoController._.RevealForecast(new ForecastPair{StockType = StockType.B,ForecastType = ForecastType.MajoritySharehold}, false, false).Done(()=>
+                    StockMarketInfoController._.RevealForecast(new ForecastPair{StockType = StockType.BottomlineBank,ForecastType = ForecastType.Grow2}, false, false).Done(()=>
                     {
-                        StockMarketInfoController._.MoveStock(StockType.B, 2, true, false).Done(() =>
+                        StockMarketInfoController._.MoveStock(StockType.BottomlineBank, 2, true, false).Done(() =>
                         {
-                            StockMarketInfoController._.FlashStock(StockType.B, 3).Done(() =>
+                            StockMarketInfoController._.FlashStock(StockType.BottomlineBank, 3).Done(() =>
                             {
-                                StockMarketInfoController._.SplitAnimation(StockType.B).Done(() =>
+                                StockMarketInfoController._.SplitAnimation(StockType.BottomlineBank).Done(() =>
                                 {
                                     // The true argument presumably selects the split variant of
                                     // the reset, distinct from the bankruptcy reset at step 6. The
                                     // split shares are then added to the player's portfolio.
-                                    StockMarketInfoController._.ResetStock(StockType.B, true);
-                                    PortfolioController._.AddAllToSplit(ActiveLocalPlayer, StockType.B, 1).Done(() =>
+                                    StockMarketInfoController._.ResetStock(StockType.BottomlineBank, true);
+                                    PortfolioController._.AddAllToSplit(ActiveLocalPlayer, StockType.BottomlineBank, 1).Done(() =>
                                     {
                                         TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotLeft, "Tutorial_116", false);
                                     });
@@ -603,21 +603,21 @@ public class MainGameScreenManager :
                     TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotLeft, "Tutorial_117", false);
                     break;
                 case 15:
-                    StockMarketInfoController._.RevealForecast(new ForecastPair{StockType = StockType.E,ForecastType = ForecastType.HighestCash}, false, false).Done(()=>
+                    StockMarketInfoController._.RevealForecast(new ForecastPair{StockType = StockType.StanfordSteel,ForecastType = ForecastType.Grow4}, false, false).Done(()=>
                     {
-                        StockMarketInfoController._.MoveStock(StockType.E, 1, true, false).Done(() =>
+                        StockMarketInfoController._.MoveStock(StockType.StanfordSteel, 1, true, false).Done(() =>
                         {
-                            StockMarketInfoController._.FlashStock(StockType.E, 3).Done(() =>
+                            StockMarketInfoController._.FlashStock(StockType.StanfordSteel, 3).Done(() =>
                             {
-                                StockMarketInfoController._.SplitAnimation(StockType.E).Done(() =>
+                                StockMarketInfoController._.SplitAnimation(StockType.StanfordSteel).Done(() =>
                                 {
-                                    StockMarketInfoController._.ResetStock(StockType.E, true);
-                                    PortfolioController._.AddAllToSplit(ActiveLocalPlayer, StockType.E, 1).Done(() =>
+                                    StockMarketInfoController._.ResetStock(StockType.StanfordSteel, true);
+                                    PortfolioController._.AddAllToSplit(ActiveLocalPlayer, StockType.StanfordSteel, 1).Done(() =>
                                     {
                                         // After the split, stock E moves up 3 more steps. This
                                         // runs only once the shares have been added, so the
                                         // portfolio view is already up to date.
-                                        StockMarketInfoController._.MoveStock(StockType.E, 3, true, false).Done(() =>
+                                        StockMarketInfoController._.MoveStock(StockType.StanfordSteel, 3, true, false).Done(() =>
                                         {
                                             TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotLeft, "Tutorial_118", false);
                                         });
@@ -650,9 +650,9 @@ public class MainGameScreenManager :
                     TutorialHelper._.ShowTutorial(TutorialHelper.Corner.TopLeft, "Tutorial_202", false);
                     break;
                 case 2:
-                    StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.A, ForecastType = ForecastType.Dividend }).Done(() =>
+                    StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.CosmicComputers, ForecastType = ForecastType.Dividend2 }).Done(() =>
                     {
-                        StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.C, ForecastType = ForecastType.EndGameOrder }, false, false).Done(() =>
+                        StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.LeadingLaboratories, ForecastType = ForecastType.Bust3 }, false, false).Done(() =>
                         {
                             TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotRight, "Tutorial_203");
                         });
@@ -674,15 +674,15 @@ public class MainGameScreenManager :
                         StockpileController._.AddCardToStockpile(new StockpileCard
                         {
                             CardType = CardType.Stock,
-                            StockType = StockType.C,
+                            StockType = StockType.LeadingLaboratories,
                             PlacedBy = Guid.Empty,
                             KnownBy = gd.Data.PlayerGuidsSorted
                         }, 0).Done(() =>
                         {
                             StockpileController._.AddCardToStockpile(new StockpileCard
                             {
-                                CardType = CardType.ActionCard,
-                                ActionCardType = ActionCardType.BrawlBuy,
+                                CardType = CardType.Action,
+                                ActionCardType = ActionCardType.StockBust,
                                 PlacedBy = Guid.Empty,
                                 KnownBy = gd.Data.PlayerGuidsSorted
                             }, 1).Done(() =>
@@ -690,7 +690,7 @@ public class MainGameScreenManager :
                                 StockpileController._.AddCardToStockpile(new StockpileCard
                                 {
                                     CardType = CardType.Stock,
-                                    StockType = StockType.A,
+                                    StockType = StockType.CosmicComputers,
                                     PlacedBy = Guid.Empty,
                                     KnownBy = gd.Data.PlayerGuidsSorted
                                 }, 2).Done(() =>
@@ -708,7 +708,7 @@ public class MainGameScreenManager :
                     StockpileController._.AddCardToStockpile(new StockpileCard
                     {
                         CardType = CardType.Stock,
-                        StockType = StockType.F,
+                        StockType = StockType.EpicElectric,
                         PlacedBy = gd.Data.PlayerGuidsSorted[0],
                         KnownBy = new List<Guid> { gd.Data.PlayerGuidsSorted[0] }
                     }, 1).Done(() =>
@@ -716,7 +716,7 @@ public class MainGameScreenManager :
                         StockpileController._.AddCardToStockpile(new StockpileCard
                         {
                             CardType = CardType.Stock,
-                            StockType = StockType.F,
+                            StockType = StockType.EpicElectric,
                             PlacedBy = gd.Data.PlayerGuidsSorted[0],
                             KnownBy = gd.Data.PlayerGuidsSorted
                         }, 0).Done(() =>
@@ -725,7 +725,7 @@ public class MainGameScreenManager :
                             StockpileController._.AddCardToStockpile(new StockpileCard
                             {
                                 CardType = CardType.Fee,
-                                FeeType = FeeType.Transaction,
+                                FeeType = FeeType.F1K,
                                 PlacedBy = gd.Data.PlayerGuidsSorted[1],
                                 KnownBy = new List<Guid> { gd.Data.PlayerGuidsSorted[1] }
                             }, 0).Done(() =>
@@ -733,7 +733,7 @@ public class MainGameScreenManager :
                                 StockpileController._.AddCardToStockpile(new StockpileCard
                                 {
                                     CardType = CardType.Stock,
-                                    StockType = StockType.B,
+                                    StockType = StockType.BottomlineBank,
                                     PlacedBy = gd.Data.PlayerGuidsSorted[1],
                                     KnownBy = gd.Data.PlayerGuidsSorted
                                 }, 1).Done(() =>
@@ -747,7 +747,7 @@ public class MainGameScreenManager :
                                         HandCardController._.DrawCard(new StockpileCard
                                         {
                                             CardType = CardType.Stock,
-                                            StockType = StockType.D,
+                                            StockType = StockType.AmericanAutomotive,
                                             PlacedBy = Guid.Empty
                                         }, 0, false);
                                         Run.After(0.25f, () =>
@@ -755,7 +755,7 @@ public class MainGameScreenManager :
                                                 HandCardController._.DrawCard(new StockpileCard
                                                 {
                                                     CardType = CardType.Stock,
-                                                    StockType = StockType.B,
+                                                    StockType = StockType.BottomlineBank,
                                                     PlacedBy = Guid.Empty
                                                 }, 1, false, false);
                                             }
@@ -927,20 +927,20 @@ public class MainGameScreenManager :
                     });
                     break;
                 case 16:
-                    ActionCardController._.AnimateAction(gd.Data.PlayerGuidsSorted[0], false, StockType.A).Done(() =>
+                    ActionCardController._.AnimateAction(gd.Data.PlayerGuidsSorted[0], false, StockType.CosmicComputers).Done(() =>
                     {
-                        StockMarketInfoController._.MoveStock(StockType.A, 2, false, true).Done(() =>
+                        StockMarketInfoController._.MoveStock(StockType.CosmicComputers, 2, false, true).Done(() =>
                         {
-                            StockMarketInfoController._.FlashStock(StockType.A, 2).Done(() =>
+                            StockMarketInfoController._.FlashStock(StockType.CosmicComputers, 2).Done(() =>
                             {
-                                StockMarketInfoController._.BankruptcyAnimation(StockType.A).Done(() =>
+                                StockMarketInfoController._.BankruptcyAnimation(StockType.CosmicComputers).Done(() =>
                                 {
-                                    StockMarketInfoController._.ResetStock(StockType.A);
+                                    StockMarketInfoController._.ResetStock(StockType.CosmicComputers);
                                     // The loss for seat 1 takes two arguments, 2 and 1, unlike the
                                     // local player's single count.
-                                    PortfolioController._.LoseStock(gd.Data.PlayerGuidsSorted[1], StockType.A, 2, 1).Done(() =>
+                                    PortfolioController._.LoseStock(gd.Data.PlayerGuidsSorted[1], StockType.CosmicComputers, 2, 1).Done(() =>
                                     {
-                                        PortfolioController._.LoseStock(ActiveLocalPlayer, StockType.A, 1).Done(() =>
+                                        PortfolioController._.LoseStock(ActiveLocalPlayer, StockType.CosmicComputers, 1).Done(() =>
                                         {
                                             PlayerInfoController._.HideActionMarker();
                                             PlayerInfoController._.ShowSellingMarker(gd.Data.PlayerGuidsSorted[0]);
@@ -1065,42 +1065,42 @@ public class MainGameScreenManager :
                 // move, so only one alert shows at a time.
                 case 20:
                     SetCallToAction(string.Empty);
-                    StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.A, ForecastType = ForecastType.Dividend }, false, false).Done(() =>
+                    StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.CosmicComputers, ForecastType = ForecastType.Dividend2 }, false, false).Done(() =>
                     {
-                        StockMarketInfoController._.FlashStock(StockType.A, 2).Done(() =>
+                        StockMarketInfoController._.FlashStock(StockType.CosmicComputers, 2).Done(() =>
                         {
-                            PlayerInfoController._.GetPlayerInfo(gd.Data.PlayerGuidsSorted[1]).ShowAlert(true, StockType.B, string.Empty);
+                            PlayerInfoController._.GetPlayerInfo(gd.Data.PlayerGuidsSorted[1]).ShowAlert(true, StockType.BottomlineBank, string.Empty);
                             Run.After(ParameterHolder._.GUIMovementDuration * 2, () =>
                             {
-                                StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.B, ForecastType = ForecastType.HighestCash }, false, false).Done(() =>
+                                StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.BottomlineBank, ForecastType = ForecastType.Grow4 }, false, false).Done(() =>
                                 {
-                                    StockMarketInfoController._.MoveStock(StockType.B, 4, true, false).Done(() =>
+                                    StockMarketInfoController._.MoveStock(StockType.BottomlineBank, 4, true, false).Done(() =>
                                     {
-                                        PlayerInfoController._.GetPlayerInfo(gd.Data.PlayerGuidsSorted[1]).ShowAlert(false, StockType.B, string.Empty);
-                                        PlayerInfoController._.GetPlayerInfo(gd.Data.PlayerGuidsSorted[2]).ShowAlert(true, StockType.C, string.Empty);
+                                        PlayerInfoController._.GetPlayerInfo(gd.Data.PlayerGuidsSorted[1]).ShowAlert(false, StockType.BottomlineBank, string.Empty);
+                                        PlayerInfoController._.GetPlayerInfo(gd.Data.PlayerGuidsSorted[2]).ShowAlert(true, StockType.LeadingLaboratories, string.Empty);
                                         Run.After(ParameterHolder._.GUIMovementDuration * 2, () =>
                                         {
-                                            StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.C, ForecastType = ForecastType.EndGameOrder }, false, false).Done(() =>
+                                            StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.LeadingLaboratories, ForecastType = ForecastType.Bust3 }, false, false).Done(() =>
                                             {
-                                                StockMarketInfoController._.MoveStock(StockType.C, 3, false, false).Done(() =>
+                                                StockMarketInfoController._.MoveStock(StockType.LeadingLaboratories, 3, false, false).Done(() =>
                                                 {
-                                                    PlayerInfoController._.GetPlayerInfo(gd.Data.PlayerGuidsSorted[2]).ShowAlert(false, StockType.C, string.Empty);
-                                                    StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.D, ForecastType = ForecastType.MajoritySharehold }, false, false).Done(() =>
+                                                    PlayerInfoController._.GetPlayerInfo(gd.Data.PlayerGuidsSorted[2]).ShowAlert(false, StockType.LeadingLaboratories, string.Empty);
+                                                    StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.AmericanAutomotive, ForecastType = ForecastType.Grow2 }, false, false).Done(() =>
                                                     {
-                                                        StockMarketInfoController._.MoveStock(StockType.D, 2, true, false).Done(() =>
+                                                        StockMarketInfoController._.MoveStock(StockType.AmericanAutomotive, 2, true, false).Done(() =>
                                                         {
-                                                            PlayerInfoController._.GetPlayerInfo(gd.Data.PlayerGuidsSorted[0]).ShowAlert(true, StockType.E, string.Empty);
+                                                            PlayerInfoController._.GetPlayerInfo(gd.Data.PlayerGuidsSorted[0]).ShowAlert(true, StockType.StanfordSteel, string.Empty);
                                                             Run.After(ParameterHolder._.GUIMovementDuration * 2, () =>
                                                             {
-                                                                StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.E, ForecastType = ForecastType.MostLeast }, false, false).Done(() =>
+                                                                StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.StanfordSteel, ForecastType = ForecastType.Bust2 }, false, false).Done(() =>
                                                                 {
-                                                                    StockMarketInfoController._.MoveStock(StockType.E, 2, false, false).Done(() =>
+                                                                    StockMarketInfoController._.MoveStock(StockType.StanfordSteel, 2, false, false).Done(() =>
                                                                     {
-                                                                        PlayerInfoController._.GetPlayerInfo(gd.Data.PlayerGuidsSorted[0]).ShowAlert(false, StockType.E, string.Empty);
-                                                                        Promise p = StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.F, ForecastType = ForecastType.Top3 }, false, false);
+                                                                        PlayerInfoController._.GetPlayerInfo(gd.Data.PlayerGuidsSorted[0]).ShowAlert(false, StockType.StanfordSteel, string.Empty);
+                                                                        Promise p = StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.EpicElectric, ForecastType = ForecastType.Grow1 }, false, false);
                                                                         p.Done(() =>
                                                                         {
-                                                                            StockMarketInfoController._.MoveStock(StockType.F, 1, true, false).Done(() =>
+                                                                            StockMarketInfoController._.MoveStock(StockType.EpicElectric, 1, true, false).Done(() =>
                                                                             {
                                                                                 TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotRight, "Tutorial_222");
                                                                             });
@@ -1160,7 +1160,7 @@ public class MainGameScreenManager :
                     TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotRight, "Tutorial_301", true, true, false);
                     // The player chooses one of these two investors. The second argument is the
                     // number to pick.
-                    InvestorSelectController._.Init(new List<InvestorType> { InvestorType.Gonzo, InvestorType.Hamsterdam }, 1);
+                    InvestorSelectController._.Init(new List<InvestorType> { InvestorType.MayknowMartha, InvestorType.SecretiveStuart }, 1);
                     SetCallToAction(ScriptLocalization.Get("CTA_investor"));
                     break;
                 case 2:
@@ -1173,7 +1173,7 @@ public class MainGameScreenManager :
                         // them out of sync.
                         PlayerInfoController._.GetPlayerInfo(ActiveLocalPlayer).SetCash(22);
                         GameHolderBase<Game, Player, Statistics>.Instance.GetCurrentGameData().Data.Players[MainGameScreenManager._.ActiveLocalPlayer].Cash = 22;
-                        Promise p = PlayerInfoController._.GetPlayerInfo(ActiveLocalPlayer).HighlightInvestors(new List<InvestorType> { InvestorType.Gonzo });
+                        Promise p = PlayerInfoController._.GetPlayerInfo(ActiveLocalPlayer).HighlightInvestors(new List<InvestorType> { InvestorType.MayknowMartha });
                         p.Done(() =>
                         {
                             if (WideScreenScaleController._.IsWideScreen)
@@ -1214,12 +1214,12 @@ public class MainGameScreenManager :
                     // every time.
                     Promise p = ForeCastRollController._.RollForecast(new List<ForecastType>
                     {
-                        ForecastType.MostLeast,
-                        ForecastType.Most,
-                        ForecastType.DemandRaise,
-                        ForecastType.MajoritySharehold,
-                        ForecastType.FinalPayout,
-                        ForecastType.TransactionCost
+                        ForecastType.Bust2,
+                        ForecastType.Grow3,
+                        ForecastType.Bust1,
+                        ForecastType.Grow2,
+                        ForecastType.Bust4,
+                        ForecastType.Dividend1
 
                     });
                     p.Done(() =>
@@ -1231,12 +1231,12 @@ public class MainGameScreenManager :
                 case 7:
                     Promise p2 = ForeCastRollController._.RollForecast(new List<ForecastType>
                     {
-                        ForecastType.ActionRoundOrder,
-                        ForecastType.EndGameOrder,
-                        ForecastType.MostLeast,
-                        ForecastType.Most,
-                        ForecastType.Top3,
-                        ForecastType.FinalPayout
+                        ForecastType.Dividend3,
+                        ForecastType.Bust3,
+                        ForecastType.Bust2,
+                        ForecastType.Grow3,
+                        ForecastType.Grow1,
+                        ForecastType.Bust4
 
                     });
                     p2.Done(() =>
@@ -1248,25 +1248,25 @@ public class MainGameScreenManager :
                     TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotLeft, "Tutorial_308", false);
                     break;
                 case 9:
-                    TutorialHelper._.ShowcaseCommodity(CommodityType.Bread);
+                    TutorialHelper._.ShowcaseCommodity(CommodityType.Cattle);
                     break;
                 case 10:
                     TutorialHelper._.ShowcaseCommodity(CommodityType.Corn);
                     break;
                 case 11:
-                    TutorialHelper._.ShowcaseCommodity(CommodityType.Rice);
+                    TutorialHelper._.ShowcaseCommodity(CommodityType.NaturalGas);
                     break;
                 case 12:
-                    TutorialHelper._.ShowcaseCommodity(CommodityType.Potato);
+                    TutorialHelper._.ShowcaseCommodity(CommodityType.Gold);
                     break;
                 case 13:
-                    TutorialHelper._.ShowcaseCommodity(CommodityType.Seafood);
+                    TutorialHelper._.ShowcaseCommodity(CommodityType.Oil);
                     break;
                 case 14:
-                    TutorialHelper._.ShowcaseCommodity(CommodityType.Wheat);
+                    TutorialHelper._.ShowcaseCommodity(CommodityType.Platinum);
                     break;
                 case 15:
-                    TutorialHelper._.ShowcaseCommodity(CommodityType.Wine);
+                    TutorialHelper._.ShowcaseCommodity(CommodityType.Taxes);
                     break;
                 case 16:
                     TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotRight, "Tutorial_309");
@@ -1289,8 +1289,8 @@ public class MainGameScreenManager :
                     StockMarketInfoController._.Darken(true);
                     // Both reveals start at once without waiting on each other, before the
                     // stockpile tutorial setup.
-                    StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.A, ForecastType = ForecastType.Dividend }, false, false);
-                    StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.C, ForecastType = ForecastType.EndGameOrder }, false, false);
+                    StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.CosmicComputers, ForecastType = ForecastType.Dividend2 }, false, false);
+                    StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.LeadingLaboratories, ForecastType = ForecastType.Bust3 }, false, false);
                     InteractionAllowed = false;
                     StockpileController._.SetupTutorial();
                     Run.After(0.5f, () =>
@@ -1309,7 +1309,7 @@ public class MainGameScreenManager :
                 case 20:
                     MarthaController._.Show(false);
                     // Onlyknowledge marks this reveal as private knowledge for this player.
-                    StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.E, ForecastType = ForecastType.MostLeast, Onlyknowledge = true }, true, false);
+                    StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.StanfordSteel, ForecastType = ForecastType.Bust2, Onlyknowledge = true }, true, false);
                     Run.After(ParameterHolder._.GUIMovementDuration * 3.5f, () =>
                     {
                         TutorialHelper._.ShowTutorial(TutorialHelper.Corner.TopLeft, "Tutorial_315", false, false);

@@ -128,7 +128,7 @@ public class OnlinePlayManager : OnlinePlayManagerBase<Game, Player, Statistics>
 					// Computer games are taken from the games already held locally, not from this
 					// reply.
 					foreach (var game in allgames.Values)
-						if (game.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.VsComputer)
+						if (game.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.Local2Players)
 							vsComputer.Add(game);
 					var finalizedgames = new List<Game>(archived.Concat(unarchivedEnded));
 

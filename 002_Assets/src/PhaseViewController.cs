@@ -23,7 +23,7 @@ public class PhaseViewController : zfMonoBehaviourSingleton<PhaseViewController>
 
         // The investor card lights up only while investor cards are bought or skipped and optional
         // rule 1 is on; at any other time it stays dimmed, never regular.
-        if (currentGame.Data.OptionalRules[1] && (phase == GamePhase.BuyingInvestorCards || phase == GamePhase.SkipBuyingInvestorCards))
+        if (currentGame.Data.OptionalRules[1] && (phase == GamePhase.InvestorpickingPhase || phase == GamePhase.SetupPhase))
         {
             investorCard.GetComponent<CanvasGroup>().alpha = 1f;
             investorCard.color = activeColor;
@@ -39,7 +39,7 @@ public class PhaseViewController : zfMonoBehaviourSingleton<PhaseViewController>
         if (currentGame.Data.OptionalRules[3])
         {
             bondCard.GetComponent<CanvasGroup>().alpha = 1f;
-            bondCard.color = phase == GamePhase.BuyingBond? activeColor : regularColor;
+            bondCard.color = phase == GamePhase.BondbuyingPhase? activeColor : regularColor;
         }
         else
         {
@@ -47,13 +47,13 @@ public class PhaseViewController : zfMonoBehaviourSingleton<PhaseViewController>
             bondCard.color = disabledColor;
         }
 
-        informationCard.color = phase == GamePhase.NewInformation? activeColor : regularColor;
-        supplyCard.color = phase == GamePhase.DistributingCommodities? activeColor : regularColor;
-        demandCard.color = phase == GamePhase.GetCommodities? activeColor : regularColor;
-        actionCard.color = phase == GamePhase.WaitingForAction? activeColor : regularColor;
-        sellingCard.color = phase == GamePhase.SellingCommodities? activeColor : regularColor;
+        informationCard.color = phase == GamePhase.InformationPhase? activeColor : regularColor;
+        supplyCard.color = phase == GamePhase.SupplyPhase? activeColor : regularColor;
+        demandCard.color = phase == GamePhase.DemandPhase? activeColor : regularColor;
+        actionCard.color = phase == GamePhase.ActionPhase? activeColor : regularColor;
+        sellingCard.color = phase == GamePhase.SellingPhase? activeColor : regularColor;
         // The end card covers both a new round and game over.
-        endCard.color = phase == GamePhase.NewRound || phase == GamePhase.GameOver? activeColor : regularColor;
+        endCard.color = phase == GamePhase.RoundEndPhase || phase == GamePhase.EndPhase? activeColor : regularColor;
     }
 
 }

@@ -255,12 +255,12 @@ public class PlayerInfo : MonoBehaviour
 	{
 		Deferred def = new Deferred();
 
-		fee1K.enabled = type == FeeType.OneK;
-		fee2K.enabled = type == FeeType.TwoK;
-		fee3K.enabled = type == FeeType.ThreeK;
+		fee1K.enabled = type == FeeType.F1K;
+		fee2K.enabled = type == FeeType.F2K;
+		fee3K.enabled = type == FeeType.F3K;
 
 		// Any type other than OneK or TwoK is charged as 3.
-		int fee = type == FeeType.OneK ? -1 : type == FeeType.TwoK ? -2 : -3;
+		int fee = type == FeeType.F1K ? -1 : type == FeeType.F2K ? -2 : -3;
 
 		if(brokerbernie)
 		{

@@ -229,7 +229,7 @@ public class PortfolioController : zfMonoBehaviourSingleton<PortfolioController>
             // Selling is offered at game end, or during the business cycle for a player holding an
             // untriggered SlightOptimist, and only when the shown player is the local player whose
             // turn it is.
-            if (gameData.Data.Phase == GamePhase.GameEnd || (gameData.Data.Phase == GamePhase.BusinessCycle && gameData.Data.Players[playerId].Investors.Contains(InvestorType.SlightOptimist) && !gameData.Data.InvestorsTriggered.Contains(InvestorType.SlightOptimist)))
+            if (gameData.Data.Phase == GamePhase.SellingPhase || (gameData.Data.Phase == GamePhase.ActionPhase && gameData.Data.Players[playerId].Investors.Contains(InvestorType.CleverChanda) && !gameData.Data.InvestorsTriggered.Contains(InvestorType.CleverChanda)))
             {
                 if (playerId == zfMonoBehaviourSingleton<MainGameScreenManager>.@_.ActiveLocalPlayer && gameData.Data.CurrentPlayer == zfMonoBehaviourSingleton<MainGameScreenManager>.@_.ActiveLocalPlayer)
                 {
@@ -826,7 +826,7 @@ public class PortfolioController : zfMonoBehaviourSingleton<PortfolioController>
         {
             income *= 2;
         }
-        if (gameData.Data.Players[playerId].Investors.Contains(InvestorType.DrasticOptimist))
+        if (gameData.Data.Players[playerId].Investors.Contains(InvestorType.GoldenGraham))
         {
             income += amount;
         }

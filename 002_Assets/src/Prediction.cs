@@ -39,42 +39,42 @@ public class Prediction : MonoBehaviour
 		}
 
 		switch (forecast) {
-		case ForecastType.DownGradeStrongBuy:
+		case ForecastType.Bust1:
 			numberText = "-1";
 			break;
-		case ForecastType.DownGradeBuy:
+		case ForecastType.Bust2:
 			numberText = "-2";
 			break;
-		case ForecastType.DownGradeHold:
+		case ForecastType.Bust3:
 			numberText = "-3";
 			break;
-		case ForecastType.DownGradeSell:
+		case ForecastType.Bust4:
 			numberText = "-4";
 			break;
-		case ForecastType.StockPileDownGradeStrongBuy:
+		case ForecastType.Dividend1:
 			// The stock pile downgrades show a marker image instead of a number; the text stays
 			// empty for them.
 			dividend[0].enabled = true;
 			break;
-		case ForecastType.StockPileDownGradeBuy:
+		case ForecastType.Dividend2:
 			dividend[1].enabled = true;
 			break;
-		case ForecastType.StockPileDownGradeHold:
+		case ForecastType.Dividend3:
 			dividend[2].enabled = true;
 			break;
-		case ForecastType.UpGradeStrongBuy:
+		case ForecastType.Grow1:
 			numberText = "+1";
 			break;
-		case ForecastType.UpGradeBuy:
+		case ForecastType.Grow2:
 			numberText = "+2";
 			break;
-		case ForecastType.UpGradeHold:
+		case ForecastType.Grow3:
 			numberText = "+3";
 			break;
-		case ForecastType.UpGradeSell:
+		case ForecastType.Grow4:
 			numberText = "+4";
 			break;
-		case ForecastType.UpGradeLimitBuy:
+		case ForecastType.Grow5:
 			numberText = "+5";
 			break;
 		default:

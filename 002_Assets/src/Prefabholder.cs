@@ -54,13 +54,13 @@ public class Prefabholder : zfMonoBehaviourSingleton<Prefabholder>
 	{
 		switch (card.CardType)
 		{
-			case CardType.ActionCard:
+			case CardType.Action:
 				return GetActionCard(card.ActionCardType);
-			case CardType.FeeCard:
+			case CardType.Fee:
 				return GetFeeCard(card.FeeType);
-			case CardType.StockCard:
+			case CardType.Stock:
 				return GetStockCard((int)card.StockType);
-			case CardType.CommodityCard:
+			case CardType.Commodity:
 				return GetCommodityCard((int)card.CommodityType);
 		}
 		// Unhandled card types return null, so callers must check for it.

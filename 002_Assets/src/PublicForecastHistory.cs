@@ -26,44 +26,44 @@ public class PublicForecastHistory : MonoBehaviour
         // Gains show +1 to +5, losses -1 to -4, and splits "$", "$$" or "$$$".
         switch (publicForecast.ForecastType)
         {
-            case ForecastType.NegOne:
+            case ForecastType.Bust1:
                 Amount1.color = Color.red;
                 Amount1.text = "-1";
                 break;
-            case ForecastType.NegTwo:
+            case ForecastType.Bust2:
                 Amount1.color = Color.red;
                 Amount1.text = "-2";
                 break;
-            case ForecastType.NegThree:
+            case ForecastType.Bust3:
                 Amount1.color = Color.red;
                 Amount1.text = "-3";
                 break;
-            case ForecastType.NegFour:
+            case ForecastType.Bust4:
                 Amount1.color = Color.red;
                 Amount1.text = "-4";
                 break;
-            case ForecastType.Split:
+            case ForecastType.Dividend1:
                 Amount1.text = "$";
                 break;
-            case ForecastType.SplitSplit:
+            case ForecastType.Dividend2:
                 Amount1.text = "$$";
                 break;
-            case ForecastType.SplitSplitSplit:
+            case ForecastType.Dividend3:
                 Amount1.text = "$$$";
                 break;
-            case ForecastType.PosOne:
+            case ForecastType.Grow1:
                 Amount1.text = "+1";
                 break;
-            case ForecastType.PosTwo:
+            case ForecastType.Grow2:
                 Amount1.text = "+2";
                 break;
-            case ForecastType.PosThree:
+            case ForecastType.Grow3:
                 Amount1.text = "+3";
                 break;
-            case ForecastType.PosFour:
+            case ForecastType.Grow4:
                 Amount1.text = "+4";
                 break;
-            case ForecastType.PosFive:
+            case ForecastType.Grow5:
                 Amount1.text = "+5";
                 break;
         }

@@ -41,7 +41,7 @@ public class RunningGame : RunningGameBase<garvoVo.Logic.SXP.Model.Game, garvoVo
         Gametype.text = ScriptLocalization.Get(g.MetaGameInfos.GameType.ToString());
 
         // Three-player custom games show no timer, turn or buttons, only a fixed waiting message.
-        if (game.MetaGameInfos.GameType == GameType.Custom3Player)
+        if (game.MetaGameInfos.GameType == GameType.PlayerIsAi)
         {
             TimeLeft.gameObject.SetActive(false);
             ActionPending.color = Color.cyan;
@@ -51,7 +51,7 @@ public class RunningGame : RunningGameBase<garvoVo.Logic.SXP.Model.Game, garvoVo
             Gametype.gameObject.SetActive(false);
             Turn.gameObject.SetActive(false);
         }
-        else if (game.MetaGameInfos.GameType == GameType.CustomRando)
+        else if (game.MetaGameInfos.GameType == GameType.Local2Players)
         {
             TimeLeft.gameObject.SetActive(false);
             ActionPending.gameObject.SetActive(false);
@@ -87,7 +87,7 @@ public class RunningGame : RunningGameBase<garvoVo.Logic.SXP.Model.Game, garvoVo
         }
 
         // CustomRando rows hid the timer above, so the deadline is never computed for them.
-        if (game.MetaGameInfos.GameType != GameType.CustomRando)
+        if (game.MetaGameInfos.GameType != GameType.Local2Players)
         {
             UpdateTime();
         }
@@ -185,7 +185,7 @@ public class RunningGame : RunningGameBase<garvoVo.Logic.SXP.Model.Game, garvoVo
 
         notification = invitenotification;
 
-        Gametype.text = ScriptLocalization.Get(GameType.Custom2Player.ToString());
+        Gametype.text = ScriptLocalization.Get(GameType.OnlinePrivate.ToString());
         ActionPending.text = ScriptLocalization.Get("Invited");
         ActionPending.color = Color.yellow;
 

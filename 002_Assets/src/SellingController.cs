@@ -306,9 +306,9 @@ public class SellingController : zfMonoBehaviourSingleton<SellingController>, ID
 		// Some insider trading optional rules goes here.
 		if (sell)
 		{
-			if (game.Data.Players[this.sellingPlayer].Investors.Contains(InvestorType.inside_trading_regular))
+			if (game.Data.Players[this.sellingPlayer].Investors.Contains(InvestorType.GoldenGraham))
 			{
-				InvestorController.Instance.Show(InvestorType.inside_trading_regular);
+				InvestorController.Instance.Show(InvestorType.GoldenGraham);
 			}
 		}
 
@@ -322,7 +322,7 @@ public class SellingController : zfMonoBehaviourSingleton<SellingController>, ID
 			// value.
 			cash += stockValue * this.portfolioCounter[i].GetAmount();
 
-			if (game.Data.Players[this.sellingPlayer].Investors.Contains(InvestorType.inside_trading_regular))
+			if (game.Data.Players[this.sellingPlayer].Investors.Contains(InvestorType.GoldenGraham))
 			{
 				cash += this.portfolioCounter[i].GetAmount();
 			}
@@ -336,7 +336,7 @@ public class SellingController : zfMonoBehaviourSingleton<SellingController>, ID
 			// with insider trading.
 			cash += stockValue * this.splitPortfolioCounter[i].GetAmount() * 2;
 
-			if (game.Data.Players[this.sellingPlayer].Investors.Contains(InvestorType.inside_trading_regular))
+			if (game.Data.Players[this.sellingPlayer].Investors.Contains(InvestorType.GoldenGraham))
 			{
 				cash += this.splitPortfolioCounter[i].GetAmount() * 2;
 			}
@@ -350,7 +350,7 @@ public class SellingController : zfMonoBehaviourSingleton<SellingController>, ID
 
 			// Downgrades check the active player rather than the selling player for the insider
 			// bonus.
-			if (game.Data.Players[MainGameScreenManager.Instance.ActivePlayer].Investors.Contains(InvestorType.inside_trading_regular))
+			if (game.Data.Players[MainGameScreenManager.Instance.ActivePlayer].Investors.Contains(InvestorType.GoldenGraham))
 			{
 				cash += this.downGradeCounter[i].GetAmount();
 			}

@@ -253,7 +253,7 @@ public class StockCounter : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
             if (IsUndo)
             {
                 var dataHolder = GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData(); //cached to improve performance
-                if (dataHolder.Data.Phase == GamePhase.Split)
+                if (dataHolder.Data.Phase == GamePhase.ActionPhase)
                 {
                     ChandaController._.Undo(Index, IsDownGrade, IsSplit);
                 }

@@ -69,7 +69,7 @@ public class StockMarketInfo : MonoBehaviour
                     // Only even slots on the repair kit track carry kits, one each, except slot
                     // 10, which carries two. For example, slot 4 gets 1, slot 10 gets 2 and slot 5
                     // gets 0.
-                    var repairKits = (stockType == StockType.REPAIRKIT && i % 2 == 0)
+                    var repairKits = (stockType == StockType.StanfordSteel && i % 2 == 0)
                         ? (i == 10 ? 2 : 1)
                         : 0;
 

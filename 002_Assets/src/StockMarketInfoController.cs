@@ -213,7 +213,7 @@ public class StockMarketInfoController : zfMonoBehaviourSingleton<StockMarketInf
                             if (game.Data.PlayerGuidsSorted[k] != MainGameScreenManager.Instance.ActiveLocalPlayer)
                             {
                                 var player = game.Data.Players[game.Data.PlayerGuidsSorted[k]];
-                                if (player.Investors.Contains(InvestorType.MARTHA_CORES))
+                                if (player.Investors.Contains(InvestorType.MayknowMartha))
                                 {
                                     for (int l = 0; l < player.KnownForecasts.Count; l++)
                                     {
@@ -443,7 +443,7 @@ public class StockMarketInfoController : zfMonoBehaviourSingleton<StockMarketInf
     [ContextMenu("TestDividend") ]
     public void TextDividendt()
     {
-        DividendAnimation(StockType.REACTOR, 2);
+        DividendAnimation(StockType.CosmicComputers, 2);
     }
 
     /// <summary>
@@ -503,7 +503,7 @@ public class StockMarketInfoController : zfMonoBehaviourSingleton<StockMarketInf
     [ContextMenu("TestSplit")]
     public void TextSplit()
     {
-        SplitAnimation(StockType.REACTOR);
+        SplitAnimation(StockType.CosmicComputers);
     }
 
     /// <summary>
@@ -552,7 +552,7 @@ public class StockMarketInfoController : zfMonoBehaviourSingleton<StockMarketInf
     [ContextMenu("TestBankrupty")]
     public void TextBankrupty()
     {
-        BankruptcyAnimation(StockType.REACTOR);
+        BankruptcyAnimation(StockType.CosmicComputers);
     }
 
     /// <summary>
@@ -684,29 +684,29 @@ public class StockMarketInfoController : zfMonoBehaviourSingleton<StockMarketInf
 	{
 		switch (forecast)
 		{
-			case ForecastType.M_ONE:
+			case ForecastType.Bust1:
 				return "-1";
-			case ForecastType.M_TWO:
+			case ForecastType.Bust2:
 				return "-2";
-			case ForecastType.M_THREE:
+			case ForecastType.Bust3:
 				return "-3";
-			case ForecastType.M_FOUR:
+			case ForecastType.Bust4:
 				return "-4";
-			case ForecastType.M_DANGER:
+			case ForecastType.Dividend1:
                 return "$";
-			case ForecastType.M_DOUBLEDANGER:
+			case ForecastType.Dividend2:
                 return "$$";
-			case ForecastType.M_TRIPPLEDANGER:
+			case ForecastType.Dividend3:
                 return "$$$";
-			case ForecastType.P_ONE:
+			case ForecastType.Grow1:
 				return "+1";
-			case ForecastType.P_TWO:
+			case ForecastType.Grow2:
 				return "+2";
-			case ForecastType.P_THREE:
+			case ForecastType.Grow3:
 				return "+3";
-			case ForecastType.P_FOUR:
+			case ForecastType.Grow4:
 				return "+4";
-			case ForecastType.P_FIVE:
+			case ForecastType.Grow5:
 				return "+5";
 			default:
 				return "??";
@@ -721,20 +721,20 @@ public class StockMarketInfoController : zfMonoBehaviourSingleton<StockMarketInf
 	{
 		switch (forecast)
 		{
-			case ForecastType.M_ONE:
-            case ForecastType.M_TWO:
-            case ForecastType.M_THREE:
-            case ForecastType.M_FOUR:
+			case ForecastType.Bust1:
+            case ForecastType.Bust2:
+            case ForecastType.Bust3:
+            case ForecastType.Bust4:
 				return bustColor;
-            case ForecastType.M_DANGER:
-            case ForecastType.M_DOUBLEDANGER:
-            case ForecastType.M_TRIPPLEDANGER:
+            case ForecastType.Dividend1:
+            case ForecastType.Dividend2:
+            case ForecastType.Dividend3:
                 return growColor;
-			case ForecastType.P_ONE:
-			case ForecastType.P_TWO:
-			case ForecastType.P_THREE:
-			case ForecastType.P_FOUR:
-			case ForecastType.P_FIVE:
+			case ForecastType.Grow1:
+			case ForecastType.Grow2:
+			case ForecastType.Grow3:
+			case ForecastType.Grow4:
+			case ForecastType.Grow5:
 				return growColor;
             default:
                 return secretColor;
@@ -749,20 +749,20 @@ public class StockMarketInfoController : zfMonoBehaviourSingleton<StockMarketInf
     {
         switch (forecast)
         {
-            case ForecastType.M_ONE:
-            case ForecastType.M_TWO:
-            case ForecastType.M_THREE:
-            case ForecastType.M_FOUR:
+            case ForecastType.Bust1:
+            case ForecastType.Bust2:
+            case ForecastType.Bust3:
+            case ForecastType.Bust4:
                 return -1;
-            case ForecastType.M_DANGER:
-            case ForecastType.M_DOUBLEDANGER:
-            case ForecastType.M_TRIPPLEDANGER:
+            case ForecastType.Dividend1:
+            case ForecastType.Dividend2:
+            case ForecastType.Dividend3:
                 return 0;
-            case ForecastType.P_ONE:
-            case ForecastType.P_TWO:
-            case ForecastType.P_THREE:
-            case ForecastType.P_FOUR:
-            case ForecastType.P_FIVE:
+            case ForecastType.Grow1:
+            case ForecastType.Grow2:
+            case ForecastType.Grow3:
+            case ForecastType.Grow4:
+            case ForecastType.Grow5:
                 return 1;
             default:
                 return 0;

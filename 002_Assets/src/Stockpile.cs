@@ -244,7 +244,7 @@ public class Stockpile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDragHa
         var gameData = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData();
         // The setup flag suppresses rebuilding. During investor bidding the pile shows a single
         // investor token instead of cards.
-        if (gameData.Data.Phase == GamePhase.InvestorsToBid && PileIndex < gameData.Data.InvestorToBid.Count && !setup) {
+        if (gameData.Data.Phase == GamePhase.InvestorBiddingPhase && PileIndex < gameData.Data.InvestorToBid.Count && !setup) {
             gameObject.SetActive(true);
             var investorType = gameData.Data.InvestorToBid[PileIndex];
 
@@ -263,7 +263,7 @@ public class Stockpile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDragHa
         }
         else {
             if (PileIndex < gameData.Data.StockPiles.Length) {
-                if ((gameData.Data.Phase == GamePhase.FirstTurn || gameData.Data.Phase == GamePhase.NextTurn) && !setup) {
+                if ((gameData.Data.Phase == GamePhase.SupplyPhase || gameData.Data.Phase == GamePhase.DemandPhase) && !setup) {
                     gameObject.SetActive(true);
 
                     var pile = gameData.Data.StockPiles[PileIndex];
@@ -452,7 +452,7 @@ public class Stockpile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDragHa
         // When moving a commodity to an occupied slot, the pile it was taken from reopens for
         // drops and pulses again, and the card no longer counts as coming from a slot.
         if (game.Data.RoundDescription.ActionToComplete != null &&
-            game.Data.RoundDescription.ActionToComplete.Type == ActionType.NationalizeCommodityToOccupiedSlot &&
+            game.Data.RoundDescription.ActionToComplete.Type == ActionType.PlaceCommodityCards &&
             card.currentSlot != -1) {
             
             StockpileController._.GetStockpile(card.currentSlot).AcceptDrop = true;
@@ -465,7 +465,7 @@ public class Stockpile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDragHa
         AddCard(card, !card.IsSelected).Done(() => {
             card.GetComponent<Image>().raycastTarget = true;
             if (game.Data.RoundDescription.ActionToComplete != null &&
-                game.Data.RoundDescription.ActionToComplete.Type == ActionType.NationalizeCommodityToOccupiedSlot) {
+                game.Data.RoundDescription.ActionToComplete.Type == ActionType.PlaceCommodityCards) {
                 // After that action only one drop is accepted on this pile.
                 AcceptDrop = false;
             }
@@ -593,7 +593,7 @@ public class Stockpile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDragHa
         var localPlayer = gameData.Data.Players[MainGameScreenManager._.ActivePlayer];
         
         int cash = localPlayer.Cash;
-        if (gameData.Data.Phase == GamePhase.InvestorsToBid) {
+        if (gameData.Data.Phase == GamePhase.InvestorBiddingPhase) {
             // During investor bidding the spendable amount is the investor's cash, not the
             // player's.
             cash = GameComponentsController.GetInvestorCash(gameData.Data.InvestorToBid[PileIndex], gameData.Data.OptionalRules[2]);
@@ -603,7 +603,7 @@ public class Stockpile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDragHa
             // is taken off what remains to bid.
             for (int j = 0; j < gameData.Data.StockPileBids.Length; j++) {
                 if (gameData.Data.StockPileBids[j].Owner == localPlayer.Id) {
-                    cash -= MeepleToCash(gameData.Data.StockPileBids[j].CurrentMeeplePlace, localPlayer.Investors.Contains(InvestorType.DonaldTrump));
+                    cash -= MeepleToCash(gameData.Data.StockPileBids[j].CurrentMeeplePlace, localPlayer.Investors.Contains(InvestorType.DiscountDonald));
                 }
             }    
         }
@@ -626,8 +626,8 @@ public class Stockpile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDragHa
                 // An option is enabled if it is free or affordable. When CunningCarlosBlocker is
                 // set, the very next step above the current price is barred.
                 tempPrice.Setup(i == activeBid.Index, this, i != activeBid.Index,
-                    (MeepleToCash(i, localPlayer.Investors.Contains(InvestorType.DonaldTrump)) == 0 ||
-                     MeepleToCash(i, localPlayer.Investors.Contains(InvestorType.DonaldTrump)) <= cash) &&
+                    (MeepleToCash(i, localPlayer.Investors.Contains(InvestorType.DiscountDonald)) == 0 ||
+                     MeepleToCash(i, localPlayer.Investors.Contains(InvestorType.DiscountDonald)) <= cash) &&
                     !(currentBid.CunningCarlosBlocker && i == currentBid.CurrentMeeplePlace + 1));
                 if (i == activeBid.Index) {
                     var targetPos = positions[pos];
@@ -761,7 +761,7 @@ public class Stockpile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDragHa
                             // Another player's unrevealed secret stock is shown to non-local
                             // receivers only as a generic token.
                             if (dragList[i].isSecret && !dragList[i].isActiveSecret && !isLocal) {
-                                stockTypes.Add(StockType.Token);
+                                stockTypes.Add(StockType.Unknown);
                             }
                             else {
                                 stockTypes.Add(dragList[i].stockType);
@@ -788,11 +788,11 @@ public class Stockpile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDragHa
                                 if (isLocal) HandCardController._.AddTokenToHand(drag);
                                 else PlayerInfoController._.GetPlayerInfo(playerID).AddToken(drag);
                             }
-                            else if (drag.cardType == CardType.InvestorToken) {
+                            else if (drag.cardType == CardType.Fee) {
                                 PlayerInfoController._.GetPlayerInfo(playerID)
                                     .AddToken(drag, true).Done(() => {
                                         PlayerInfoController._.GetPlayerInfo(playerID).FeeAlert(drag.feeType, zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance
-                                        .GetCurrentGameData().Data.Players[playerID].Investors.Contains(InvestorType.ICanDelay));
+                                        .GetCurrentGameData().Data.Players[playerID].Investors.Contains(InvestorType.BrokerBernie));
                                     });
                             }
                             else {
@@ -800,7 +800,7 @@ public class Stockpile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDragHa
                             }
                         });
                 
-                        if (drag.cardType == CardType.InvestorToken) {
+                        if (drag.cardType == CardType.Fee) {
                             // Investor tokens get two extra durations so their fee alert can play
                             // before the next token moves.
                             delay += ParameterHolder._.GUIMovementDuration * 2;
@@ -840,7 +840,7 @@ public class Stockpile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDragHa
                 dragList[i].ShowSecretToPlayer(revealingPlayer);
                 Go.to(dragList[i].transform, ParameterHolder._.GUIMovementDuration,  new GoTweenConfig().scale(2).setEaseType(GoEaseType.Punch));
             }
-            else if (dragList[i].cardType == CardType.Investor) {
+            else if (dragList[i].cardType == CardType.WarrenAction) {
                 Go.to(dragList[i].transform, ParameterHolder._.GUIMovementDuration * 0.5f, new GoTweenConfig().scale(0));
             }
         }

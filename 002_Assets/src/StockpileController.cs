@@ -179,21 +179,21 @@ public class StockpileController : zfMonoBehaviourSingleton<StockpileController>
 		var gameData = GameHolder.Instance.GetCurrentGameData();
 		stockPiles[0].ShowPile();
 		stockPiles[0].UpdateTutorialPile(new List<StockpileCard>
-		{ new StockpileCard() { CardType = CardType.Stock, StockType = StockType.Medium, PlacedBy = Guid.Empty, KnownBy = gameData.Data.PlayerGuidsSorted },
-			new StockpileCard(){ CardType = CardType.Stock, StockType = StockType.World, PlacedBy = gameData.Data.PlayerGuidsSorted[0], KnownBy = gameData.Data.PlayerGuidsSorted },
-			new StockpileCard(){ CardType = CardType.Stock, StockType = StockType.World, PlacedBy = gameData.Data.PlayerGuidsSorted[1], KnownBy = new List<Guid>{ gameData.Data.PlayerGuidsSorted[1] } }
+		{ new StockpileCard() { CardType = CardType.Stock, StockType = StockType.CosmicComputers, PlacedBy = Guid.Empty, KnownBy = gameData.Data.PlayerGuidsSorted },
+			new StockpileCard(){ CardType = CardType.Stock, StockType = StockType.BottomlineBank, PlacedBy = gameData.Data.PlayerGuidsSorted[0], KnownBy = gameData.Data.PlayerGuidsSorted },
+			new StockpileCard(){ CardType = CardType.Stock, StockType = StockType.BottomlineBank, PlacedBy = gameData.Data.PlayerGuidsSorted[1], KnownBy = new List<Guid>{ gameData.Data.PlayerGuidsSorted[1] } }
 		});
 		stockPiles[1].ShowPile();
 		stockPiles[1].UpdateTutorialPile(new List<StockpileCard>
-		{ new StockpileCard(){ CardType = CardType.Action, ActionCardType = ActionCardType.Demand, PlacedBy = Guid.Empty, KnownBy = gameData.Data.PlayerGuidsSorted },
-			new StockpileCard(){ CardType = CardType.Stock, StockType = StockType.World, PlacedBy = gameData.Data.PlayerGuidsSorted[0], KnownBy = new List<Guid>{ gameData.Data.PlayerGuidsSorted[0] } },
-			new StockpileCard(){ CardType = CardType.Stock, StockType = StockType.Low, PlacedBy = gameData.Data.PlayerGuidsSorted[1], KnownBy = gameData.Data.PlayerGuidsSorted },
-			new StockpileCard(){ CardType = CardType.Stock, StockType = StockType.Low, PlacedBy = gameData.Data.PlayerGuidsSorted[2], KnownBy = new List<Guid>{ gameData.Data.PlayerGuidsSorted[2] } }
+		{ new StockpileCard(){ CardType = CardType.Action, ActionCardType = ActionCardType.StockBoom, PlacedBy = Guid.Empty, KnownBy = gameData.Data.PlayerGuidsSorted },
+			new StockpileCard(){ CardType = CardType.Stock, StockType = StockType.BottomlineBank, PlacedBy = gameData.Data.PlayerGuidsSorted[0], KnownBy = new List<Guid>{ gameData.Data.PlayerGuidsSorted[0] } },
+			new StockpileCard(){ CardType = CardType.Stock, StockType = StockType.LeadingLaboratories, PlacedBy = gameData.Data.PlayerGuidsSorted[1], KnownBy = gameData.Data.PlayerGuidsSorted },
+			new StockpileCard(){ CardType = CardType.Stock, StockType = StockType.LeadingLaboratories, PlacedBy = gameData.Data.PlayerGuidsSorted[2], KnownBy = new List<Guid>{ gameData.Data.PlayerGuidsSorted[2] } }
 		});
 		stockPiles[2].ShowPile();
 		stockPiles[2].UpdateTutorialPile(new List<StockpileCard>
-		{ new StockpileCard(){ CardType = CardType.Stock, StockType = StockType.Local, PlacedBy = Guid.Empty, KnownBy = gameData.Data.PlayerGuidsSorted },
-			new StockpileCard(){ CardType = CardType.Stock, StockType = StockType.High, PlacedBy = gameData.Data.PlayerGuidsSorted[2], KnownBy = gameData.Data.PlayerGuidsSorted }
+		{ new StockpileCard(){ CardType = CardType.Stock, StockType = StockType.AmericanAutomotive, PlacedBy = Guid.Empty, KnownBy = gameData.Data.PlayerGuidsSorted },
+			new StockpileCard(){ CardType = CardType.Stock, StockType = StockType.StanfordSteel, PlacedBy = gameData.Data.PlayerGuidsSorted[2], KnownBy = gameData.Data.PlayerGuidsSorted }
 		});
 	}
 

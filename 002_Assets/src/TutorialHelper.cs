@@ -328,19 +328,19 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
         blockImage.raycastTarget = true;
         advance = false;
 
-        GameObject fee1kObj = TrashMan.spawn(Prefabholder.Instance.GetFeeCard(FeeType.FeeType10));
+        GameObject fee1kObj = TrashMan.spawn(Prefabholder.Instance.GetFeeCard(FeeType.F1K));
         fee1kObj.transform.SetParent(transform);
         fee1kObj.transform.localScale = Vector3.zero;
         fee1kObj.GetComponent<RectTransform>().anchoredPosition = new Vector2(-130, -90);
         fee1kObj.GetComponent<CardDragController>().SetupCard(null);
 
-        GameObject fee2kObj = TrashMan.spawn(Prefabholder.Instance.GetFeeCard(FeeType.FeeType20));
+        GameObject fee2kObj = TrashMan.spawn(Prefabholder.Instance.GetFeeCard(FeeType.F2K));
         fee2kObj.transform.SetParent(transform);
         fee2kObj.transform.localScale = Vector3.zero;
         fee2kObj.GetComponent<RectTransform>().anchoredPosition = Vector2.up * -50f;
         fee2kObj.GetComponent<CardDragController>().SetupCard(null);
 
-        GameObject fee3kObj = TrashMan.spawn(Prefabholder.Instance.GetFeeCard(FeeType.FeeType30));
+        GameObject fee3kObj = TrashMan.spawn(Prefabholder.Instance.GetFeeCard(FeeType.F3K));
         fee3kObj.transform.SetParent(transform);
         fee3kObj.transform.localScale = Vector3.zero;
         fee3kObj.GetComponent<RectTransform>().anchoredPosition = new Vector2(130, -90);
@@ -365,13 +365,13 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
                     pInfo.AddToken(fee1kObj.GetComponent<CardDragController>(), true)
                         .Done(() =>
                         {
-                            pInfo.FeeAlert(FeeType.FeeType10, false);               
+                            pInfo.FeeAlert(FeeType.F1K, false);               
                         });
                     Run.After(ParameterHolder.Instance.GUIMovementDuration * 3.5f, () => {
                         pInfo.AddToken(fee2kObj.GetComponent<CardDragController>(), true)
                             .Done(() =>
                             {
-                                pInfo.FeeAlert(FeeType.FeeType20, false);
+                                pInfo.FeeAlert(FeeType.F2K, false);
                             });
                         
                     });
@@ -380,7 +380,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
                         pInfo.AddToken(fee3kObj.GetComponent<CardDragController>(), true)
                             .Done(() =>
                             {
-                                pInfo.FeeAlert(FeeType.FeeType30, false);
+                                pInfo.FeeAlert(FeeType.F3K, false);
                             });
                         
                     });
@@ -408,7 +408,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
         blockImage.raycastTarget = true;
         advance = false;
 
-        GameObject boomObj = TrashMan.spawn(Prefabholder.Instance.GetActionCard(ActionCardType.Boom));
+        GameObject boomObj = TrashMan.spawn(Prefabholder.Instance.GetActionCard(ActionCardType.StockBoom));
         boomObj.transform.SetParent(transform);
         boomObj.transform.localScale = Vector3.zero;
         boomObj.GetComponent<RectTransform>().anchoredPosition = Vector2.right * -65f;
@@ -416,7 +416,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
         boomCard = boomObj.GetComponent<CardDragController>();
         boomCard.SetupCard(null);
 
-        GameObject bustObj = TrashMan.spawn(Prefabholder.Instance.GetActionCard(ActionCardType.Bust));
+        GameObject bustObj = TrashMan.spawn(Prefabholder.Instance.GetActionCard(ActionCardType.StockBust));
         bustObj.transform.SetParent(transform);
         bustObj.transform.localScale = Vector3.zero;
         bustObj.GetComponent<RectTransform>().anchoredPosition = Vector2.right * 65f;

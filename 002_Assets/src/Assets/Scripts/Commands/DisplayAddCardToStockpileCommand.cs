@@ -31,7 +31,7 @@ namespace Assets.Scripts.Commands
 
             _GarvoVoLibs.Db.LogWarning("Type: " + StockpileCard.CardType);
 
-            if (StockpileCard.CardType == CardType.ActionCard) _GarvoVoLibs.Db.LogWarning("ActionType: " + StockpileCard.ActionCardType);
+            if (StockpileCard.CardType == CardType.Action) _GarvoVoLibs.Db.LogWarning("ActionType: " + StockpileCard.ActionCardType);
             if (StockpileCard.CardType == CardType.Commodity) _GarvoVoLibs.Db.LogWarning("CommodityType: " + StockpileCard.CommodityType);
             if (StockpileCard.CardType == CardType.Fee) _GarvoVoLibs.Db.LogWarning("FeeType: " + StockpileCard.FeeType);
             if (StockpileCard.CardType == CardType.Stock) _GarvoVoLibs.Db.LogWarning("StockType: " + StockpileCard.StockType);

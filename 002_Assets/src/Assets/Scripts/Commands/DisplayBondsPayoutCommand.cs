@@ -49,9 +49,9 @@ namespace Assets.Scripts.Commands
                         {
                             // The regulator card is shown only when the player owns it and still
                             // holds at least one bond.
-                            if (player.Investors.Contains(InvestorType.BondRegulator) && player.Bonds > 0)
+                            if (player.Investors.Contains(InvestorType.LucrativeLi) && player.Bonds > 0)
                             {
-                                InvestorController._.Show(InvestorType.BondRegulator, false);
+                                InvestorController._.Show(InvestorType.LucrativeLi, false);
                             }
 
                             PortfolioController._.BondCounter.Highlight();

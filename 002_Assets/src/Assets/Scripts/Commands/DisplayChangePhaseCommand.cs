@@ -37,7 +37,7 @@ namespace Assets.Scripts.Commands
             PhaseViewController._.Setup(NewPhase);
             switch (NewPhase)
             {
-                case GamePhase.ActiveForecastPlayerCommoditySetupPhase:
+                case GamePhase.BondbuyingPhase:
                     PlayerInfoController._.StopAllPulse();
                     StockMarketInfoController._.Darken(true);
                     // Waits one movement duration so the darkening finishes before the next
@@ -47,7 +47,7 @@ namespace Assets.Scripts.Commands
                         def.Resolve();
                     });
                     break;
-                case GamePhase.ActiveForecastPlayerGardeningPhase:
+                case GamePhase.InformationPhase:
                     PlayerInfoController._.StopAllPulse();
                     BondsController.Instance.HidePiles();
                     StockMarketInfoController._.Darken(false);
@@ -56,7 +56,7 @@ namespace Assets.Scripts.Commands
                         def.Resolve();
                     });
                     break;
-                case GamePhase.ForecastRolloutPhase:
+                case GamePhase.SupplyPhase:
                     StockMarketInfoController._.Darken(true);
                     StockpileController._.ResetFrames();
                     StockpileController._.ShowPiles();
@@ -65,7 +65,7 @@ namespace Assets.Scripts.Commands
                         def.Resolve();
                     });
                     break;
-                case GamePhase.PlayerSupplyDeclarationPhase:
+                case GamePhase.DemandPhase:
                     StockMarketInfoController._.Darken(true);
                     PlayerInfoController._.HideSupplyMarker();
                     Run.After(ParameterHolder.Instance.GUIMovementDuration, () =>
@@ -75,12 +75,12 @@ namespace Assets.Scripts.Commands
                     break;
                 // The demand and action phases resolve at once and do not wait for their visual
                 // changes.
-                case GamePhase.PlayerDemandDeclarationPhase:
+                case GamePhase.ActionPhase:
                     StockMarketInfoController._.Darken(true);
                     PlayerInfoController._.HideDemandMarker();
                     def.Resolve();
                     break;
-                case GamePhase.ActionPhase:
+                case GamePhase.SellingPhase:
                     ActionCardController._.StopActionPhase();
                     StockMarketInfoController._.Darken(true);
                     PlayerInfoController._.HideDemandMarker();
@@ -89,7 +89,7 @@ namespace Assets.Scripts.Commands
                     break;
                 // Switches the portfolio again and waits for it, so the selling marker is hidden
                 // only after the switch has finished.
-                case GamePhase.PlayerCommissionPhase:
+                case GamePhase.MovementPhase:
                     PlayerInfoController._.StopAllPulse();
                     PortfolioController._.SwitchToPlayer(MainGameScreenManager._.ActivePlayer)
                         .Done(() =>
@@ -99,7 +99,7 @@ namespace Assets.Scripts.Commands
                                 }
                             );
                     break;
-                case GamePhase.PlayerScoringPhase:
+                case GamePhase.InvestorBiddingPhase:
                     StockMarketInfoController._.Darken(true);
                     StockpileController._.ShowPiles();
                     Run.After(ParameterHolder.Instance.GUIMovementDuration, () =>

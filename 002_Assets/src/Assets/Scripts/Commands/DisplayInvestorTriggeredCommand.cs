@@ -51,14 +51,14 @@ namespace Assets.Scripts.Commands
             }
             // These investor types resolve without animating. Any investor type not listed here
             // gets the generic Show animation.
-            if (InvestorType == InvestorType.AffluentAhmed ||
-               InvestorType == InvestorType.ConnectedCoca ||
-               InvestorType == InvestorType.DustyDowry ||
+            if (InvestorType == InvestorType.BrokerBernie ||
+               InvestorType == InvestorType.DiscountDonald ||
+               InvestorType == InvestorType.GoldenGraham ||
                InvestorType == InvestorType.DaringDangote ||
-               InvestorType == InvestorType.TwosomeWinston ||
-               InvestorType == InvestorType.MaverickMarc ||
-               InvestorType == InvestorType.BondRegulator ||
-               InvestorType == InvestorType.GreenGyan ||
+               InvestorType == InvestorType.MayknowMartha ||
+               InvestorType == InvestorType.MaverickMark ||
+               InvestorType == InvestorType.LucrativeLi ||
+               InvestorType == InvestorType.TacticalTalal ||
                InvestorType == InvestorType.CleverChanda)
             {
                 def.Resolve();

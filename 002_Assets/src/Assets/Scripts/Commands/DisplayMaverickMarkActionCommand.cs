@@ -92,7 +92,7 @@ namespace Assets.Scripts.Commands
 
                     // The step ends when the investor animation finishes, not when the card tween
                     // finishes, so the next command may start while the card is still moving.
-                    InvestorController._.Show(InvestorType.MaverickMarc, false).Done(() => { def.Resolve(); });
+                    InvestorController._.Show(InvestorType.MaverickMark, false).Done(() => { def.Resolve(); });
                 }
                 else
                 {

@@ -57,9 +57,9 @@ namespace Assets.Scripts.Commands
 
 	        // Kydex owners get the investor card shown alongside the purchase; that promise is not
 	        // awaited.
-	        if (currentGame.Data.Players[this.PlayerId].Investors.Contains(InvestorType.Kydex))
+	        if (currentGame.Data.Players[this.PlayerId].Investors.Contains(InvestorType.DiscountDonald))
 	        {
-		        InvestorController.@_.Show(InvestorType.Kydex);
+		        InvestorController.@_.Show(InvestorType.DiscountDonald);
 	        }
 	        
 	        // Convert stockpile to stock

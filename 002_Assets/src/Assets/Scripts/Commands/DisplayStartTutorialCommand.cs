@@ -191,7 +191,7 @@ namespace Assets.Scripts.Commands
             game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[0][5] = 1;
 
             // The forecast order is fixed so the tutorial text can point to a known forecast.
-            game.ForecastTypes = new List<ForecastType>{ForecastType.HAMBURG, ForecastType.MUNICH, ForecastType.ESSEN, ForecastType.BERLIN, ForecastType.BONN, ForecastType.FRANKFURT };
+            game.ForecastTypes = new List<ForecastType>{ForecastType.Dividend2, ForecastType.Grow4, ForecastType.Grow2, ForecastType.Grow1, ForecastType.Bust2, ForecastType.Bust3 };
             
 			MainGameScreenManager.Instance.InitGameScreen(false, true, guid).Done(() =>
 			{
@@ -273,7 +273,7 @@ namespace Assets.Scripts.Commands
             game.Players[Guid.Parse(player3Id.ToString())].Cash = 20;
             game.Players[Guid.Parse(player1Id.ToString())].Cash = 20;
 
-            game.ForecastTypes = new List<ForecastType>{ForecastType.HAMBURG, ForecastType.MUNICH, ForecastType.ESSEN, ForecastType.BERLIN, ForecastType.BONN, ForecastType.FRANKFURT };
+            game.ForecastTypes = new List<ForecastType>{ForecastType.Dividend2, ForecastType.Grow4, ForecastType.Grow2, ForecastType.Grow1, ForecastType.Bust2, ForecastType.Bust3 };
             
 			MainGameScreenManager.Instance.InitGameScreen(false, true, guid).Done(() =>
 			{
@@ -350,7 +350,7 @@ namespace Assets.Scripts.Commands
             // come from play.
             game.Players[Guid.Parse(player1Id.ToString())].Cash = 0;
 
-            game.ForecastTypes = new List<ForecastType>{ForecastType.HAMBURG, ForecastType.MUNICH, ForecastType.ESSEN, ForecastType.BERLIN, ForecastType.BONN, ForecastType.FRANKFURT };
+            game.ForecastTypes = new List<ForecastType>{ForecastType.Dividend2, ForecastType.Grow4, ForecastType.Grow2, ForecastType.Grow1, ForecastType.Bust2, ForecastType.Bust3 };
             
 			MainGameScreenManager.Instance.InitGameScreen(false, true, guid).Done(() =>
 			{

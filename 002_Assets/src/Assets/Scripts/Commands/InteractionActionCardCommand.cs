@@ -67,7 +67,7 @@ namespace Assets.Scripts.Commands
                         {
                             // The Chanda panel only appears while the player holds that investor
                             // and it has not been triggered yet.
-                            if (game.Data.Players[this.PlayerId].Investors.Contains(InvestorType.Chanda) && !game.Data.InvestorsTriggered.Contains(InvestorType.Chanda))
+                            if (game.Data.Players[this.PlayerId].Investors.Contains(InvestorType.CleverChanda) && !game.Data.InvestorsTriggered.Contains(InvestorType.CleverChanda))
                             {
                                 ChandaController._.Show(true, null);
                                 PortfolioController._.ActivateSelling(true, true);

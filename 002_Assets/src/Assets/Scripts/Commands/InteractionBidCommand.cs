@@ -45,7 +45,7 @@ namespace Assets.Scripts.Commands
                 {
                     // The Martha panel only appears while the player holds that investor and it
                     // has not been triggered yet.
-                    if (game.Data.Players[this.PlayerId].Investors.Contains(InvestorType.Martha) && !game.Data.InvestorsTriggered.Contains(InvestorType.Martha))
+                    if (game.Data.Players[this.PlayerId].Investors.Contains(InvestorType.MayknowMartha) && !game.Data.InvestorsTriggered.Contains(InvestorType.MayknowMartha))
                     {
                         MarthaController._.Show(true);
                     }

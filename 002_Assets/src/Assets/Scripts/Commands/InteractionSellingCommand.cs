@@ -55,8 +55,8 @@ namespace Assets.Scripts.Commands {
 
 				// The MavericksMigraineCurer panel is shown only to players who hold that
 				// investor.
-				if (data.Data.Players[PlayerId].Investors.Contains(InvestorType.MavericksMigraineCurer)) {
-					InvestorController.Instance.Show(InvestorType.MavericksMigraineCurer, false);
+				if (data.Data.Players[PlayerId].Investors.Contains(InvestorType.TacticalTalal)) {
+					InvestorController.Instance.Show(InvestorType.TacticalTalal, false);
 				}
 				// The selling view opens for every human seat, but only the active local player
 				// can sell and end the turn.

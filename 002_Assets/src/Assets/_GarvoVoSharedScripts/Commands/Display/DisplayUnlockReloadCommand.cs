@@ -26,7 +26,7 @@ namespace Assets._GarvoVoSharedScripts.Commands.Display
                 // The due time is only updated for running online games. Replays, solitaire games
                 // and ended games keep theirs.
                 if (game.Data.MetaGameInfos.GameType != GameType.Replay
-                    && game.Data.MetaGameInfos.GameType != GameType.Solitaire
+                    && game.Data.MetaGameInfos.GameType != GameType.Local2Players
                     && !game.Data.MetaGameInfos.GameEnded)
                 {
                     // Assumes at least one player is awaiting input, and applies the time to the
