@@ -3,6 +3,12 @@ using System.Collections.Generic;
 
 namespace garvoVo.BaseLogic.BaseModel
 {
+    /// <summary>
+    /// 0, 1 and 4 are the online kinds (server games with turn deadlines); a saved copy of an
+    /// online game is rewritten to 2, the one local kind (local games against the computer or
+    /// hot-seat, downloaded copies, rebuilt replays). PlayerIsAi only marks, on the client, an
+    /// online game in which the local player's seat was taken over by the AI.
+    /// </summary>
     public enum GameType
     {
         Online = 0,
@@ -10,7 +16,8 @@ namespace garvoVo.BaseLogic.BaseModel
         Local2Players = 2,
         Tutorial = 3,
         OnlineOpen = 4,
-        Replay = 5
+        Replay = 5,
+        PlayerIsAi = 6
     }
 
     /// <summary>
