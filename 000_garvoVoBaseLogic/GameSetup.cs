@@ -21,6 +21,11 @@ namespace garvoVo.BaseLogic
 
         public Dictionary<Guid, TimeSpan> PlayerTurnTimeQuotas { get; set; }
 
+        /// <summary>
+        /// When the current turn falls due (DateTime.MaxValue: no deadline).
+        /// </summary>
+        public DateTime NextTurnDueTime { get; set; }
+
         public bool GameEnded { get; set; }
 
         public Guid WinnerId { get; set; }
@@ -37,6 +42,7 @@ namespace garvoVo.BaseLogic
             GameType = copy.GameType;
             TimeForTurn = copy.TimeForTurn;
             GameStartDate = copy.GameStartDate;
+            NextTurnDueTime = copy.NextTurnDueTime;
             GameEnded = copy.GameEnded;
             WinnerId = copy.WinnerId;
             if (copy.PlayerDueTimes != null)

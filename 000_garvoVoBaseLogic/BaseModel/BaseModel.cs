@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using garvoVo.BaseLogic.Mechanics.ELO_Rating;
 
 namespace garvoVo.BaseLogic.BaseModel
 {
@@ -91,23 +92,36 @@ namespace garvoVo.BaseLogic.BaseModel
     }
 
     /// <summary>
-    /// What the server keeps of an online game; local games have none.
+    /// What the server keeps of an online game; local games have none (or only the Version of
+    /// the client that plays them). EloMatchResults stays null until a ranked game has ended.
     /// </summary>
     [Serializable]
     public class NetworkGameInfos
     {
         public IAdditionalGameData AdditionalGameData { get; set; }
 
+        public List<Guid> PlayerIds { get; set; }
+
+        public List<ELOMatchResult> EloMatchResults { get; set; }
+
+        public int Version { get; set; }
+
         public NetworkGameInfos() { }
 
         /// <summary>
-        /// Accepts null, so that copying a local game works.
+        /// Accepts null, so that copying a local game works. The lists are copied, the results
+        /// in them are shared.
         /// </summary>
         public NetworkGameInfos(NetworkGameInfos copy)
         {
             if (copy == null)
                 return;
             AdditionalGameData = copy.AdditionalGameData;
+            if (copy.PlayerIds != null)
+                PlayerIds = new List<Guid>(copy.PlayerIds);
+            if (copy.EloMatchResults != null)
+                EloMatchResults = new List<ELOMatchResult>(copy.EloMatchResults);
+            Version = copy.Version;
         }
     }
 
@@ -119,5 +133,28 @@ namespace garvoVo.BaseLogic.BaseModel
         public string Name { get; set; }
 
         public string ImageUrl { get; set; }
+    }
+
+    /// <summary>
+    /// Where the client is, for its top panel: in the menus, in a game, at a game's end, in the
+    /// end-of-game calculation, or skipping through.
+    /// </summary>
+    public enum GameState
+    {
+        InMenu = 0,
+        InGame = 1,
+        GameEnded = 2,
+        Calculation = 3,
+        Skip = 4
+    }
+
+    /// <summary>
+    /// The information brokers a player may ask about another player's forecasts. The client
+    /// sends the value as the index of the forecast to look at (Martha: 0, the first one, as the
+    /// AI does).
+    /// </summary>
+    public enum InformationBrokerType
+    {
+        Martha = 0
     }
 }

@@ -35,9 +35,10 @@ namespace garvoVo.BaseLogic.garvoVoMessaging.Signals
 {
     /// <summary>
     /// A client's request to the server about one game; the sender is known from the connection.
+    /// Being an IddNetSignal, it can be queued and sent with the end of the turn.
     /// </summary>
     [Serializable]
-    public abstract class garvoVoBaseSignal<T> where T : garvoVoBaseSignal<T>
+    public abstract class garvoVoBaseSignal<T> : IddNetSignal where T : garvoVoBaseSignal<T>
     {
         public Guid GameId { get; set; }
     }

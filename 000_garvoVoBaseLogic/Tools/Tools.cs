@@ -63,10 +63,12 @@ namespace garvoVo.BaseLogic.Attributes
 namespace garvoVo.BaseLogic.MatchMaking
 {
     /// <summary>
-    /// A player's request to be matched into a ranked game.
+    /// A player's request to be matched into ranked games: how many games he still waits for
+    /// (0: he is not in the queue).
     /// </summary>
     [Serializable]
     public class MatchMakingQueueRequest
     {
+        public int RequestedGamesCount { get; set; }
     }
 }

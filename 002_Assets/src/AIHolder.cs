@@ -1,5 +1,4 @@
 using garvoVo.Logic.SXP.AI;
-using garvoVo.Logic.SXP.Controller.AI;
 using garvoVo.Logic.SXP.Model;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GalleLix.Util;
 using garvoVo.Logic.SXP.Model;
 using UnityEngine;
 using Promise = Promises.Promise;

@@ -448,7 +448,7 @@ public class CardDragController : MonoBehaviour, IBeginDragHandler, IDragHandler
 	/// Shrinks to a 60-unit token: background goes at once, logo starts halfway through (0.125s)
 	/// and ends at 0.5s, when the promise resolves. isCard is cleared at once, not at the end.
 	/// </summary>
-	public Promise CardToToken(bool rotate) {
+	public Promise CardToToken(bool rotate = false) {
 		var def = new Deferred();
 		
 		Go.to(this.cardBackground, 0.25f, new GoTweenConfig().scale(0f));

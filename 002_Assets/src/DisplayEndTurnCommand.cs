@@ -1,6 +1,5 @@
 using System;
 using Assets.Scripts.Commands;
-using garvoVo.BaseLogic.Loverlord.Commands;
 using garvoVo.Logic.SXP.Controller;
 using garvoVo.Logic.SXP.Model;
 using Promises;

@@ -15,8 +15,6 @@ using Assets._04_Scripts.Specific.History;
 using Assets.Scripts.AIBehaveRuntime;
 using Assets.Scripts.Utils;
 using Assets.Scripts.Commands;
-using Assets._04_Scripts.Specific.EventHub.Tutorial;
-using Assets.Scripts.TutorialSystem;
 
 public class DisplayReloadGameV2Command:DisplayReloadGameV2CommandBase<Game, Player, Statistics>
 {

@@ -4,7 +4,6 @@ using Assets.Scripts.Bridges;
 using Assets.Scripts.Utils;
 using Assets.Scripts.AIBehaveRuntime;
 using garvoVo.BaseLogic.BaseModel;
-using garvoVo.BaseLogic.Core_Datentypen;
 using garvoVo.BaseLogic.MatchMaking;
 using garvoVo.Logic.SXP.Model;
 using garvoVo.Logic.SXP.Controller;

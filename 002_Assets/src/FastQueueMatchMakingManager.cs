@@ -1,4 +1,3 @@
-using Assets._GarvoVoSharedScripts.Server;
 
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Matchmaking;
 

@@ -1,6 +1,4 @@
 using garvoVo.Logic.SXP.Model;
-using garvoVo.BaseLogic.BaseModel.Implementations;
-using garvoVo.BaseLogic.Models;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.Logic.SXP;
 using System;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using _GarvoVoLibs.Net.Net.MessageProcessing;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.Profile;

@@ -1,5 +1,4 @@
 using System;
-using _GarvoVoLibs.Net.Net;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;

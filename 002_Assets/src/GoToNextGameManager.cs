@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using GalleLix.Util;
+using ChaosLogic.Util;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
 using garvoVo.Logic.SXP.Model;

@@ -5,7 +5,6 @@ using garvoVo.Logic.SXP.Controller;
 using garvoVo.Logic.SXP.Model.Actions;
 using UnityEngine;
 using UnityEngine.UI;
-using ActionChip = garvoVo.Logic.SXP.Model.Actions.ActionChip;
 using Game = garvoVo.Logic.SXP.Model.Game;
 using GamePhase = garvoVo.Logic.SXP.Model.GamePhase;
 using InvestorType = garvoVo.Logic.SXP.Model.InvestorType;

@@ -1,10 +1,8 @@
 using System;
 using garvoVo.BaseLogic.BaseController;
 using garvoVo.BaseLogic.BaseModel;
-using garvoVo.BaseLogic.BaseNetwork;
 using garvoVo.Logic.SXP.Controller;
 using garvoVo.Logic.SXP.Model;
-using garvoVo.Logic.SXP.Network;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Component = UnityEngine.Component;

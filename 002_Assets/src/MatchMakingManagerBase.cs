@@ -4,7 +4,6 @@ using _GarvoVoSharedScripts.Helpers;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.Logic.Base.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging;
-using garvoVo.BaseLogic.garvoVoMessaging.MatchMaking;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Matchmaking;
 using UnityEngine;
 

@@ -5,15 +5,12 @@ using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.Profile;
 using garvoVo.Logic.SXP.Controller;
 using garvoVo.Logic.SXP.Model;
-using garvoVo.Logic.SXP.Model.MessageManager;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;
-using garvoVo.BaseLogic.Session;
-using garvoVo.BaseLogic.Interface;
 using Assets._GarvoVoLibs.Net;
 using Assets.Scripts;
 

@@ -1,4 +1,3 @@
-using GalleLix.Util;
 using Promises;
 using System;
 using System.Collections;
@@ -510,7 +509,7 @@ public class PlayerInfo : MonoBehaviour
 		}
 	}
 
-	public Promise AddToken(CardDragController drag, bool reveal)
+	public Promise AddToken(CardDragController drag, bool reveal = false)
 	{
 		Deferred def = new Deferred();
 

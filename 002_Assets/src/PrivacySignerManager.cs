@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using _GarvoVoLibs.Net.Net;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.PrivacyPolicy;
 using garvoVo.Logic.SXP.Model;
 

@@ -6,7 +6,6 @@ using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Social;
 using garvoVo.BaseLogic.Profile;
 using garvoVo.Logic.Base.garvoVoMessaging;
-using ElleRen.UI;
 using Promises;
 using UnityEngine;
 

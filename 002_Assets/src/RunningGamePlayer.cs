@@ -2,7 +2,7 @@ using garvoVo.Logic.SXP.Model;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
-using GalleLix.Util;
+using ChaosLogic.Util;
 using garvoVo.BaseLogic.BaseModel;
 using Color = UnityEngine.Color;
 

@@ -1,13 +1,9 @@
 using UnityEngine;
 using System.Linq;
 using garvoVo.BaseLogic.Profile;
-using garvoVo.Match;
-using garvoVo.Match.Requests;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Newtonsoft.Json;
-using zFrame.UI;
-using Assets.Extensions;
 
 /// <summary>
 /// New-game screen that stores the optional rule choices in PlayerPrefs so they carry over between

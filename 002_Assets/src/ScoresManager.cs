@@ -1,8 +1,6 @@
 using UnityEngine;
 using I2.Loc;
-using GalleLix.Util;
 using garvoVo.BaseLogic.BaseModel;
-using Assets.Scripts.Data;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using Promises;
 

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Reflection;
 using Assets._GarvoVoLibs.Net;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
-using garvoVo.BaseLogic.Utils;
-using ElleRen.UI;
 using UnityEngine;
 
 public class Settings : ScriptableObject, Assets._GarvoVoLibs.TestHelpers.Tests.ITest

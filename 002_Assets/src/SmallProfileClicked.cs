@@ -1,5 +1,4 @@
 using System;
-using GalleLix.Util;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using GalleLix.Util;
 using UnityEngine.UI;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;

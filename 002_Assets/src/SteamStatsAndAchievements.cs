@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using GalleLix.Util;
 using garvoVo.Logic.SXP.Model;
 
 /// <summary>

@@ -22,7 +22,7 @@ public class StockMarketMarker : MonoBehaviour
     [SerializeField]
     private Image MixMarker;
     
-    public void Setup(int value, IconType type, int cash)
+    public void Setup(int value, IconType type, int cash = 0)
     {
         Value.text = $"{value}";
         

@@ -587,7 +587,7 @@ public class Stockpile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDragHa
         ShowRadialMenu(false);
     }
     
-    public void ShowRadialMenu(bool show) {
+    public void ShowRadialMenu(bool show = true) {
         var gameData = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData();
         var currentBid = gameData.Data.StockPileBids[PileIndex];
         var localPlayer = gameData.Data.Players[MainGameScreenManager._.ActivePlayer];

@@ -1,9 +1,6 @@
 using Assets._GarvoVoLibs.Net;
-using Assets._GarvoVoLibs.Tags;
 using Assets._GarvoVoSharedScripts.Helpers;
-using Assets._GarvoVoSharedScripts.Managers;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
-using ElleRen.UI;
 using UnityEngine;
 using UnityEngine.Experimental.UIElements;
 using UnityEngine.Networking;

@@ -1,6 +1,4 @@
-using Assets.__Scripts.Game_Logic.Model;
 using Assets._04_Scripts.Specific.History;
-using Assets.Extensions;
 using garvoVo.Logic.SXP.Model;
 using UnityEngine.UI;
 using UnityEngine;

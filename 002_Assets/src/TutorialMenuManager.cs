@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GalleLix.Util;
 using UnityEngine.EventSystems;
 
 public class TutorialMenuManager : zfMonoBehaviourSingleton<TutorialMenuManager>

@@ -25,7 +25,7 @@ public class zfMonoBehaviourSingleton<T> : MonoBehaviour where T : MonoBehaviour
 
     public static T instance { get { return Instance; } set { Instance = value; } }
 
-    protected void Awake()
+    protected virtual void Awake()
     {
         current = this as T;
     }

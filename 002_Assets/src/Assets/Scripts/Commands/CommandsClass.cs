@@ -9,7 +9,6 @@ using garvoVo.Logic.SXP.Controller;
 using Assets.Scripts.AIBehaveRuntime;
 using Assets.Scripts.Utils;
 using Assets.Scripts.Commands;
-using garvoVo.BaseLogic.Loverlord.Commands;
 using garvoVo.Logic.SXP.Messages.Signals;
 using Promises;
 

@@ -27,14 +27,14 @@ namespace Assets.Scripts.Commands
                 def.Resolve();
                 return;
             }
-            _GarvoVoLibs.Db.LogWarning("----- Add Card to " + StockPileIndex);
+            global::_GarvoVoLibs.Db.LogWarning("----- Add Card to " + StockPileIndex);
 
-            _GarvoVoLibs.Db.LogWarning("Type: " + StockpileCard.CardType);
+            global::_GarvoVoLibs.Db.LogWarning("Type: " + StockpileCard.CardType);
 
-            if (StockpileCard.CardType == CardType.Action) _GarvoVoLibs.Db.LogWarning("ActionType: " + StockpileCard.ActionCardType);
-            if (StockpileCard.CardType == CardType.Commodity) _GarvoVoLibs.Db.LogWarning("CommodityType: " + StockpileCard.CommodityType);
-            if (StockpileCard.CardType == CardType.Fee) _GarvoVoLibs.Db.LogWarning("FeeType: " + StockpileCard.FeeType);
-            if (StockpileCard.CardType == CardType.Stock) _GarvoVoLibs.Db.LogWarning("StockType: " + StockpileCard.StockType);
+            if (StockpileCard.CardType == CardType.Action) global::_GarvoVoLibs.Db.LogWarning("ActionType: " + StockpileCard.ActionCardType);
+            if (StockpileCard.CardType == CardType.Commodity) global::_GarvoVoLibs.Db.LogWarning("CommodityType: " + StockpileCard.CommodityType);
+            if (StockpileCard.CardType == CardType.Fee) global::_GarvoVoLibs.Db.LogWarning("FeeType: " + StockpileCard.FeeType);
+            if (StockpileCard.CardType == CardType.Stock) global::_GarvoVoLibs.Db.LogWarning("StockType: " + StockpileCard.StockType);
             // The active local player's own card is not animated again. An empty id never counts
             // as local.
             if (PlayerID == MainGameScreenManager.@_.ActiveLocalPlayer && PlayerID != Guid.Empty)

@@ -2,7 +2,6 @@ using System;
 using garvoVo.Logic.SXP.Model;
 using Promises;
 using UnityEngine;
-using _04_Scripts.Specific.History;
 using Assets._04_Scripts.Specific.History;
 using Assets.Scripts.Shared;
 

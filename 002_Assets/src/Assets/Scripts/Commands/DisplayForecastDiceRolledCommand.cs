@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using garvoVo.Logic.SXP.Model;
 using Promises;
 using UnityEngine;
-using _04_Scripts.Specific.History;
 using Assets._04_Scripts.Specific.History;
 using Assets.Scripts.Shared;
 

@@ -37,14 +37,14 @@ namespace Assets.Scripts.Commands {
 				return;
 			}
 			
-			_GarvoVoLibs.Db.LogWarning("----- Start for: " + PlayerId);
-			_GarvoVoLibs.Db.LogWarning("Cash: " + Startingcash);
+			global::_GarvoVoLibs.Db.LogWarning("----- Start for: " + PlayerId);
+			global::_GarvoVoLibs.Db.LogWarning("Cash: " + Startingcash);
 			
 			PlayerInfoController._.GetPlayerInfo(PlayerId).SetCash(Startingcash).Done(() => {
 				// Only the active local player's portfolio gets the starting stock; other players
 				// resolve right after their cash is shown.
 				if (PlayerId == MainGameScreenManager._.ActiveLocalPlayer) {
-					_GarvoVoLibs.Db.LogWarning("Stock: " + Startingstock);
+					global::_GarvoVoLibs.Db.LogWarning("Stock: " + Startingstock);
 					// The stock type's numeric value indexes the portfolio slot, which is set up
 					// holding one share.
 					PortfolioController._.GetPortfolioStock((int) Startingstock).Setup(1, true);

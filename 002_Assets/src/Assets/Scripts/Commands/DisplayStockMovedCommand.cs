@@ -1,6 +1,5 @@
 using System;
 using Promises;
-using Assets.Scripts.Actor.GameActor;
 using Assets._04_Scripts.Specific.History;
 using garvoVo.Logic.SXP.Model;
 

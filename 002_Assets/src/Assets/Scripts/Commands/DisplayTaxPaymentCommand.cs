@@ -1,6 +1,5 @@
 using System;
 using Promises;
-using Assets.Scripts.Actor.GameActor;
 using garvoVo.Logic.SXP.Model;
 using Assets._04_Scripts.Specific.History;
 

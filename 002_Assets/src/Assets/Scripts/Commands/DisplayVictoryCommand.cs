@@ -1,4 +1,3 @@
-using Assets.Scripts.Actor.GameActor;
 using garvoVo.Logic.SXP.Model;
 using Promises;
 using System;

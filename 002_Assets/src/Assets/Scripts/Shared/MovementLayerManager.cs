@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Scripts.UI.Shared.CustomControls;
 
 namespace Assets.Scripts.Shared
 {

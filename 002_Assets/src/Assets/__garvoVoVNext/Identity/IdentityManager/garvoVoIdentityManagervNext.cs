@@ -2,25 +2,20 @@ using System;
 
 using UnityEngine;
 using Promises;
-using Assets.__GarvoVoVNext.Identity;
 
-using alvetro.Identity;
 using garvoVo.Logic.Base.Identity;
 using garvoVo.Logic.Base.garvoVoApiCommands;
 using Newtonsoft.Json;
 using Assets.__garvoVoVNext.Token;
 
 using garvoVo.BaseLogic;
-using garvoVo.BaseLogic.Identity;
 using garvoVo.BaseLogic.garvoVoApiCommands;
 using garvoVo.BaseLogic.garvoVoApiCommands_v2.Replys;
 using I2.Loc;
-using Assets.Scripts.UI;
 
 using garvoVo.BaseLogic.garvoVoApiCommands_v2;
 using AsmodeeDigital.AccountManagement.Samples.Views;
 using _GarvoVoLibs;
-using Src.Util_Classes;
 
 namespace Assets.__garvoVoVNext.Identity.IdentityManager
 {

@@ -4,7 +4,6 @@ using Assets._GarvoVoLibs.Net;
 using Assets._GarvoVoSharedScripts.Helpers;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.Logic.Base;
-using ElleRen.UI;
 using Promises;
 using UnityEngine;
 using UnityEngine.EventSystems;
