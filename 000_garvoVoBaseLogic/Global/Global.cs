@@ -16,6 +16,9 @@ public class GamesInfo
     public DateTime LastOnlineGlobalUTC { get; set; }
 
     public Dictionary<string, DateTime> LastOnlineSpecificGameUTC { get; set; } = new Dictionary<string, DateTime>();
+
+    /// <summary>The prefixes of the games the player has.</summary>
+    public List<string> Games { get; set; } = new List<string>();
 }
 
 /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using Assets.__garvoVoVNext.Identity.IdentityManager;
 
 public class AccountInformationHolder : zfMonoBehaviourSingleton<AccountInformationHolder>
 {

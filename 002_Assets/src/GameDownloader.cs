@@ -10,6 +10,7 @@ using garvoVo.Logic.SXP.Model;
 using UnityEngine;
 using BestHTTP;
 using UnifiedIO;
+using Assets.__garvoVoVNext.Identity.IdentityManager;
 
 /// <summary>
 /// Developer tools that are run from the component's context menu in the editor.

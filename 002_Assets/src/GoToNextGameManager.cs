@@ -6,6 +6,7 @@ using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
 using garvoVo.Logic.SXP.Model;
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.__garvoVoVNext.Identity.IdentityManager;
 
 public class GoToNextGameManager : zfMonoBehaviourSingleton<GoToNextGameManager>
 {

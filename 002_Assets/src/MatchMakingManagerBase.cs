@@ -6,6 +6,7 @@ using garvoVo.Logic.Base.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Matchmaking;
 using UnityEngine;
+using Assets.__garvoVoVNext.Identity.IdentityManager;
 
 public abstract class MatchMakingManagerBase<T, Q, R> : zfMonoBehaviourSingleton<MatchMakingManagerBase<T, Q, R>>
         where T : IBaseGame<T, Q, R>

@@ -8,6 +8,7 @@ using Assets.Scripts.SXPHubs;
 using garvoVo.Logic.SXP.Controller;
 using garvoVo.Logic.SXP.Messages.Messages;
 using garvoVo.Logic.SXP.Model;
+using Assets.__garvoVoVNext.Identity.IdentityManager;
 
 /// <summary>
 /// The client-side hub for this game. Request methods send player moves to the server through

@@ -13,6 +13,7 @@ using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using Assets._GarvoVoLibs.Net;
 using Assets.Scripts;
+using Assets.__garvoVoVNext.Identity.IdentityManager;
 
 public class OnlinePlayManager : OnlinePlayManagerBase<Game, Player, Statistics>
 {

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.PrivacyPolicy;
 using garvoVo.Logic.SXP.Model;
+using Assets.__garvoVoVNext.Identity.IdentityManager;
 
 /// <summary>
 /// Manages the shows of new privacy policies

@@ -6,6 +6,7 @@ using garvoVo.Logic.SXP.Model;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.__garvoVoVNext.Identity.IdentityManager;
 using Color = UnityEngine.Color;
 using Object = UnityEngine.Object;
 using Text = UnityEngine.UI.Text;

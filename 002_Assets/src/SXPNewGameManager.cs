@@ -4,6 +4,7 @@ using garvoVo.BaseLogic.Profile;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Newtonsoft.Json;
+using Assets.__garvoVoVNext.Identity.IdentityManager;
 
 /// <summary>
 /// New-game screen that stores the optional rule choices in PlayerPrefs so they carry over between

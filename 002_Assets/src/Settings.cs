@@ -5,6 +5,7 @@ using System.Reflection;
 using Assets._GarvoVoLibs.Net;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using UnityEngine;
+using Assets.__garvoVoVNext.Identity.IdentityManager;
 
 public class Settings : ScriptableObject, Assets._GarvoVoLibs.TestHelpers.Tests.ITest
 {

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.Experimental.UIElements;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
+using Assets.__garvoVoVNext.Identity.IdentityManager;
 
 
 public class TestRunner : MonoBehaviour

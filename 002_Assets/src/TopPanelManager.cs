@@ -4,6 +4,7 @@ using garvoVo.Logic.SXP.Model;
 using System;
 using I2.Loc;
 using garvoVo.BaseLogic.BaseModel;
+using Assets.__garvoVoVNext.Identity.IdentityManager;
 
 /// <summary>
 /// Top bar for the current game: turn countdown, claim-victory button and skip button, driven by

@@ -1,6 +1,7 @@
 using System;
 using Promises;
 using UnityEngine;
+using Assets.__garvoVoVNext.Identity.IdentityManager;
 using Debug = UnityEngine.Debug;
 
 namespace _GarvoVoLibs {

@@ -1,8 +1,10 @@
-// Stand-in for BestHTTP's HTTPRequest/HTTPResponse: Send() makes a real GET request with System.Net.Http in the
-// background; the finished callback runs on the PlayerLoop (in the first Tick after the answer arrived), as BestHTTP
+// Stand-in for BestHTTP's HTTPRequest/HTTPResponse: Send() makes a real request with System.Net.Http in the
+// background (GET, or the MethodType given, with RawData or the added form fields as body and the set headers);
+// the finished callback runs on the PlayerLoop (in the first Tick after the answer arrived), as BestHTTP
 // calls back on Unity's main thread. Without ticks the callback does not run.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -12,6 +14,16 @@ using UnityEngine;
 namespace BestHTTP
 {
     public delegate void OnRequestFinishedDelegate(HTTPRequest originalRequest, HTTPResponse response);
+
+    public enum HTTPMethods
+    {
+        Get,
+        Head,
+        Post,
+        Put,
+        Delete,
+        Patch
+    }
 
     public enum HTTPRequestStates
     {
@@ -46,13 +58,35 @@ namespace BestHTTP
 
         readonly OnRequestFinishedDelegate callback;
 
-        public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback)
+        readonly Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+
+        public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback) : this(uri, HTTPMethods.Get, callback)
+        {
+        }
+
+        public HTTPRequest(Uri uri, HTTPMethods methodType, OnRequestFinishedDelegate callback)
         {
             Uri = uri;
+            MethodType = methodType;
             this.callback = callback;
         }
 
         public Uri Uri { get; }
+
+        public HTTPMethods MethodType { get; set; }
+
+        /// <summary>The body as is (its type from the Content-Type header); takes precedence over the form fields.</summary>
+        public byte[] RawData { get; set; }
+
+        /// <summary>Sets a request header (Content-Type goes to the body), replacing an earlier value.</summary>
+        public void SetHeader(string name, string value) { headers[name] = value; }
+
+        public void AddHeader(string name, string value) { headers[name] = value; }
+
+        /// <summary>Adds a field of an application/x-www-form-urlencoded body.</summary>
+        public void AddField(string name, string value) { fields.Add(new KeyValuePair<string, string>(name, value ?? "")); }
+
         public HTTPRequestStates State { get; private set; } = HTTPRequestStates.Initial;
         public HTTPResponse Response { get; private set; }
         public Exception Exception { get; private set; }
@@ -73,7 +107,8 @@ namespace BestHTTP
             {
                 try
                 {
-                    using (var answer = await client.GetAsync(Uri, cancel.Token))
+                    using (var message = BuildMessage())
+                    using (var answer = await client.SendAsync(message, cancel.Token))
                     {
                         var data = await answer.Content.ReadAsByteArrayAsync(cancel.Token);
                         Response = new HTTPResponse((int)answer.StatusCode, answer.ReasonPhrase, data);
@@ -96,6 +131,31 @@ namespace BestHTTP
                 try { callback?.Invoke(this, Response); }
                 catch (Exception e) { Debug.LogException(e); }
             });
+        }
+
+        HttpRequestMessage BuildMessage()
+        {
+            var message = new HttpRequestMessage(new HttpMethod(MethodType.ToString().ToUpperInvariant()), Uri);
+            HttpContent content = null;
+            if (RawData != null)
+                content = new ByteArrayContent(RawData);
+            else if (fields.Count > 0)
+                content = new FormUrlEncodedContent(fields);
+            foreach (var header in headers)
+            {
+                if (string.Equals(header.Key, "Content-Type", StringComparison.OrdinalIgnoreCase))
+                {
+                    if (content == null) content = new ByteArrayContent(new byte[0]);
+                    content.Headers.Remove("Content-Type");
+                    content.Headers.TryAddWithoutValidation("Content-Type", header.Value);
+                }
+                else if (!message.Headers.TryAddWithoutValidation(header.Key, header.Value) && content != null)
+                {
+                    content.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                }
+            }
+            message.Content = content;
+            return message;
         }
     }
 

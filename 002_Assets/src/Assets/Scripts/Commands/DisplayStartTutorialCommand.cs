@@ -9,6 +9,7 @@ using garvoVo.Logic.SXP.Model;
 using I2.Loc;
 using Promises;
 using UnityEngine;
+using Assets.__garvoVoVNext.Identity.IdentityManager;
 
 namespace Assets.Scripts.Commands
 {

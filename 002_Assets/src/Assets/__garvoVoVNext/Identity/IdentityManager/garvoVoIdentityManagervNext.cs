@@ -28,6 +28,10 @@ namespace Assets.__garvoVoVNext.Identity.IdentityManager
 	    TimeSpan versionCheckTimeSpan = TimeSpan.FromMinutes(5);
 
         public bool DisableSteam;
+        public bool UnitTestingMode;
+
+        /// <summary>How long the matchmaking messages offer their close button (inspector setting).</summary>
+        public QuitButtonSetting QuitButton = new QuitButtonSetting();
 
 	    CheckVersionApiCommand verscommand;
         public TokenInfo CurrentTokenInfo

@@ -8,6 +8,7 @@ using Promises;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Assets.__garvoVoVNext.Identity.IdentityManager;
 
 
 namespace Assets._GarvoVoLibs.TestHelpers.Tests.Login
