@@ -1,3 +1,4 @@
+using _GarvoVoSharedScripts.Helpers;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -71,13 +72,14 @@ public abstract class OnlinePlayManagerBase<TGame, TPlayer, TStats> : zfMonoBeha
 
     /// <summary>
     /// Fills the list afresh, the game focusId (Guid.Empty: none) marked: the games held on this
-    /// device first, then (next frame) the player's games.
+    /// device (the saved local games loaded first) first, then (next frame) the player's games.
     /// </summary>
     public IEnumerator Init(Guid focusId)
     {
         var holder = GameHolderBase<TGame, TPlayer, TStats>.Instance;
         if (holder != null)
         {
+            LocalGames.LoadSaved(holder);
             foreach (var pair in holder.Games)
             {
                 if (pair.Value == null || !pair.Value.IsLocal || pair.Value.Data == null)

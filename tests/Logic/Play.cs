@@ -12,6 +12,9 @@ using garvoVo.Logic.SXP.Model;
 
 namespace Tests.Logic
 {
+    using RandomAI = garvoVo.Logic.SXP.AI.RandomAI;
+    using StandardAI = garvoVo.Logic.SXP.AI.StandardAI;
+
     /// <summary>
     /// Test helper: creates games and plays them through the library's own managers.
     /// </summary>

@@ -12,6 +12,9 @@ using Xunit;
 
 namespace Tests.Logic
 {
+    using RandomAI = garvoVo.Logic.SXP.AI.RandomAI;
+    using StandardAI = garvoVo.Logic.SXP.AI.StandardAI;
+
     public class WholeGameTests
     {
         [Theory]

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using _GarvoVoSharedScripts.Commands.Interactions;
+using _GarvoVoSharedScripts.Helpers;
 using Assets.Scripts.Commands;
 using Assets.Scripts.Commands.Displays;
 using garvoVo.BaseLogic.BaseModel;
@@ -158,13 +158,7 @@ namespace _GarvoVoSharedScripts.MessageManagerNamespace
         /// </summary>
         public void AddLocalGameForDebugging(TGame game)
         {
-            GameHolderBase<TGame, TPlayer, TStats>.Instance.Games[game.Id] = new GameData<TGame, TPlayer, TStats>
-            {
-                Data = game,
-                IsLocal = true,
-                LocalPlayers = game.Players.Keys.Where(id => !game.Players[id].IsAI).ToList(),
-                AiPlayers = game.Players.Keys.Where(id => game.Players[id].IsAI).ToList()
-            };
+            GameHolderBase<TGame, TPlayer, TStats>.Instance.Games[game.Id] = LocalGames.Held<TGame, TPlayer, TStats>(game);
             MenuScreenManagerBase<TGame, TPlayer, TStats>.Instance.ReloadGame(game);
         }
 

@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Assets.Scripts.Commands;
+using garvoVo.BaseLogic.BaseModel;
+using garvoVo.Logic.SXP.AI;
+using garvoVo.Logic.SXP.Model;
+using Promises;
+using Tests.Logic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Client
+{
+    /// <summary>
+    /// The client's local jobs that run without a scene, through the client's own classes on the
+    /// engine stand-in. The engine's state is global, so these run one at a time.
+    /// </summary>
+    [Collection("Engine")]
+    public class ClientLocalTests : IDisposable
+    {
+        private readonly string dataPath = Path.Combine(Path.GetTempPath(), "sxp-tests-" + Guid.NewGuid());
+
+        public ClientLocalTests()
+        {
+            PlayerLoop.Reset();
+            Application.persistentDataPath = dataPath;
+        }
+
+        public void Dispose()
+        {
+            PlayerLoop.Reset();
+            if (Directory.Exists(dataPath))
+                Directory.Delete(dataPath, true);
+        }
+
+        private class Step : ICommand
+        {
+            public readonly Deferred<Exception> Promise = new Deferred<Exception>();
+            private readonly List<string> log;
+            private readonly string name;
+            private readonly bool settleNow;
+            private readonly bool reject;
+
+            public Step(List<string> log, string name, bool settleNow = true, bool reject = false)
+            {
+                this.log = log;
+                this.name = name;
+                this.settleNow = settleNow;
+                this.reject = reject;
+            }
+
+            public Promise<Exception> Execute()
+            {
+                log.Add(name);
+                if (reject)
+                    Promise.Reject(new Exception(name + " failed"));
+                else if (settleNow)
+                    Promise.Resolve();
+                return Promise;
+            }
+
+            public string MessageAsString() { return name; }
+        }
+
+        [Fact]
+        public void The_command_queue_runs_one_command_at_a_time_displays_first_and_goes_on_after_a_rejection()
+        {
+            var mm = new GameObject("MessageManager").AddComponent<MessageManager>();
+            var log = new List<string>();
+            var errors = new List<string>();
+            Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
+
+            var slow = new Step(log, "display 1", settleNow: false);
+            mm.TryDisplay(slow);
+            mm.TryRequest(new Step(log, "request"));
+            mm.TryInteraction(new Step(log, "interaction", reject: true));
+            mm.TryDisplay(new Step(log, "display 2"));
+            Assert.Equal(new[] { "display 1" }, log);
+            Assert.False(mm.AreQueuesEmpty());
+
+            slow.Promise.Resolve();
+
+            Assert.Equal(new[] { "display 1", "display 2", "interaction", "request" }, log);
+            Assert.True(mm.AreQueuesEmpty());
+            Assert.Contains(errors, e => e.Contains("interaction failed"));
+        }
+
+        private class NewGameMenu : MenuManager
+        {
+            public SXPAdditionalData Rules() { return (SXPAdditionalData)CreateAdditionalGameData(false); }
+        }
+
+        [Fact]
+        public void The_optional_rules_chosen_on_the_new_game_screen_are_kept_for_the_next_game()
+        {
+            var screen = new GameObject("NewGame").AddComponent<SXPNewGameManager>();
+            foreach (var field in typeof(SXPNewGameManager).GetFields().Where(f => f.FieldType == typeof(Image)))
+                field.SetValue(screen, new GameObject(field.Name).AddComponent<Image>());
+            screen.InvestorBidding = new GameObject("InvestorBidding").AddComponent<Toggle>();
+            screen.InvestorBidding.onValueChanged.AddListener(screen.ToggleInvestorBidding);
+
+            screen.ToggleBonds(true);
+            screen.ToggleAdvancedBoard(true);
+            screen.ToggleInvestors(true);
+            screen.InvestorBidding.isOn = true;
+            screen.ToggleInvestors(false);
+            PlayerPrefs.Save();
+
+            var rules = new GameObject("Menu").AddComponent<NewGameMenu>().Rules();
+            Assert.True(rules.Bonds && rules.AdvancedBoard);
+            Assert.False(rules.Investors || rules.InvestorBidding || rules.CommoditiesAndTaxes || rules.ForecastDie);
+            Assert.True(File.Exists(PlayerPrefs.FilePath));
+        }
+
+        [Fact]
+        public void A_local_game_saved_as_json_comes_back_into_the_running_games()
+        {
+            var holder = new GameObject("GameHolder").AddComponent<GameHolder>();
+            var screen = new GameObject("MainGameScreenManager").AddComponent<MainGameScreenManager>();
+            var running = new GameObject("OnlinePlayManager").AddComponent<OnlinePlayManager>();
+            new GameObject("LPManager").AddComponent<LPManager>();
+
+            var game = Play.NewGame(3, true, seed: 12);
+            game.Players[game.PlayerGuidsSorted[2]].IsAI = true;
+            Play.Until(game, () => game.CurrentRoundIndex == 2);
+            holder.Games[game.Id] = _GarvoVoSharedScripts.Helpers.LocalGames.Held<Game, Player, Statistics>(game);
+            holder.CurrentGameGuid = game.Id;
+
+            screen.SaveGameCopy();
+            holder.Games.Clear();
+            running.Init(Guid.Empty).MoveNext();
+
+            var loaded = holder.Games[game.Id];
+            Assert.True(loaded.IsLocal);
+            Assert.Equal(game.PlayerGuidsSorted.Take(2), loaded.LocalPlayers);
+            Assert.Equal(new[] { game.PlayerGuidsSorted[2] }, loaded.AiPlayers);
+            Assert.Equal(game.CurrentRoundIndex, loaded.Data.CurrentRoundIndex);
+            Assert.Equal(game.Players.Values.Select(p => p.Cash), loaded.Data.Players.Values.Select(p => p.Cash));
+            Assert.Equal(game.RoundDescription.ActionToComplete.Type, loaded.Data.RoundDescription.ActionToComplete.Type);
+        }
+    }
+}
