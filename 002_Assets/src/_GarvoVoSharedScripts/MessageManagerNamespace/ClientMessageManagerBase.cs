@@ -4,6 +4,7 @@ using _GarvoVoSharedScripts.Commands.Interactions;
 using _GarvoVoSharedScripts.Helpers;
 using Assets.Scripts.Commands;
 using Assets.Scripts.Commands.Displays;
+using Assets.Scripts.Commands.Requests;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using Promises;
@@ -135,6 +136,12 @@ namespace _GarvoVoSharedScripts.MessageManagerNamespace
         public void RequestChangeGame(Guid gameId)
         {
             TryRequest(new RequestChangeGameCommand(gameId));
+        }
+
+        /// <summary>The open game's surrender: sent to the server for an online game, then shown.</summary>
+        public void RequestSurrender(Guid surrenderId, Guid gameId)
+        {
+            TryRequest(new RequestSurrenderCommand(surrenderId, gameId));
         }
 
         public void DisplaySurrender(Guid surrenderId, Guid gameId)

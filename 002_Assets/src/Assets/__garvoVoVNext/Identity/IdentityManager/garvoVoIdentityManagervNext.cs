@@ -257,8 +257,7 @@ namespace Assets.__garvoVoVNext.Identity.IdentityManager
             RegisterOrLogin_Asmodee()
                 .Done((asmoerror) =>
                 {
-                    // A missing token key clears the stored data, but def is never settled on this
-                    // path.
+                    // A missing token key clears the stored data and goes the register/login path.
                     if (PPrefs.HasKey(playerPrefsToken))
                     {
                         Db.Log("has accesstoken");
@@ -292,6 +291,7 @@ namespace Assets.__garvoVoVNext.Identity.IdentityManager
                     {
                         Db.Log("No Key, register device");
                         ClearPlayerPrefData();
+                        RegisterOrLogin_PCWP(def);
                 }
                 })
                 .Fail((s) =>
@@ -443,12 +443,12 @@ namespace Assets.__garvoVoVNext.Identity.IdentityManager
         #endregion
 
         /// <summary>
-        /// Returns a promise that is never resolved or rejected, so callers chaining on it keep
-        /// waiting.
+        /// Signs in with the stored credentials, or asks for them first.
         /// </summary>
         Promise<string> AquireAccessTokenByUserCredentialsDoWork()
         {
             var def = new Deferred<string>();
+            AquireAccessTokenByUserCredentialsDoWork_PCWP(def);
             return def.Promise();
         }
 
@@ -577,6 +577,11 @@ namespace Assets.__garvoVoVNext.Identity.IdentityManager
             PPrefs.DeleteAll();
         }
         #endregion
+
+        void Start()
+        {
+            Init();
+        }
 
         void OnEnable()
         {

@@ -5,17 +5,6 @@ using UnityEngine;
 
 
 /// <summary>
-/// Activating the content starts up the DLC manager.
-/// </summary>
-public class DLC : DLCBase
-{
-    protected override void ActivateAction()
-    {
-        DLCManager.Instance.Init();        
-    }
-}
-
-/// <summary>
 /// All behaviour comes from the base class, closed over this game's types.
 /// </summary>
 public class DLCManager : DLCManagerBase<Game, Player, Statistics>
