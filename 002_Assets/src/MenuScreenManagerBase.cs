@@ -20,6 +20,10 @@ public class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSing
 
     protected virtual void Start()
     {
+        // A game that matchmaking created is shown in the running games; a cancelled one leaves them.
+        var matchMaking = MatchMakingManagerBase<TGame, TPlayer, TStats>.Instance;
+        if (matchMaking != null)
+            matchMaking.SetCallBacks(created => RunningClicked(created.GameId), gameId => RunningClicked());
         AdditionalSetup();
     }
 

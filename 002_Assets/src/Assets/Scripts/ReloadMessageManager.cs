@@ -64,6 +64,9 @@ namespace Assets.Scripts {
 					// controller rather than building a display command, so it is not gated on the
 					// game shown on screen.
 					DisplayAITakeOver(step.PlayerId);
+				})
+				.Case<garvoVo.BaseLogic.garvoVoMessaging.Messages.NotifySurrenderActionStreamMessage>(step => {
+					GameLogicController.Surrender(Game, step.SurrenderId, this);
 				});
 		}
 
