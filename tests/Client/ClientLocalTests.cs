@@ -141,5 +141,28 @@ namespace Tests.Client
             Assert.Equal(game.Players.Values.Select(p => p.Cash), loaded.Data.Players.Values.Select(p => p.Cash));
             Assert.Equal(game.RoundDescription.ActionToComplete.Type, loaded.Data.RoundDescription.ActionToComplete.Type);
         }
+
+        [Fact]
+        public void An_opened_push_notification_ends_the_intro_then_shows_the_running_games()
+        {
+            new GameObject("LPManager").AddComponent<LPManager>();
+            new GameObject("GameHolder").AddComponent<GameHolder>();
+            var intro = new GameObject("IntroManager").AddComponent<IntroManager>();
+            var menu = new GameObject("MenuManager").AddComponent<MenuManager>();
+            menu.RunningGamesScreen = new GameObject("RunningGames");
+            menu.RunningGamesScreen.SetActive(false);
+            new GameObject("OneSignal").AddComponent<OneSignalInit>();
+            PlayerLoop.Tick();
+            var noGame = new Dictionary<string, object> { { "Id", Guid.Empty.ToString() } };
+
+            OneSignal.OpenNotification(noGame);
+            PlayerLoop.Tick();
+            Assert.True(intro.acceptcontinue);
+            Assert.False(intro.gameObject.activeSelf);
+            Assert.False(menu.RunningGamesScreen.activeSelf);
+
+            OneSignal.OpenNotification(noGame);
+            Assert.True(menu.RunningGamesScreen.activeSelf);
+        }
     }
 }
