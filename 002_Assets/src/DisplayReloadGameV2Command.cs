@@ -166,14 +166,14 @@ public class DisplayReloadGameV2Command:DisplayReloadGameV2CommandBase<Game, Pla
                     case ActionType.WiseWarren:
                         StockpileController.Instance.ShowPiles();
                         MessageManager.Instance.DisplayChangeActivePlayer(game.CurrentPlayer);
-                        // MasterShorty reuses the WiseWarren interaction as it stands.
+                        // WiseWarren reopens the WiseWarren interaction as it stands.
                         MessageManager.Instance.InteractionWiseWarren(game.CurrentPlayer);
                         break;
 
                     case ActionType.PlaceSupplyCards:
                         StockpileController.Instance.ShowPiles();
                         MessageManager.Instance.DisplayChangeActivePlayer(game.CurrentPlayer);
-                        // The last argument is true for MarkitosAction and false for OpenMarket;
+                        // The last argument is true for PlaceSupplyCards and false for PlaceCommodityCards;
                         // it is the only difference between the two cases.
                         MessageManager.Instance.InteractionPlaceStockpileCardsAction(game.CurrentPlayer,
                             game.CurrentCardsToPlace, true);

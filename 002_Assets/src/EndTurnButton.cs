@@ -90,7 +90,7 @@ public class EndTurnButton : zfMonoBehaviourSingleton<EndTurnButton>
         {
             case garvoVo.Logic.SXP.Model.Actions.ActionType.ActionCard:
             case garvoVo.Logic.SXP.Model.Actions.ActionType.CleverChanda:
-                // When the player holds CHANDA and it has not triggered yet, the confirm and
+                // When the player holds CleverChanda and it has not triggered yet, the confirm and
                 // end-turn wait until the Chanda animation completes.
                 if (instance.Data.Players[currentPlayer].Investors.Contains(garvoVo.Logic.SXP.Model.InvestorType.CleverChanda) &&
                     !instance.Data.InvestorsTriggered.Contains(garvoVo.Logic.SXP.Model.InvestorType.CleverChanda))

@@ -41,7 +41,7 @@ public class GameDownloader : MonoBehaviour
         hub.Game(new GameSignal(Guid.Empty, new Guid(GameId))).Done(signal =>
         {
             Game game = signal.Game;
-            // Drops the previous state and marks the game Solitaire so it plays as a local game.
+            // Drops the previous state and marks the game Local2Players so it plays as a local game.
             game.PreviousState = null;
             game.MetaGameInfos.GameType = GameType.Local2Players;
             MessageManager._.AddLocalGameForDebugging(game);

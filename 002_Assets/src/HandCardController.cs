@@ -221,7 +221,7 @@ public class HandCardController: zfMonoBehaviourSingleton<HandCardController>
 
     /// <summary>
     /// Spawns a card for a stockpile card and moves it to slot index. Share cards are set up with
-    /// the extra flag when the active player holds Tempter.
+    /// the extra flag when the active player holds SecretiveStuart.
     /// </summary>
     public Promise DrawCard(StockpileCard card, int index, bool instant = false, bool secret = false)
     {
@@ -359,7 +359,7 @@ public class HandCardController: zfMonoBehaviourSingleton<HandCardController>
     }
 
     /// <summary>
-    /// Sets every other card in the hand. With Tempter they are always secret; otherwise they take
+    /// Sets every other card in the hand. With SecretiveStuart they are always secret; otherwise they take
     /// the opposite of isSecret.
     /// </summary>
     public void SetSecret(CardDragController card, bool isSecret)

@@ -37,7 +37,7 @@ public class InfoOverlayController : zfMonoBehaviourSingleton<InfoOverlayControl
                                         gameData.Data.OptionalRules[(int)garvoVo.Logic.SXP.Model.OptionalRules.Bonds] ||
                                         gameData.Data.OptionalRules[(int)garvoVo.Logic.SXP.Model.OptionalRules.CommoditiesAndTaxes]);
 
-            // Turn time shows only for Official and Challenge games; next game also shows for
+            // Turn time shows only for Online and OnlineOpen games; next game also shows for
             // Private games.
             turntime.SetActive(gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.Online ||
                                 gameData.Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.OnlineOpen);

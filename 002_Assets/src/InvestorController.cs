@@ -12,7 +12,7 @@ public class InvestorController : zfMonoBehaviourSingleton<InvestorController> {
     private zfUGUITweener tween;
 
     /// <summary>
-    /// Martha has no announcement panel, so passing her only plays the exit; any other type indexes
+    /// None has no announcement panel, so passing it only plays the exit; any other type indexes
     /// Investors by its enum value.
     /// </summary>
     public Promises.Promise Show(InvestorType investor, bool stay = false) {

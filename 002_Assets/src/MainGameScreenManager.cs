@@ -144,7 +144,7 @@ public class MainGameScreenManager :
             {
                 switch (gd.Data.RoundDescription.ActionToComplete.Type)
                 {
-                    // C and FCF need no stockpile view on reload, so they are listed only to fall
+                    // PickInvestor and BuyBonds need no stockpile view on reload, so they are listed only to fall
                     // through with no effect.
                     case ActionType.PickInvestor:
                         break;

@@ -87,7 +87,7 @@ public class RunningGame : RunningGameBase<garvoVo.Logic.SXP.Model.Game, garvoVo
             }
         }
 
-        // CustomRando rows hid the timer above, so the deadline is never computed for them.
+        // Local2Players rows hid the timer above, so the deadline is never computed for them.
         if (game.MetaGameInfos.GameType != GameType.Local2Players)
         {
             UpdateTime();

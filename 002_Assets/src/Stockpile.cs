@@ -680,7 +680,7 @@ public class Stockpile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDragHa
     }
 
     /// <summary>
-    /// The DonaldTrump investor makes each step one place cheaper. For example, place 3 costs 3
+    /// The DiscountDonald investor makes each step one place cheaper. For example, place 3 costs 3
     /// instead of 6. Unknown places cost 0.
     /// </summary>
     private int MeepleToCash(int meeplePos, bool donald) {
