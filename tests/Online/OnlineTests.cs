@@ -61,6 +61,25 @@ namespace Tests.Online
         }
 
         [Fact]
+        public void Surrendering_a_running_game_ends_it_on_the_server_and_in_this_clients_copy()
+        {
+            var me = client.LogIn();
+            var other = new OtherPlayer(client.Server, "winner@players.example");
+            client.Server.Game.MakeFriends(me, other.Id);
+            var gameId = client.Server.Game.CreateCustomGame(me, new[] { other.Id });
+            client.Get(other.GameHub.CustomGameReply(new CustomGameReplySignal(true, gameId)), "his accept");
+            var mine = client.Get(MessageManager.GameHub.Game(new GameSignal { GameId = gameId }), "the game").Game;
+            GameHolder.Instance.Games[gameId] = new GameData<Game, Player, Statistics> { Data = mine, IsLocal = false, LocalPlayers = { me } };
+
+            MessageManager.Instance.RequestSurrender(me, gameId);
+
+            client.Wait(() => client.Server.Game.FindGame(gameId).Snapshot().MetaGameInfos.GameEnded, "the server ended the game");
+            Assert.True(mine.MetaGameInfos.GameEnded);
+            Assert.True(mine.Players[me].DroppedOut);
+            Assert.Equal(other.Id, client.Server.Game.FindGame(gameId).Snapshot().MetaGameInfos.WinnerId);
+        }
+
+        [Fact]
         public void A_chat_line_arrives_in_the_games_thread_and_a_bug_report_is_uploaded()
         {
             var me = client.LogIn();
