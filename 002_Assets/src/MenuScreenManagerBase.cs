@@ -15,7 +15,7 @@ public class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSing
     public GameObject NewGameScreen;
     public GameObject RunningGamesScreen;
 
-    /// <summary>The game the running-games screen shows first.</summary>
+    /// <summary>The game the running-games screen shows first (its list is filled afresh).</summary>
     public Guid FocusedGame { get; private set; }
 
     protected virtual void Start()
@@ -59,6 +59,9 @@ public class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSing
         gameObject.SetActive(true);
         Show(NewGameScreen, false);
         Show(RunningGamesScreen, true);
+        var running = OnlinePlayManagerBase<TGame, TPlayer, TStats>.Instance;
+        if (running != null)
+            running.StartCoroutine(running.Init(focus));
     }
 
     /// <summary>
@@ -90,8 +93,9 @@ public class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSing
     /// <summary>Refreshes a game's entry in the running games.</summary>
     public void UpdateGame(Guid gameId)
     {
-        if (gameId == FocusedGame && RunningGamesScreen != null && RunningGamesScreen.activeSelf)
-            RunningClicked(gameId);
+        var running = OnlinePlayManagerBase<TGame, TPlayer, TStats>.Instance;
+        if (running != null)
+            running.UpdateGame(gameId);
     }
 
     private static void Show(GameObject screen, bool show)
