@@ -6,7 +6,8 @@ using Promises;
 /// <summary>
 /// Shows a finished game again: the game's own command rebuilds the game from the replay's
 /// setup data (CreateGameData); this base gives it the recorded turn steps, opens the game screen
-/// at the start, queues the start of play and shows the replay controls, which step through the turn steps.
+/// at the start, queues the start of play and shows the replay controls, which step through the turn steps;
+/// a replay that is playing starts advancing at once.
 /// </summary>
 public class DisplayReplayGameCommandBase<TGame, TPlayer, TStats> : ICommand
     where TGame : IBaseGame<TGame, TPlayer, TStats>
@@ -53,6 +54,8 @@ public class DisplayReplayGameCommandBase<TGame, TPlayer, TStats> : ICommand
                 ReplayManager.Instance.TurnStepIndex = 0;
                 ReplayManager.Instance.ActionIndex = 0;
                 ReplayManager.Instance.ToggleControls(true);
+                if (ReplayManager.Instance.Playing)
+                    MessageManager.Instance.InteractionAdvanceReplay();
                 AdditionalStartGameAnimations().Done(() => def.Resolve());
             });
         }

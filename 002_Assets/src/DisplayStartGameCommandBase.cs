@@ -52,6 +52,7 @@ public class DisplayStartGameCommandBase<TGame, TPlayer, TStats> : ICommand
         {
             var data = CreateGameData();
             data.AiPlayers = new List<Guid>(aiplayers ?? new Guid[0]);
+            data.AiPlayers.ForEach(ai => data.Data.Players[ai].IsAI = true);
             data.LocalPlayers = new List<Guid>(localplayers ?? new Guid[0]);
             var holder = GameHolderBase<TGame, TPlayer, TStats>.Instance;
             holder.Games[gameId] = data;

@@ -71,10 +71,9 @@ public class GameOverScreen : zfMonoBehaviourSingleton<GameOverScreen> {
 
         if (sg.Data.MetaGameInfos.GameType == GameType.Local2Players) {
             zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.Games.Remove(sg.Data.Id);
-            string dataPath = Application.persistentDataPath + "/games/";
-            // File.Delete does not throw when the file is absent, but it does throw if the
-            // directory is missing.
-            File.Delete(dataPath + sg.Data.Id + ".gam");
+            string gameFile = Application.persistentDataPath + "/games/" + sg.Data.Id + ".gam";
+            // Only a saved game has a file (its folder is missing before the first save).
+            if (File.Exists(gameFile)) File.Delete(gameFile);
         }
 
         // The replay is removed only when the toggle was shown, meaning an online game, and the

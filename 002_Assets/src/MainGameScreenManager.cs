@@ -77,6 +77,7 @@ public class MainGameScreenManager :
         GameData<Game, Player, Statistics> gd = GameHolderBase<Game, Player, Statistics>.Instance.GetCurrentGameData();
         InTutorial = tutorial;
         TutorialHelper._.Hide();
+        TopPanelManager._.ChangeState(garvoVo.BaseLogic.BaseModel.GameState.InGame);
 
         // The backup seat is stored before SetActiveLocalPlayer runs. That way ActivePlayer
         // already resolves to a valid seat if that call leaves ActiveLocalPlayer empty.

@@ -3,8 +3,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The options screen: the game speed (a step kept in PlayerPrefs, applied as the time scale, so
-/// tweens and timed steps run faster), skipping the animations, and the links to the EULA, the
-/// privacy policy and the terms of use.
+/// tweens and timed steps run faster) and the links to the EULA, the privacy policy and the terms
+/// of use.
 /// </summary>
 public class OptionsManager : zfMonoBehaviourSingleton<OptionsManager>
 {
@@ -70,15 +70,6 @@ public class OptionsManager : zfMonoBehaviourSingleton<OptionsManager>
                 SpeedToggles[i].isOn = i == speed;
         }
         updatingToggles = false;
-    }
-
-    /// <summary>
-    /// The skip-animations switch: the game screen shows the steps without their animations
-    /// until the game is left.
-    /// </summary>
-    public void ToggleSkipAnimations(bool skip)
-    {
-        MainGameScreenManager.Instance.SkipAnimations = skip;
     }
 
     public void EulaButtonClicked()

@@ -253,6 +253,7 @@ public class TopPanelManager : zfMonoBehaviourSingleton<TopPanelManager>
                 });
                 break;
             case GameState.Skip:
+                MainGameScreenManager.Instance.SkipAnimations = true;
                 timer.gameObject.SetActive(false);
                 SetVictoryState(false);
                 SetSkipState(false);

@@ -114,6 +114,7 @@ public class TutorialHelper : zfMonoBehaviourSingleton<TutorialHelper>
 
     public void EndOfTutorial()
     {
+        MainGameScreenManager.Instance.TutorialDone = true;
         YesNoActionPanelManager.Instance.Init(ScriptLocalization.Get("ContinueTutorial"),
             () =>
             {

@@ -74,6 +74,7 @@ namespace _00_Scripts.Game
         public void EndGame(bool toRunning)
         {
             SkipAnimations = false;
+            TopPanelManager._.ChangeState(GameState.InMenu);
             InTutorial = false;
             Tutorial = -1;
             LastStadium = default(TGame);

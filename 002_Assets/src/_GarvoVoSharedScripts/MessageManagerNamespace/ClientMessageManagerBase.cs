@@ -17,8 +17,8 @@ namespace _GarvoVoSharedScripts.MessageManagerNamespace
     /// The client's command queue. Displays (what the logic did, and its questions to the
     /// players) come first, then interactions (moves to apply), then requests (moves to send).
     /// One command runs at a time, each after the previous command's promise settled; a rejected
-    /// or throwing command is logged and the queue goes on. At start it sets up the game's own
-    /// references and listeners.
+    /// or throwing command is logged and the queue goes on. A display that has run is asked for
+    /// its history entry. At start it sets up the game's own references and listeners.
     /// </summary>
     public class ClientMessageManagerBase<TGame, TPlayer, TStats, TSelf> : zfMonoBehaviourSingleton<TSelf>
         where TGame : IBaseGame<TGame, TPlayer, TStats>
@@ -80,9 +80,10 @@ namespace _GarvoVoSharedScripts.MessageManagerNamespace
             return displays.Count == 0 && interactions.Count == 0 && requests.Count == 0;
         }
 
-        private ICommand Next()
+        private ICommand Next(out bool display)
         {
-            if (displays.Count > 0) return displays.Dequeue();
+            display = displays.Count > 0;
+            if (display) return displays.Dequeue();
             if (interactions.Count > 0) return interactions.Dequeue();
             if (requests.Count > 0) return requests.Dequeue();
             return null;
@@ -100,7 +101,7 @@ namespace _GarvoVoSharedScripts.MessageManagerNamespace
             try
             {
                 ICommand command;
-                while (!running && (command = Next()) != null)
+                while (!running && (command = Next(out var display)) != null)
                 {
                     running = true;
                     Promise<Exception> promise;
@@ -115,6 +116,18 @@ namespace _GarvoVoSharedScripts.MessageManagerNamespace
                         continue;
                     }
                     promise.Fail(e => Debug.LogError(command.GetType().Name + " was rejected: " + e))
+                           .Done(() =>
+                           {
+                               // A display that has run adds its history entry, as the reload manager adds it.
+                               try
+                               {
+                                   if (display) command.MessageAsString();
+                               }
+                               catch (Exception e)
+                               {
+                                   Debug.LogError(command.GetType().Name + " history failed: " + e);
+                               }
+                           })
                            .Always(() =>
                            {
                                running = false;

@@ -22,6 +22,15 @@ namespace Assets.Scripts.Commands
 
         void DoExecute(Deferred<Exception> def)
         {
+            // The AI's seats are computed here; any other seat gets the turn with animations on,
+            // so the hot-seat hand-over shows after a skip.
+            if (GameHolder._.GetCurrentGameData().AiPlayers.Contains(PlayerId))
+                TopPanelManager._.ChangeState(garvoVo.BaseLogic.BaseModel.GameState.Calculation);
+            else if (TopPanelManager._.State != garvoVo.BaseLogic.BaseModel.GameState.InGame)
+            {
+                MainGameScreenManager.Instance.SkipAnimations = false;
+                TopPanelManager._.ChangeState(garvoVo.BaseLogic.BaseModel.GameState.InGame);
+            }
             //Shortcut if set by player
             if (MainGameScreenManager.Instance.SkipAnimations)
             {

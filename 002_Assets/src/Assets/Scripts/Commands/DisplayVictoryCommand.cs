@@ -34,6 +34,7 @@ namespace Assets.Scripts.Commands
         {
 			// This does not check SkipAnimations, so the end screen is shown even when other
 			// animations are skipped.
+			TopPanelManager._.ChangeState(garvoVo.BaseLogic.BaseModel.GameState.GameEnded);
 			GameOverScreen._.GameOver (Scoreorder).Done (() => {
 				def.Resolve();
 			});
