@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
+using garvoVo.BaseLogic;
 using garvoVo.BaseLogic.BaseModel;
+using garvoVo.BaseLogic.garvoVoMessaging;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using UnityEngine;
 
 /// <summary>
 /// The main menu's base: its screens (new game, running games), starting a new game from the
-/// seats the new-game screen filled, and opening a game held on this device.
+/// seats the new-game screen filled, showing a friend's invitation, and opening a game held on
+/// this device.
 /// </summary>
 public class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSingleton<MenuScreenManagerBase<TGame, TPlayer, TStats>>
     where TGame : IBaseGame<TGame, TPlayer, TStats>
@@ -14,6 +18,9 @@ public class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSing
 {
     public GameObject NewGameScreen;
     public GameObject RunningGamesScreen;
+
+    [Tooltip("The invitation toast (a GameInviteNotification); each invitation is shown as a copy beside it.")]
+    public GameObject InvitationToast;
 
     /// <summary>The game the running-games screen shows first (its list is filled afresh).</summary>
     public Guid FocusedGame { get; private set; }
@@ -24,6 +31,8 @@ public class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSing
         var matchMaking = MatchMakingManagerBase<TGame, TPlayer, TStats>.Instance;
         if (matchMaking != null)
             matchMaking.SetCallBacks(created => RunningClicked(created.GameId), gameId => RunningClicked());
+        // A friend's invitation that the server streams is shown as the invitation toast, with its accept and decline.
+        LPManager._.AddListener(typeof(NotifyCustomTwoPlayerGameCreated), (sender, msg) => ShowInvitation((NotifyCustomTwoPlayerGameCreated)msg.Message));
         AdditionalSetup();
     }
 
@@ -81,6 +90,22 @@ public class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSing
     }
 
     /// <summary>
+    /// Asks the server for a game with friends: the seats in order (a seat without an account id is
+    /// an AI's), the setup data as for a local game; the invited players are told by the server, and
+    /// the running games show the new game.
+    /// </summary>
+    public void StartCustomGame(List<PlayerIdNamePic> seats, int turnTimeInMinutes)
+    {
+        var data = CreateAdditionalGameData(false);
+        data.GameType = GameType.OnlinePrivate;
+        data.TurnTimeInMinutes = turnTimeInMinutes;
+        data.SortedPlayerNamePairs = seats;
+        LocalOrCustomGameStartedAnalytics(data, GameType.OnlinePrivate);
+        MessageManager.GameHub.CreateCustomGame(new CustomGameDescription { GameType = GameType.OnlinePrivate, TurnTimeInMinutes = turnTimeInMinutes, SortedPlayerNamePairs = seats, AdditionalGameData = data })
+            .Done(created => RunningClicked(created.Guid));
+    }
+
+    /// <summary>
     /// Opens a game the holder has: the game screen is set up for it as it stands, and the step
     /// it waits for is asked again.
     /// </summary>
@@ -96,6 +121,19 @@ public class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSing
         var running = OnlinePlayManagerBase<TGame, TPlayer, TStats>.Instance;
         if (running != null)
             running.UpdateGame(gameId);
+    }
+
+    private void ShowInvitation(NotifyCustomTwoPlayerGameCreated invitation)
+    {
+        if (InvitationToast == null)
+        {
+            Debug.LogWarning("No invitation toast to show the invitation to game " + invitation.GameId);
+            return;
+        }
+        var toast = Instantiate(InvitationToast);
+        toast.transform.SetParent(InvitationToast.transform.parent, false);
+        toast.SetActive(true);
+        toast.GetComponent<GameInviteNotificationBase<TGame, TPlayer, TStats>>().Init(new ChatThreadMessage { TimeUTC = DateTime.UtcNow, Notification = invitation }, true);
     }
 
     private static void Show(GameObject screen, bool show)

@@ -5,6 +5,9 @@ using System.Collections.Generic;
 using _GarvoVoSharedScripts.MessageManagerNamespace;
 using Assets.Scripts.Commands;
 using Assets.Scripts.SXPHubs;
+using garvoVo.BaseLogic.garvoVoMessaging.Messages;
+using garvoVo.BaseLogic.Tools;
+using garvoVo.Logic.Base.garvoVoMessaging;
 using garvoVo.Logic.SXP.Controller;
 using garvoVo.Logic.SXP.Messages.Messages;
 using garvoVo.Logic.SXP.Model;
@@ -707,6 +710,35 @@ public class MessageManager : ClientMessageManagerBase<Game, Player, Statistics,
                 Db.Log("Message Received for game that does not exist on client");
             }
         });
+        // A player's surrender and the AI taking a player over: a background game is changed as the
+        // reload manager changes it, the open game shows the change.
+        EventHandler<LPManager.FeedMessageArgs> playerLeft = (_, args) =>
+        {
+            var holder = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>._;
+            var message = (garvoVoMessageBase)args.Message;
+            if (!holder.Games.ContainsKey(message.GameId))
+            {
+                Db.Log("Message Received for game that does not exist on client");
+            }
+            else if (message.GameId != holder.CurrentGameGuid)
+            {
+                new Assets.Scripts.ReloadMessageManager(false) { Game = holder.Games[message.GameId].Data }.HandleMessage(message);
+                if (holder.CurrentGameGuid == Guid.Empty)
+                    zfMonoBehaviourSingleton<MenuScreenManagerBase<Game, Player, Statistics>>.Instance.UpdateGame(message.GameId);
+                else
+                    zfMonoBehaviourSingleton<GoToNextGameManager>._.UpdateData();
+            }
+            else if (message is NotifySurrenderActionStreamMessage)
+            {
+                DisplaySurrender(((NotifySurrenderActionStreamMessage)message).SurrenderId, message.GameId);
+            }
+            else
+            {
+                Assets.Scripts.Bridges.GameControllerBridge.AiTakeOver(holder.Games[message.GameId].Data, ((NotifyAiTakeOverMessage)message).PlayerId, this);
+            }
+        };
+        zfMonoBehaviourSingleton<LPManager>._.AddListener(typeof(NotifySurrenderActionStreamMessage), playerLeft);
+        zfMonoBehaviourSingleton<LPManager>._.AddListener(typeof(NotifyAiTakeOverMessage), playerLeft);
     }
 
 }

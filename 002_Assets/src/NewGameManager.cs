@@ -13,8 +13,8 @@ using UnityEngine.UI;
 /// The new-game screen: seats (DropHandlers) that take player entries dragged or clicked in from
 /// the list of players (PlayerContainer), the shuffle option and Play. A local game seats the own
 /// player and an AI to start with; the list offers more AIs (each with its difficulty) and more
-/// players on this device. Play starts the local game through the menu, invites the seated
-/// friends of an online game, or joins the ranked queue.
+/// players on this device. Play starts the local game through the menu, asks the server for an
+/// online game with the seated friends, or joins the ranked queue.
 /// </summary>
 public class NewGameManager : zfMonoBehaviourSingleton<NewGameManager>
 {
@@ -107,7 +107,7 @@ public class NewGameManager : zfMonoBehaviourSingleton<NewGameManager>
 
     /// <summary>
     /// Play: a local game starts with the seated players (in shuffled order when the shuffle
-    /// option is on), an online game invites the seated friends, a ranked game joins the queue.
+    /// option is on), an online game is asked of the server, a ranked game joins the queue.
     /// </summary>
     public virtual void PlayClicked()
     {
@@ -140,7 +140,7 @@ public class NewGameManager : zfMonoBehaviourSingleton<NewGameManager>
         if (mode == GameManagerMode.Local)
             StartLocalGame(players);
         else
-            InviteFriends(players);
+            CreateCustomGame(players);
     }
 
     /// <summary>
@@ -348,15 +348,11 @@ public class NewGameManager : zfMonoBehaviourSingleton<NewGameManager>
         menu.StartLocalGame(GameType.Local2Players, seats, aiPlayers.ToArray(), localPlayers.ToArray(), 0);
     }
 
-    private void InviteFriends(List<MenuPlayer> players)
+    /// <summary>The seated players by their accounts (an AI without one), in seat order; 0 minutes: the server's turn time.</summary>
+    private void CreateCustomGame(List<MenuPlayer> players)
     {
-        var matchMaking = MatchMakingManagerBase<Game, Player, Statistics>.Instance;
-        foreach (var player in players)
-        {
-            if (player.IsOwnPlayer || player.IsAI || player.FriendInfo == null)
-                continue;
-            matchMaking.InvitePlayerForGame(player.FriendInfo.garvoVoAccountID.ToString());
-        }
+        var seats = players.Select(p => new PlayerIdNamePic { Id = p.IsAI ? Guid.Empty : p.FriendInfo.garvoVoAccountID, Name = p.PlayerName, ImageUrl = p.PictureName }).ToList();
+        MenuScreenManagerBase<Game, Player, Statistics>.Instance.StartCustomGame(seats, 0);
     }
 
     private static int NextFreeAIName(string[] names, HashSet<string> usedNames, ref int next)

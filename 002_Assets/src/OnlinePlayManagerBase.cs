@@ -48,6 +48,7 @@ public abstract class OnlinePlayManagerBase<TGame, TPlayer, TStats> : zfMonoBeha
     private readonly Dictionary<Guid, TGame> games = new Dictionary<Guid, TGame>();
     private readonly List<RunningGameBase<TGame, TPlayer, TStats>> rows = new List<RunningGameBase<TGame, TPlayer, TStats>>();
     private float nextTimeUpdate;
+    private int fills;
 
     /// <summary>Every game the list knows, by id: the ones on this device and the player's online games.</summary>
     public Dictionary<Guid, TGame> allgames
@@ -158,10 +159,11 @@ public abstract class OnlinePlayManagerBase<TGame, TPlayer, TStats> : zfMonoBeha
     /// <summary>
     /// Builds the list: the invitations, the online games (the focused one marked), the games on
     /// this device and the games the AI plays for the player, one row per frame. The online games
-    /// go into the game holder first, so that a row can open them.
+    /// go into the game holder first, so that a row can open them. A newer fill ends this one.
     /// </summary>
     public IEnumerator Fill(List<TGame> onlineGames, List<TGame> localGames, List<TGame> aiPlayedGames, List<NotifyCustomTwoPlayerGameCreated> invitations, Guid focusid)
     {
+        int fill = ++fills;
         ClearRows();
         foreach (var game in onlineGames.Concat(aiPlayedGames))
             HoldOnlineGame(game);
@@ -179,6 +181,8 @@ public abstract class OnlinePlayManagerBase<TGame, TPlayer, TStats> : zfMonoBeha
                 yield break;
             row.Init(invitation);
             yield return null;
+            if (fill != fills)
+                yield break;
         }
 
         foreach (var game in onlineGames.Concat(localGames).Concat(aiPlayedGames))
@@ -188,6 +192,8 @@ public abstract class OnlinePlayManagerBase<TGame, TPlayer, TStats> : zfMonoBeha
                 yield break;
             row.Init(game, game.Id == focusid);
             yield return null;
+            if (fill != fills)
+                yield break;
         }
 
         if (NoGamesInfo != null)

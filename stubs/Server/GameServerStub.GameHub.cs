@@ -1,10 +1,11 @@
 // Stand-in for the game server's SXP game hub (garvoVoGameSXPHub, the calls of the client's GameHubBase and
 // garvoVoGameSXPHub): the player's games (whole, or as setup data and turn steps), the count of games waiting for
-// him, moves and the end of a turn, archiving, surrender, claiming an overdue turn, answering invitations, the ranked
+// him, moves and the end of a turn, archiving, surrender, claiming an overdue turn, creating and answering invitations, the ranked
 // and fast queues, in-game chat, statistics and rank.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using garvoVo.BaseLogic;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
@@ -93,6 +94,16 @@ namespace ServerStub
             {
                 ClaimOverdueTurn(call, call.Signal<GuidSignal>().Guid);
                 return new GameCommandReplySignal();
+            });
+
+            // A custom game from the client's new-game screen: the seats of accounts are invited, the others are AI seats.
+            On(hub, "CreateCustomGame", call =>
+            {
+                var description = call.Signal<CustomGameDescription>();
+                var seats = description.SortedPlayerNamePairs;
+                var invited = seats.Where(s => State(s.Id) != null).Select(s => s.Id).ToList();
+                return new GuidSignal(CreateCustomGame(call.Caller, invited, seats.Count - invited.Count, description.AdditionalGameData as SXPAdditionalData,
+                    description.TurnTimeInMinutes, call.Prefix));
             });
 
             On(hub, "CustomGameReply", call =>

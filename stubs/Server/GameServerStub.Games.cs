@@ -86,9 +86,8 @@ namespace ServerStub
         /// Creates a custom game (GameType.OnlinePrivate): the creator in the first seat, the invited accounts next
         /// (friends of the creator unless friendsOnly is false), then aiSeats seats of the server's AI. Each invitee
         /// gets a NotifyCustomTwoPlayerGameCreated in the notifications thread and as a stream message, and plays
-        /// once he accepted (CustomGameReply). The client has no call that creates one (MatchmakingManager's
-        /// InvitePlayerForGame is empty), so a host or a test creates it here. options: rule switches (its
-        /// RandomSeed, when not 0, seeds the game).
+        /// once he accepted (CustomGameReply). The client asks for one with the game hub's CreateCustomGame; a host
+        /// or a test may create it here. options: rule switches (its RandomSeed, when not 0, seeds the game).
         /// </summary>
         public Guid CreateCustomGame(Guid creatorId, IEnumerable<Guid> invitedIds, int aiSeats = 0, SXPAdditionalData options = null,
                                      int turnTimeInMinutes = 0, string prefix = "sxp", bool friendsOnly = true)

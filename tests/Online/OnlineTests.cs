@@ -8,6 +8,7 @@ using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.IAP;
 using garvoVo.Logic.SXP.Model;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.Online
@@ -162,6 +163,133 @@ namespace Tests.Online
             var game = client.Server.Game.FindGame(MenuScreenManagerBase<Game, Player, Statistics>.Instance.FocusedGame);
             Assert.Contains(me, game.Humans);
             Assert.Contains(other.Id, game.Humans);
+        }
+    
+
+        [Fact]
+        public void Play_in_the_online_lobby_asks_the_server_for_the_game_with_the_seated_friend_and_an_ai()
+        {
+            var me = client.LogIn();
+            var friend = new OtherPlayer(client.Server, "invited@players.example");
+            client.Server.Game.MakeFriends(me, friend.Id);
+            PlayerPrefs.SetInt("Bonds", 1);
+            var screen = new GameObject("NewGame").AddComponent<NewGameManager>();
+            screen.DropHandlers = new[] { new GameObject("Seat 1"), new GameObject("Seat 2"), new GameObject("Seat 3") };
+            screen.InitCustomGame();
+            screen.SetPlayer(Entry(true, false, me), 0);
+            screen.SetPlayer(Entry(false, false, friend.Id), 1);
+            screen.SetPlayer(Entry(false, true, Guid.Empty), 2);
+
+            screen.PlayClicked();
+
+            var menu = MenuScreenManagerBase<Game, Player, Statistics>.Instance;
+            client.Wait(() => menu.FocusedGame != Guid.Empty, "the running games show the new game");
+            var game = client.Server.Game.FindGame(menu.FocusedGame);
+            Assert.Equal(new[] { me, friend.Id }, game.Seats.Take(2).Select(s => s.Id));
+            Assert.Equal(3, game.Seats.Count);
+            Assert.True(game.Setup.Bonds && !game.Setup.Investors);
+            Assert.Equal(new[] { friend.Id }, game.PendingInvitees);
+            Assert.Contains(client.Server.Game.State(friend.Id).Notifications, m => m.Notification.GameId == game.Id);
+        }
+
+        private static MenuPlayer Entry(bool own, bool ai, Guid account)
+        {
+            var entry = new GameObject("Player").AddComponent<MenuPlayer>();
+            entry.NameText = entry.gameObject.AddComponent<Text>();
+            entry.Avatar = entry.gameObject.AddComponent<RawImage>();
+            entry.Init(own, ai, 0, ai ? "AI" : account.ToString(), new FriendInfo { garvoVoAccountID = account, IsAI = ai }, "AI_0");
+            return entry;
+        }
+
+        [Fact]
+        public void A_friends_invitation_is_shown_as_the_invitation_toast_whose_accept_joins_the_game()
+        {
+            var me = client.LogIn();
+            var friend = new OtherPlayer(client.Server, "host@players.example");
+            client.Server.Game.MakeFriends(me, friend.Id);
+            var template = new GameObject("InvitationToast");
+            template.SetActive(false);
+            var toast = template.AddComponent<GameInviteNotification>();
+            toast.ContentText = Part<Text>(template);
+            toast.DateTimeText = Part<Text>(template);
+            toast.AcceptButton = Part<Button>(template);
+            toast.RejectButton = Part<Button>(template);
+            MenuScreenManagerBase<Game, Player, Statistics>.Instance.InvitationToast = template;
+
+            var gameId = client.Server.Game.CreateCustomGame(friend.Id, new[] { me });
+
+            GameInviteNotification shown = null;
+            client.Wait(() => (shown = UnityEngine.Object.FindObjectOfType<GameInviteNotification>()) != null, "the invitation toast");
+            Assert.True(shown.AcceptButton.gameObject.activeSelf && shown.RejectButton.gameObject.activeSelf);
+            shown.Accept();
+            client.Wait(() => !shown, "the accepted invitation's toast is gone");
+            Assert.Empty(client.Server.Game.FindGame(gameId).PendingInvitees);
+        }
+
+        private static T Part<T>(GameObject parent) where T : Component
+        {
+            var part = new GameObject(typeof(T).Name);
+            part.transform.SetParent(parent.transform, false);
+            return part.AddComponent<T>();
+        }
+
+        [Fact]
+        public void The_other_players_surrender_and_the_ai_taking_him_over_reach_a_background_game_and_the_open_game()
+        {
+            var me = client.LogIn();
+            var other = new OtherPlayer(client.Server, "leaver@players.example");
+            client.Server.Game.MakeFriends(me, other.Id);
+            var background = Join(client.Server.Game.CreateCustomGame(other.Id, new[] { me }), me);
+            var open = Join(client.Server.Game.CreateCustomGame(other.Id, new[] { me }), me);
+
+            client.Get(other.GameHub.SurrenderGame(new GuidSignal(background.Id)), "his surrender");
+            client.Wait(() => background.MetaGameInfos.GameEnded, "the surrender reached the background game");
+            Assert.True(background.Players[other.Id].DroppedOut);
+
+            GameHolder.Instance.CurrentGameGuid = open.Id;
+            client.Server.Game.Clock = () => DateTime.UtcNow.AddDays(3);
+            client.Get(MessageManager.GameHub.EndGameBecauseOfDueTime(new GuidSignal(open.Id)), "claim his overdue turn");
+            client.Wait(() => open.Players[other.Id].IsAI, "the AI took him over in the open game");
+            Assert.True(open.MetaGameInfos.GameEnded);
+        }
+
+        /// <summary>Accepts the invitation and holds this client's copy of the game, as the running games do.</summary>
+        private Game Join(Guid gameId, Guid me)
+        {
+            client.Get(MessageManager.GameHub.CustomGameReply(new CustomGameReplySignal(true, gameId)), "accept");
+            var mine = client.Get(MessageManager.GameHub.Game(new GameSignal { GameId = gameId }), "the game").Game;
+            GameHolder.Instance.Games[gameId] = new GameData<Game, Player, Statistics> { Data = mine, IsLocal = false, LocalPlayers = { me } };
+            return mine;
+        }
+
+        private class Row : RunningGameBase<Game, Player, Statistics>
+        {
+            protected override void AddAdditionalInfo(garvoVo.BaseLogic.BaseModel.IAdditionalGameData additionalGameData) { }
+            protected override void SetVisibilityAdditionalElements(bool visible) { }
+            protected override void RemoveNotes() { }
+        }
+
+        [Fact]
+        public void Two_refreshes_of_the_running_games_two_frames_apart_list_each_game_once()
+        {
+            var me = client.LogIn();
+            var other = new OtherPlayer(client.Server, "lister@players.example");
+            client.Server.Game.MakeFriends(me, other.Id);
+            for (int i = 0; i < 3; i++)
+                client.Server.Game.CreateCustomGame(me, new[] { other.Id });
+            var running = OnlinePlayManagerBase<Game, Player, Statistics>.Instance;
+            running.RunningGamePrefab = new GameObject("Row").AddComponent<Row>().gameObject;
+            running.GamesContainer = new GameObject("Rows").transform;
+            var menu = MenuScreenManagerBase<Game, Player, Statistics>.Instance;
+
+            menu.RunningClicked();
+            PlayerLoop.RunFrames(2);
+            menu.RunningClicked();
+            client.Wait(() => running.Rows.Count >= 3, "the rows");
+            PlayerLoop.RunFrames(10);
+
+            Assert.Equal(3, running.Rows.Count);
+            Assert.Equal(3, running.Rows.Select(r => r.game.Id).Distinct().Count());
         }
     }
 }

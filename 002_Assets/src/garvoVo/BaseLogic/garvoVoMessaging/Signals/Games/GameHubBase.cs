@@ -66,6 +66,12 @@ namespace garvoVo.BaseLogic.garvoVoMessaging.Signals.Games
             return garvoVoSignalRHubRunner.Execute<GameCommandReplySignal, GuidSignal>(this, nameof(EndGameBecauseOfDueTime), signal, Guid.NewGuid());
         }
 
+        /// <summary>Creates a custom game (the seats in order, the game's setup data) and invites its players; answers its id.</summary>
+        public Promise<GuidSignal> CreateCustomGame(CustomGameDescription signal)
+        {
+            return garvoVoSignalRHubRunner.Execute<GuidSignal, CustomGameDescription>(this, nameof(CreateCustomGame), signal, Guid.NewGuid());
+        }
+
         /// <summary>Accepts or declines the invitation to a custom game.</summary>
         public Promise<GameCommandReplySignal> CustomGameReply(CustomGameReplySignal signal)
         {
