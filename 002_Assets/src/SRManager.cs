@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using _GarvoVoLibs;
 using _GarvoVoSharedScripts.Helpers;
 using Assets.__garvoVoVNext.Identity.IdentityManager;
 using Assets._GarvoVoLibs.Net;
 using Assets._GarvoVoLibs.Net.SignalRHubs;
+using BestHTTP.SignalR;
 using BestHTTP.SignalR.Hubs;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.Logic.Base.garvoVoMessaging;
@@ -15,38 +17,21 @@ using UnityEngine;
 
 /// <summary>
 /// The connection to the game server. The game's message manager names its hub, its prefix and
-/// the assembly of its messages (SetConnection); Connect then makes the transport (from
-/// TransportFactory, told the connection's address, the player's access token and the game),
-/// gives it to every hub (the game's hub, social, matchmaking, achievements, in-app purchases, and
-/// as Hub.DefaultTransport), proves it with a first call (ReportOnline of the prefix), and once that
+/// the assembly of its messages (SetConnection); Connect then opens BestHTTP's connection of its
+/// hubs (the game's hub, social, matchmaking, achievements, in-app purchases) on the connection's
+/// address with the player's access token, gives its transport to every hub (and as
+/// Hub.DefaultTransport), proves it with a first call (ReportOnline of the prefix), and once that
 /// went through assigns the static hubs of Net, reports the player online every 30 seconds and
 /// counts as online. A message the server pushes on any hub as "StreamMessage" (JSON text or
 /// object with MessageType, the full name of its type) is read as that type, found in the game's
 /// message assembly, in the base library or in the client, and handed to LPManager.HandleMessage.
-/// With no TransportFactory set, Connect fails: there is no server. Logout unplugs the transport
+/// When the connection gets no transport, Connect fails: there is no server. Logout unplugs the transport
 /// (calls then fail at once) and stops counting as online.
 /// </summary>
 public class SRManager : zfMonoBehaviourSingleton<SRManager>
 {
-    /// <summary>What the transport is made for.</summary>
-    public class ConnectionSettings
-    {
-        /// <summary>The address of the hub connection.</summary>
-        public string Url { get; set; }
-
-        /// <summary>The player's bearer token (null when nobody is signed in).</summary>
-        public string AccessToken { get; set; }
-
-        public string GamePrefix { get; set; }
-
-        public Guid SessionId { get; set; }
-    }
-
     /// <summary>The method name under which the server pushes stream messages on a hub.</summary>
     public const string StreamMessageMethod = "StreamMessage";
-
-    /// <summary>Makes the transport to the server; a host or a test sets it. Null: no server.</summary>
-    public static Func<ConnectionSettings, IHubTransport> TransportFactory { get; set; }
 
     [Tooltip("Address of the hub connection; empty: ParameterHolder.GameHub, or else ParameterHolder.BaseUrl + \"signalr\".")]
     public string ConnectionUrl;
@@ -72,7 +57,7 @@ public class SRManager : zfMonoBehaviourSingleton<SRManager>
     private Deferred<string> connecting;
     private Run reportOnline;
 
-    /// <summary>The address Connect hands to the transport factory.</summary>
+    /// <summary>The address Connect opens the connection on.</summary>
     public string Url
     {
         get
@@ -137,31 +122,21 @@ public class SRManager : zfMonoBehaviourSingleton<SRManager>
         }
         CreateHubs();
 
-        var factory = TransportFactory;
-        if (factory == null)
-        {
-            Db.LogError("SRManager: no transport to the server is set (SRManager.TransportFactory)");
-            def.Reject("No connection to the server");
-            return def.Promise();
-        }
-
         var identity = zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>.Instance;
-        var settings = new ConnectionSettings
-        {
-            Url = Url,
-            AccessToken = identity != null && identity.CurrentTokenInfo != null ? identity.CurrentTokenInfo.AccessToken : null,
-            GamePrefix = GamePrefix,
-            SessionId = Guid.NewGuid()
-        };
-
+        var sessionId = Guid.NewGuid();
         IHubTransport transport;
         try
         {
-            transport = factory(settings);
+            var connection = new Connection(new Uri(Url), OwnHubs().ToArray())
+            {
+                AccessToken = identity != null && identity.CurrentTokenInfo != null ? identity.CurrentTokenInfo.AccessToken : null
+            };
+            connection.Open();
+            transport = connection.Transport;
         }
         catch (Exception e)
         {
-            Db.LogException("SRManager: the transport could not be made", e);
+            Db.LogException("SRManager: the connection could not be opened", e);
             transport = null;
         }
         if (transport == null)
@@ -178,7 +153,7 @@ public class SRManager : zfMonoBehaviourSingleton<SRManager>
                 def.Reject("Logged out while connecting");
                 return;
             }
-            SessionID = settings.SessionId;
+            SessionID = sessionId;
             IsOnline = true;
             Net.Social = social;
             Net.MatchMaking = matchMaking;
@@ -188,7 +163,7 @@ public class SRManager : zfMonoBehaviourSingleton<SRManager>
             if (reportOnline != null)
                 reportOnline.Abort();
             reportOnline = NetHelpers.CreateReportOnlineTask(GamePrefix);
-            Db.Log("SRManager: connected to " + settings.Url + ", session " + SessionID);
+            Db.Log("SRManager: connected to " + Url + ", session " + SessionID);
             def.Resolve(SessionID.ToString());
         }).Fail(reply =>
         {

@@ -1,13 +1,13 @@
-// Stand-in for the game server's game driver, with the rules library's server hooks (rules-library.md §2.3-2.5):
+// Stand-in for the game server's game driver, with the rules library's server hooks:
 // a game is made with GameLogicController.CreateNewGame(CustomGameDescription), its NetworkGameInfos get the
 // SXPAdditionalData (options, seed, seats, type, turn length) and it is started with StartGame. A player's batch of
 // moves (EndTurn, or a single Request*) goes through CreateServerEndTurnTypeSwitch (record-only manager), then
 // ServerEndTurn; the recorded Request*Messages become a TurnStep of the game and are streamed to the other players'
 // clients. AI seats (casual AIs from the start, players taken over on time-out) move through CreateServerAI +
-// RunServerAI, and DoEndTurn for their end of turn, with an apply-then-record manager (§4 J-B); each AI turn is a
-// TurnStep streamed to every player (a step the StandardAI fails is played by the RandomAI instead). A batch that the rules refuse leaves the game as it was. Surrender, AI take-over
-// on a claimed time-out, custom games with invitations, the ranked queue and the fast queue live here too, and the
-// statistics, ELO and ranks are written when a game ends.
+// RunServerAI, and DoEndTurn for their end of turn, with an apply-then-record manager; each AI turn is a
+// TurnStep streamed to every player. A batch that the rules refuse leaves the game as it was. Surrender, AI
+// take-over on a claimed time-out, custom games with invitations, the ranked queue and the fast queue live here
+// too, and the statistics, ELO and ranks are written when a game ends.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -381,51 +381,15 @@ namespace ServerStub
 
                 if (sg.Ai == null)
                     sg.Ai = (ISXPAI)controller.CreateServerAI(game);
-                ServerMessageManager manager;
-                string failure = TryAiTurn(sg, sg.Ai, actor, endTurn, out manager);
-                if (failure != null)
-                {
-                    // The rules library's StandardAI failed this step: the step is taken back and the
-                    // RandomAI (any legal option) plays it instead.
-                    Note("game " + sg.Id + ": the standard AI failed for " + actor + " (" + failure + "); the random AI plays this step");
-                    failure = TryAiTurn(sg, new garvoVo.Logic.SXP.AI.RandomAI(), actor, endTurn, out manager);
-                }
-                if (failure != null)
-                {
-                    sg.AiFailure = "The AI of " + actor + " failed: " + failure;
-                    Note("game " + sg.Id + ": " + sg.AiFailure);
-                    return;
-                }
+                var manager = new ServerMessageManager(game, true);
+                manager.BeginDecision();
+                if (endTurn)
+                    sg.Ai.DoEndTurn(game, manager, actor);
+                else
+                    controller.RunServerAI(game, manager, sg.Ai);
+                manager.EndDecision();
                 Record(sg, manager.Recorded, outbox, null);
             }
-        }
-
-        /// <summary>One AI step (its input, or its end of turn); on failure the game is as before and the reason is answered.</summary>
-        private string TryAiTurn(ServerGame sg, ISXPAI ai, Guid actor, bool endTurn, out ServerMessageManager manager)
-        {
-            var game = sg.Game;
-            var backup = ServerJson.Clone(game);
-            manager = new ServerMessageManager(game, true);
-            manager.BeginDecision();
-            try
-            {
-                if (endTurn)
-                    ai.DoEndTurn(game, manager, actor);
-                else
-                    controller.RunServerAI(game, manager, ai);
-                manager.EndDecision();
-            }
-            catch (Exception e)
-            {
-                sg.Game = backup;
-                return e.GetType().Name + ": " + e.Message;
-            }
-            if (manager.Recorded.Count == 0)
-            {
-                sg.Game = backup;
-                return "it made no move";
-            }
-            return null;
         }
 
         /// <summary>The player gives up: the rules end the game (Surrender); recorded and streamed.</summary>
@@ -527,7 +491,7 @@ namespace ServerStub
         {
             var entry = QueueEntryOf(rankedQueue, call.Caller, call.Prefix);
             entry.Count = Math.Min(20, entry.Count + Math.Max(1, count));
-            foreach (var connection in connections.Where(c => c.IsOpen && c.AccountId == call.Caller).ToList())
+            foreach (var connection in connections.Where(c => c.AccountId == call.Caller).ToList())
             {
                 var target = connection;
                 var json = ServerJson.Write(new MatchMakingQueueJoinedStreamMessage { ServerTime = Clock(), MessageID = Guid.NewGuid() });
@@ -558,16 +522,6 @@ namespace ServerStub
                 queue.Add(entry);
             }
             return entry;
-        }
-
-        /// <summary>How many more games the account waits for in the ranked queue.</summary>
-        public int RankedGamesRequested(Guid accountId, string prefix = "sxp")
-        {
-            lock (sync)
-            {
-                var entry = rankedQueue.FirstOrDefault(e => e.AccountId == accountId && e.Prefix == prefix);
-                return entry == null ? 0 : entry.Count;
-            }
         }
 
         /// <summary>While enough players wait, makes a game of the longest waiting ones.</summary>

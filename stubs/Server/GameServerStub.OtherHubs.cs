@@ -23,8 +23,6 @@ namespace ServerStub
     {
         public Guid AccountId { get; set; }
 
-        public DateTime ReceivedUtc { get; set; }
-
         public UploadLogApiCommand Command { get; set; }
     }
 
@@ -66,9 +64,7 @@ namespace ServerStub
             On(IAPHubName, "ExecuteIAP", call =>
             {
                 call.Signal<ExecuteIAPSignal>();
-                var state = RequireState(call.Caller);
-                state.PurchaseAttempts++;
-                return new IsSuccessSignal(state.PurchasesPaid);
+                return new IsSuccessSignal(RequireState(call.Caller).PurchasesPaid);
             });
             On(IAPHubName, "MyIAPs", call =>
             {
@@ -99,7 +95,7 @@ namespace ServerStub
             {
                 lock (sync)
                 {
-                    uploadedLogs.Add(new UploadedLog { AccountId = account.Id, ReceivedUtc = Clock(), Command = command });
+                    uploadedLogs.Add(new UploadedLog { AccountId = account.Id, Command = command });
                     Note("log uploaded by " + Describe(account.Id) + ": " + command.BugReport);
                 }
                 return new EmptyApiReply();

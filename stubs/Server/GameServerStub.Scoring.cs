@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.Mechanics.ELO_Rating;
+using garvoVo.Logic.SXP.Controller;
 using garvoVo.Logic.SXP.Model;
 using SxpStatistics = garvoVo.Logic.SXP.Model.Statistics;
 
@@ -48,7 +49,7 @@ namespace ServerStub
             if (ranks == null || ranks.Count == 0)
             {
                 var order = game.Players.Values.OrderBy(p => p.DroppedOut ? -1 : p.Cash).ToList();
-                ranks = GarvoRanks(order.Select(p => new KeyValuePair<Guid, float>(p.Id, p.DroppedOut ? -1 : p.Cash)).ToList());
+                ranks = GameLogicController.CalculateEloPosition(order.Select(p => new KeyValuePair<Guid, float>(p.Id, p.DroppedOut ? -1 : p.Cash)).ToList());
                 meta.PlayerIdRankDictionary = ranks;
             }
             int best = ranks.Values.Max();
@@ -120,20 +121,6 @@ namespace ServerStub
                 result[id] = before[id] + (int)Math.Round(EloK * change / (ids.Count - 1));
             }
             return result;
-        }
-
-        /// <summary>Ranks as the rules library writes them: ascending points, ties share a rank.</summary>
-        private static Dictionary<Guid, int> GarvoRanks(List<KeyValuePair<Guid, float>> ascending)
-        {
-            var ranks = new Dictionary<Guid, int>();
-            int rank = 0;
-            for (int i = 0; i < ascending.Count; i++)
-            {
-                if (i > 0 && ascending[i].Value > ascending[i - 1].Value)
-                    rank++;
-                ranks[ascending[i].Key] = rank;
-            }
-            return ranks;
         }
     }
 }

@@ -1,8 +1,8 @@
 // Stand-in for the game server (the SignalR hubs garvoVoGameSXPHub, garvoVoSocialHub, garvoVoMatchMakingHub,
 // garvoVoAchievementsHub, garvoVoIAPHub, and the game backend's web API commands), answered in process. A client
-// connection is a HubConnection (the transport SRManager.TransportFactory hands out); each call arrives as
-// (hub, method, [signal as JSON, call id]), is read with the client's JSON settings, carried out on the state the
-// clients' own calls built (accounts, friends, games driven by the rules library's server hooks, chat threads,
+// connection is a HubConnection (the transport BestHTTP's Connection.TransportFactory hands out); each call arrives
+// as (hub, method, [signal as JSON, call id]), is read with the client's JSON settings, carried out on the state
+// the clients' own calls built (accounts, friends, games driven by the rules library's server hooks, chat threads,
 // statistics), and answered with the reply signal as JSON. Answers and stream messages reach the client on the
 // Unity stand-in's player loop (the next frame), as a network answer would; DeliverOnPlayerLoop = false delivers
 // them at once instead. A call id that succeeded before on the same connection gets that answer again (a retried
@@ -10,6 +10,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BestHTTP.SignalR;
 using BestHTTP.SignalR.Hubs;
 using BestHTTP.SignalR.Messages;
 using garvoVo.Logic.Base.garvoVoMessaging;
@@ -45,7 +46,6 @@ namespace ServerStub
         private readonly Dictionary<Guid, PlayerState> players = new Dictionary<Guid, PlayerState>();
         private readonly Dictionary<Guid, ServerGame> games = new Dictionary<Guid, ServerGame>();
         private readonly Dictionary<HubConnection, Dictionary<string, HubCallResult>> answered = new Dictionary<HubConnection, Dictionary<string, HubCallResult>>();
-        private readonly List<string> journal = new List<string>();
         private Random random;
         private int? seed;
 
@@ -96,52 +96,27 @@ namespace ServerStub
         /// <summary>Whenever the server notes something (refused calls, games created and ended).</summary>
         public event Action<string> Logged;
 
-        /// <summary>The server's notes, oldest first (the last 2000).</summary>
-        public IList<string> Journal
-        {
-            get
-            {
-                lock (sync)
-                    return journal.ToList();
-            }
-        }
-
         #region Connections
 
-        /// <summary>The transport for SRManager.TransportFactory: a connection for the settings' access token.</summary>
-        public IHubTransport CreateTransport(SRManager.ConnectionSettings settings)
+        /// <summary>The transport for BestHTTP's Connection.TransportFactory: a connection for its access token.</summary>
+        public IHubTransport CreateTransport(Connection connection)
         {
-            if (settings == null)
-                throw new ArgumentNullException(nameof(settings));
-            return Open(settings.AccessToken, settings.GamePrefix, settings.SessionId, settings.Url);
+            return Open(connection.AccessToken, "sxp");
         }
 
         /// <summary>A connection for the access token (for a test that calls the hubs directly).</summary>
         public HubConnection Connect(string accessToken, string gamePrefix = "sxp")
         {
-            return Open(accessToken, gamePrefix, Guid.NewGuid(), null);
+            return Open(accessToken, gamePrefix);
         }
 
-        /// <summary>Makes SRManager hand out connections of this server.</summary>
-        public void InstallAsTransportFactory()
-        {
-            SRManager.TransportFactory = CreateTransport;
-        }
-
-        /// <summary>The open connections of the account.</summary>
-        public IList<HubConnection> ConnectionsOf(Guid accountId)
-        {
-            lock (sync)
-                return connections.Where(c => c.IsOpen && c.AccountId == accountId).ToList();
-        }
-
-        private HubConnection Open(string accessToken, string gamePrefix, Guid sessionId, string url)
+        private HubConnection Open(string accessToken, string gamePrefix)
         {
             var account = signIn.ValidateAccessToken(accessToken);
             string refusal = null;
             if (account == null)
                 refusal = string.IsNullOrEmpty(accessToken) ? "Unauthorized: no access token" : "Unauthorized: the access token is not valid";
-            var connection = new HubConnection(this, sessionId == Guid.Empty ? Guid.NewGuid() : sessionId, account, gamePrefix, url, refusal);
+            var connection = new HubConnection(this, account, gamePrefix, refusal);
             lock (sync)
             {
                 if (account != null)
@@ -149,18 +124,9 @@ namespace ServerStub
                     State(account.Id);
                     connections.Add(connection);
                 }
-                Note(account == null ? "connection refused: " + refusal : "connected " + Describe(account.Id) + " session " + connection.SessionId);
+                Note(account == null ? "connection refused: " + refusal : "connected " + Describe(account.Id));
             }
             return connection;
-        }
-
-        internal void ConnectionClosed(HubConnection connection)
-        {
-            lock (sync)
-            {
-                connections.Remove(connection);
-                answered.Remove(connection);
-            }
         }
 
         #endregion
@@ -234,8 +200,6 @@ namespace ServerStub
         private HubCallResult Execute(HubCall call, object[] args)
         {
             var connection = call.Connection;
-            if (!connection.IsOpen)
-                return HubCallResult.Failure(call.Method, args, "The connection is closed");
             if (connection.Refusal != null)
                 return HubCallResult.Failure(call.Method, args, connection.Refusal);
 
@@ -327,7 +291,7 @@ namespace ServerStub
         private void Push(Guid accountId, garvoVoMessageBase message, List<Action> outbox, HubConnection except = null)
         {
             string json = null;
-            foreach (var connection in connections.Where(c => c.IsOpen && c.AccountId == accountId && c != except).ToList())
+            foreach (var connection in connections.Where(c => c.AccountId == accountId && c != except).ToList())
             {
                 if (json == null)
                     json = ServerJson.Write(message);
@@ -378,9 +342,6 @@ namespace ServerStub
         private void Note(string text)
         {
             var line = Clock().ToString("HH:mm:ss.fff") + " " + text;
-            journal.Add(line);
-            if (journal.Count > 2000)
-                journal.RemoveAt(0);
             var logged = Logged;
             if (logged != null)
                 logged(line);

@@ -1,5 +1,5 @@
-// Stand-in for one client's SignalR connection to the game server: the transport (BestHTTP's IHubTransport, as the
-// client's SRManager.TransportFactory hands it out) that carries the client's hub calls into the server in process
+// Stand-in for one client's SignalR connection to the game server: the transport (BestHTTP's IHubTransport, as
+// BestHTTP's Connection.TransportFactory hands it out) that carries the client's hub calls into the server in process
 // and the server's stream messages back to the client. The caller is the account of the access token given when
 // the connection was made; a connection without a valid token answers every call with a failure (as a hub refuses
 // an unauthorized connection). Stream messages are raised as "StreamMessage" (JSON text carrying MessageType) on one
@@ -16,21 +16,15 @@ namespace ServerStub
     {
         private readonly GameServerStub server;
         private readonly List<Hub> hubs = new List<Hub>();
-        private readonly List<string> received = new List<string>();
         private readonly object sync = new object();
 
-        internal HubConnection(GameServerStub server, Guid sessionId, ServerAccount account, string gamePrefix, string url, string refusal)
+        internal HubConnection(GameServerStub server, ServerAccount account, string gamePrefix, string refusal)
         {
             this.server = server;
-            SessionId = sessionId;
             Account = account;
             GamePrefix = string.IsNullOrEmpty(gamePrefix) ? "sxp" : gamePrefix;
-            Url = url;
             Refusal = refusal;
-            IsOpen = true;
         }
-
-        public Guid SessionId { get; }
 
         /// <summary>The caller (null when the token was not accepted).</summary>
         public ServerAccount Account { get; }
@@ -43,33 +37,8 @@ namespace ServerStub
         /// <summary>The game the client plays (its prefix, from the connection or its ReportOnline).</summary>
         public string GamePrefix { get; internal set; }
 
-        /// <summary>The address the client asked for (not used: the server answers in process).</summary>
-        public string Url { get; }
-
         /// <summary>Why every call is refused (null: the connection is accepted).</summary>
         public string Refusal { get; }
-
-        public bool IsOpen { get; private set; }
-
-        /// <summary>The JSON of every stream message delivered to the client, oldest first.</summary>
-        public IList<string> ReceivedStreamMessages
-        {
-            get
-            {
-                lock (sync)
-                    return received.ToList();
-            }
-        }
-
-        /// <summary>Stream messages that found no hub of this client to be raised on.</summary>
-        public int Undelivered { get; private set; }
-
-        /// <summary>Ends the connection: calls fail, stream messages are no longer delivered.</summary>
-        public void Close()
-        {
-            IsOpen = false;
-            server.ConnectionClosed(this);
-        }
 
         public void Invoke(Hub hub, string method, object[] args, Action<HubCallResult> onResult)
         {
@@ -87,14 +56,9 @@ namespace ServerStub
         /// <summary>Raises the stream message on one of the client's hubs that still uses this connection.</summary>
         internal void Deliver(string json)
         {
-            if (!IsOpen)
-                return;
             List<Hub> candidates;
             lock (sync)
-            {
-                received.Add(json);
                 candidates = hubs.OrderBy(h => h.Name != null && h.Name.StartsWith("garvoVoGame", StringComparison.Ordinal) ? 0 : 1).ToList();
-            }
             foreach (var hub in candidates)
             {
                 if (hub.Transport != this)
@@ -102,7 +66,6 @@ namespace ServerStub
                 if (hub.Raise(GameServerStub.StreamMessageMethod, json))
                     return;
             }
-            Undelivered++;
         }
     }
 }

@@ -61,8 +61,6 @@ namespace ServerStub
         /// <summary>What ExecuteIAP answers: false (unpaid) unless a test's own call set it.</summary>
         public bool PurchasesPaid { get; set; }
 
-        public int PurchaseAttempts { get; set; }
-
         /// <summary>Games whose replay the account removed.</summary>
         public HashSet<Guid> RemovedReplays { get; } = new HashSet<Guid>();
 

@@ -130,9 +130,6 @@ namespace ServerStub
             }
         }
 
-        /// <summary>Whenever an account is registered (the game server sets up its profile).</summary>
-        public event Action<ServerAccount> AccountRegistered;
-
         /// <summary>
         /// Registers an account. An e-mail already registered with the same password answers that account; with
         /// another password it is refused (SignInException "account_exists").
@@ -159,9 +156,6 @@ namespace ServerStub
                 accounts[account.Id] = account;
                 byEmail[account.Email] = account;
             }
-            var registered = AccountRegistered;
-            if (registered != null)
-                registered(account);
             return account;
         }
 
@@ -232,18 +226,6 @@ namespace ServerStub
                     return null;
                 ServerAccount account;
                 return accounts.TryGetValue(issued.AccountId, out account) ? account : null;
-            }
-        }
-
-        /// <summary>Revokes every token of the account (a test's sign-out).</summary>
-        public void RevokeTokens(Guid accountId)
-        {
-            lock (sync)
-            {
-                foreach (var key in accessTokens.Where(p => p.Value.AccountId == accountId).Select(p => p.Key).ToList())
-                    accessTokens.Remove(key);
-                foreach (var key in refreshTokens.Where(p => p.Value.AccountId == accountId).Select(p => p.Key).ToList())
-                    refreshTokens.Remove(key);
             }
         }
 

@@ -1,9 +1,9 @@
 // Stand-in for the game's whole backend on this machine: the sign-in service and the game server with their web
 // front on 127.0.0.1 (a free port), started and stopped by code. A host or a test starts it, points the client at it
-// (ConfigureClient: ParameterHolder's BaseUrl, TokenEndpoint, ClientId, ClientSecret, GameApi and
-// SRManager.TransportFactory) and disposes it at the end.
+// (ConfigureClient: ParameterHolder's BaseUrl, TokenEndpoint, ClientId, ClientSecret, GameApi and the transport
+// of BestHTTP's hub connections) and disposes it at the end.
 using System;
-using BestHTTP.SignalR.Hubs;
+using BestHTTP.SignalR;
 
 namespace ServerStub
 {
@@ -38,15 +38,9 @@ namespace ServerStub
             get { return Web.BaseUrl; }
         }
 
-        /// <summary>The token endpoint's full address (BaseUrl + TokenEndpoint).</summary>
-        public string TokenUrl
-        {
-            get { return BaseUrl + SignIn.TokenEndpoint; }
-        }
-
         /// <summary>
         /// Points the client at this backend: the parameter holder's web address, token endpoint and client
-        /// credentials, and SRManager's transport factory (hub connections to this game server).
+        /// credentials, and the transport of BestHTTP's hub connections (to this game server).
         /// </summary>
         public void ConfigureClient(ParameterHolder parameters)
         {
@@ -58,7 +52,7 @@ namespace ServerStub
                 parameters.ClientSecret = SignIn.ClientSecret;
                 parameters.GameApi = SignIn.GameApiScope;
             }
-            Game.InstallAsTransportFactory();
+            Connection.TransportFactory = Game.CreateTransport;
         }
 
         /// <summary>A hub connection for the access token (for a test that calls the hubs without SRManager).</summary>
@@ -67,13 +61,13 @@ namespace ServerStub
             return Game.Connect(accessToken, gamePrefix);
         }
 
-        /// <summary>Stops the web front and unplugs SRManager's factory if it is this server's.</summary>
+        /// <summary>Stops the web front and unplugs BestHTTP's transport factory if it is this server's.</summary>
         public void Dispose()
         {
             Web.Stop();
-            var factory = SRManager.TransportFactory;
+            var factory = Connection.TransportFactory;
             if (factory != null && factory.Target == Game)
-                SRManager.TransportFactory = null;
+                Connection.TransportFactory = null;
         }
     }
 }
