@@ -14,7 +14,7 @@ namespace _GarvoVoSharedScripts.Helpers
     using garvoVo.BaseLogic.garvoVoApiCommands.Replys;
     using System;
     using garvoVo.Logic.Base.garvoVoApiCommands;
-using Assets.__garvoVoVNext.Identity.IdentityManager;
+    using Assets.__garvoVoVNext.Identity.IdentityManager;
 
     public class NetHelpers
     {

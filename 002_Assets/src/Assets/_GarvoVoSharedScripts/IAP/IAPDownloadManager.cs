@@ -7,7 +7,7 @@ namespace Assets._GarvoVoSharedScripts.IAP
     using Promises;
 
     using UnityEngine;
-using Assets.__garvoVoVNext.Identity.IdentityManager;
+    using Assets.__garvoVoVNext.Identity.IdentityManager;
 
     public class IAPDownloadManager : zfMonoBehaviourSingleton<IAPDownloadManager>
     {
