@@ -15,9 +15,6 @@ public class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSing
     public GameObject NewGameScreen;
     public GameObject RunningGamesScreen;
 
-    /// <summary>The game the running-games screen shows first (its list is filled afresh).</summary>
-    public Guid FocusedGame { get; private set; }
-
     protected virtual void Start()
     {
         // A game that matchmaking created is shown in the running games; a cancelled one leaves them.
@@ -55,7 +52,6 @@ public class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSing
 
     public void RunningClicked(Guid focus)
     {
-        FocusedGame = focus;
         gameObject.SetActive(true);
         Show(NewGameScreen, false);
         Show(RunningGamesScreen, true);

@@ -158,10 +158,9 @@ namespace Tests.Online
             MatchMakingManagerBase<Game, Player, Statistics>.Instance.JoinMatchMakingQueue();
             client.Get(other.GameHub.JoinQueue(new garvoVo.BaseLogic.garvoVoMessaging.Signals.Matchmaking.JoinQueueSignal { GameRequestCount = 1 }), "his queue");
 
-            client.Wait(() => MenuScreenManagerBase<Game, Player, Statistics>.Instance.FocusedGame != Guid.Empty, "the menu shows the new game");
-            var game = client.Server.Game.FindGame(MenuScreenManagerBase<Game, Player, Statistics>.Instance.FocusedGame);
-            Assert.Contains(me, game.Humans);
-            Assert.Contains(other.Id, game.Humans);
+            var running = OnlinePlayManagerBase<Game, Player, Statistics>.Instance.allgames;
+            client.Wait(() => running.Values.Any(g => g.Players.ContainsKey(other.Id)), "the menu's running games hold the new game");
+            Assert.Contains(me, running.Values.Single(g => g.Players.ContainsKey(other.Id)).Players.Keys);
         }
     }
 }
