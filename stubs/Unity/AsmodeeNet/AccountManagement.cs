@@ -1,5 +1,5 @@
 // Stand-in for the publisher's account SDK: the sign-in view and the OAuth gate. No account service
-// exists here: Login answers through the settable SignIn function (none set: it fails); LogOut is recorded and logged.
+// exists here: Login fails; LogOut is logged.
 using System;
 using UnityEngine;
 
@@ -9,19 +9,11 @@ namespace AsmodeeDigital.AccountManagement.Samples.Views
     {
         public static AccountManagementView Instance { get; } = new AccountManagementView();
 
-        /// <summary>Answers a Login with an access token (or throws to refuse it); null means there is no sign-in service.</summary>
-        public Func<string> SignIn { get; set; }
-
-        public int LoginCount { get; private set; }
-
         /// <summary>Asks the player to sign in; the returned request is already settled.</summary>
         public LoginRequest Login()
         {
-            LoginCount++;
             Debug.Log("AccountManagementView: Login");
-            if (SignIn == null) return new LoginRequest(false, "No sign-in service");
-            try { return new LoginRequest(true, SignIn()); }
-            catch (Exception e) { return new LoginRequest(false, e.Message); }
+            return new LoginRequest(false, "No sign-in service");
         }
     }
 
@@ -62,11 +54,8 @@ namespace AsmodeeNet.Foundation
 
     public sealed class OAuthGate
     {
-        public int LogOutCount { get; private set; }
-
         public void LogOut()
         {
-            LogOutCount++;
             Debug.Log("OAuthGate: LogOut");
         }
     }

@@ -82,8 +82,6 @@ namespace BestHTTP
         /// <summary>Sets a request header (Content-Type goes to the body), replacing an earlier value.</summary>
         public void SetHeader(string name, string value) { headers[name] = value; }
 
-        public void AddHeader(string name, string value) { headers[name] = value; }
-
         /// <summary>Adds a field of an application/x-www-form-urlencoded body.</summary>
         public void AddField(string name, string value) { fields.Add(new KeyValuePair<string, string>(name, value ?? "")); }
 

@@ -1,17 +1,12 @@
-// Stand-in for the Unity engine's Animator and AnimationCurve: the Animator keeps its bool parameters (no
+// Stand-in for the Unity engine's Animator and AnimationCurve: the Animator takes its bool parameters (no
 // animation runs); the curve interpolates linearly between its keys.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        Dictionary<string, bool> bools = new Dictionary<string, bool>();
-
-        public void SetBool(string name, bool value) { bools[name] = value; }
-
-        public bool GetBool(string name) { return bools.TryGetValue(name, out var value) && value; }
+        public void SetBool(string name, bool value) { }
     }
 
     [Serializable]

@@ -27,9 +27,5 @@ namespace UnityEngine
             }
             return PlayerLoop.StartCoroutine(this, routine);
         }
-
-        public void StopCoroutine(IEnumerator routine) { PlayerLoop.StopCoroutines(this, routine, null); }
-        public void StopCoroutine(Coroutine routine) { PlayerLoop.StopCoroutines(this, null, routine); }
-        public void StopAllCoroutines() { PlayerLoop.StopCoroutines(this, null, null); }
     }
 }

@@ -94,11 +94,6 @@ namespace UnityEngine
             PlayerLoop.ScheduleDestroy(obj);
         }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-            // Scene loading only records names here, so every object already lives across "loads".
-        }
-
         // ---- Searches -----------------------------------------------------------------------------------------
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }

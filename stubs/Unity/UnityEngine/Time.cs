@@ -1,11 +1,8 @@
 // Stand-in for the Unity engine's Time: the game clock, advanced only by PlayerLoop.Tick.
-using System.Diagnostics;
-
 namespace UnityEngine
 {
     public static class Time
     {
-        static readonly Stopwatch realClock = Stopwatch.StartNew();
         static float scale = 1f;
 
         /// <summary>Game seconds since the start (scaled by timeScale).</summary>
@@ -21,9 +18,6 @@ namespace UnityEngine
             get { return scale; }
             set { scale = value < 0 ? 0 : value; }
         }
-
-        /// <summary>Real (wall-clock) seconds since the program started.</summary>
-        public static float realtimeSinceStartup => (float)realClock.Elapsed.TotalSeconds;
 
         internal static void BeginFrame(float unscaledDelta)
         {

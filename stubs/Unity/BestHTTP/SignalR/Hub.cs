@@ -50,8 +50,6 @@ namespace BestHTTP.SignalR.Hubs
         /// <summary>Registers the handler for calls of this method from the server (replacing an earlier one).</summary>
         public void On(string method, Action<Hub, object[]> handler) { handlers[method] = handler; }
 
-        public void Off(string method) { handlers.Remove(method); }
-
         /// <summary>Used by the transport: runs the handler registered for a server call; false if there is none.</summary>
         public bool Raise(string method, params object[] args)
         {

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners
-// (AddListener/RemoveListener/RemoveAllListeners/Invoke); there are no inspector-wired listeners.
+// (AddListener/RemoveAllListeners/Invoke); there are no inspector-wired listeners.
 using System;
 using System.Collections.Generic;
 
@@ -17,7 +17,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
 
         /// <summary>Calls every listener in the order added; an exception is logged and the next listener still runs.</summary>
@@ -36,7 +35,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke(T0 arg0)
