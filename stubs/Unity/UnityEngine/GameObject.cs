@@ -76,8 +76,6 @@ namespace UnityEngine
 
         internal Component GetComponent(Type type) { return ComponentList.FirstOrDefault(type.IsInstanceOfType); }
 
-        public T[] GetComponents<T>() { return ComponentList.OfType<T>().ToArray(); }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();

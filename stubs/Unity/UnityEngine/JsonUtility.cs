@@ -37,20 +37,16 @@ namespace UnityEngine
             ObjectCreationHandling = ObjectCreationHandling.Replace
         };
 
-        public static string ToJson(object obj) { return ToJson(obj, false); }
-
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
             if (obj == null) return "";
-            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
+            return JsonConvert.SerializeObject(obj, Formatting.None, settings);
         }
 
-        public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-
-        public static object FromJson(string json, Type type)
+        public static T FromJson<T>(string json)
         {
-            if (string.IsNullOrEmpty(json)) return null;
-            return JsonConvert.DeserializeObject(json, type, settings);
+            if (string.IsNullOrEmpty(json)) return default(T);
+            return JsonConvert.DeserializeObject<T>(json, settings);
         }
     }
 }

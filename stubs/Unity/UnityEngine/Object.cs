@@ -53,13 +53,6 @@ namespace UnityEngine
             return (T)Clone(original, position, rotation);
         }
 
-        public static Object Instantiate(Object original) { return Clone(original, null, null); }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Clone(original, position, rotation);
-        }
-
         /// <summary>
         /// Copies a GameObject (or a component's GameObject) with its children and components; references that point
         /// into the copied hierarchy are pointed at the copies. Awake/OnEnable run afterwards if the copy is active.

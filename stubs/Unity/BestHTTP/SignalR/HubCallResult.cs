@@ -1,6 +1,4 @@
 // Stand-in for BestHTTP's SignalR messages: the outcome of one hub call as the transport reports it.
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 
 namespace BestHTTP.SignalR.Messages
 {
@@ -23,19 +21,6 @@ namespace BestHTTP.SignalR.Messages
         public static HubCallResult Failure(string method, object[] arguments, string error)
         {
             return new HubCallResult { Method = method, Arguments = arguments, IsSuccess = false, Error = error };
-        }
-
-        /// <summary>The return value as T (taken as is, or read from its JSON).</summary>
-        public T GetReturnValue<T>()
-        {
-            switch (ReturnValue)
-            {
-                case null: return default(T);
-                case T value: return value;
-                case JToken token: return token.ToObject<T>();
-                case string json: return JsonConvert.DeserializeObject<T>(json);
-                default: return JToken.FromObject(ReturnValue).ToObject<T>();
-            }
         }
     }
 }
