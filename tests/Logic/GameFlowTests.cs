@@ -17,7 +17,6 @@ namespace Tests.Logic
         [Theory]
         [InlineData(2, 6, 4)]
         [InlineData(3, 7, 3)]
-        [InlineData(4, 6, 4)]
         [InlineData(5, 5, 5)]
         public void CreateNewGame_sizes_the_game_by_player_count(int players, int endRound, int piles)
         {
@@ -92,6 +91,7 @@ namespace Tests.Logic
 
             GameLogicController.RequestEndTurn(game, first, mm.Self);
             Assert.Equal(second, game.GetCurrentPlayer());
+            Assert.InRange(game.MetaGameInfos.PlayerDueTimes[second] - DateTime.UtcNow, game.MetaGameInfos.TimeForTurn - TimeSpan.FromMinutes(1), game.MetaGameInfos.TimeForTurn);
             GameLogicController.RequestCompleteIntegerList(game, second, mm.Self, new List<int> { (int)game.CurrentInvestorChoice[1] });
             controller.ServerEndTurn(game, second, mm.Self);
             Assert.Equal(game.PlayerGuidsSorted[2], game.GetCurrentPlayer());

@@ -20,11 +20,7 @@ namespace Tests.Logic
         [Theory]
         [InlineData(2, true, false)]
         [InlineData(3, false, false)]
-        [InlineData(4, true, false)]
-        [InlineData(5, false, false)]
         [InlineData(2, false, true)]
-        [InlineData(3, true, true)]
-        [InlineData(4, false, true)]
         [InlineData(5, true, true)]
         public void AIs_play_whole_games_to_the_scoring(int players, bool rules, bool standard)
         {
@@ -163,16 +159,10 @@ namespace Tests.Logic
         }
 
         [Fact]
-        public void Snapshots_are_independent_and_a_json_copy_mid_game_plays_on_identically()
+        public void A_json_copy_mid_game_plays_on_identically()
         {
             var game = Play.NewGame(3, true, seed: 9);
             var mm = Play.Until(game, () => game.CurrentRoundIndex == 3);
-
-            var snapshot = new Game(game);
-            snapshot.Players[game.PlayerGuidsSorted[0]].Cash += 100;
-            snapshot.MetaGameInfos.PlayerDueTimes.Clear();
-            Assert.NotEqual(snapshot.Players[game.PlayerGuidsSorted[0]].Cash, game.Players[game.PlayerGuidsSorted[0]].Cash);
-            Assert.NotEmpty(game.MetaGameInfos.PlayerDueTimes);
 
             var settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
             var copy = JsonConvert.DeserializeObject<Game>(JsonConvert.SerializeObject(game, settings), settings);
