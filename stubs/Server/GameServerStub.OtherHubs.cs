@@ -1,7 +1,6 @@
 // Stand-in for the game server's matchmaking hub (the player's place in the ranked queue, his running games),
 // achievements hub (no achievements are kept: an empty answer), in-app purchase hub (purchases always answer
-// unpaid, no product is owned or restorable, unless a test's own call on the server sets SetPurchasesPaid; the
-// reply signals carry no product list), and the game backend's web API commands on the loopback web server:
+// unpaid, no product is owned or restorable; the reply signals carry no product list), and the game backend's web API commands on the loopback web server:
 // api/UploadLogApiCommand (a bug report's log, kept in UploadedLogs), api/MergeKeySetRequestCommand (the account's
 // merge key), api/CheckVersionApiCommand (every version is accepted); each answers {"Reply": ..., "ErrorVNext": ...}
 // and needs "Authorization: Bearer" with a token of the sign-in service, except the version check.
@@ -64,7 +63,7 @@ namespace ServerStub
             On(IAPHubName, "ExecuteIAP", call =>
             {
                 call.Signal<ExecuteIAPSignal>();
-                return new IsSuccessSignal(RequireState(call.Caller).PurchasesPaid);
+                return new IsSuccessSignal(false);
             });
             On(IAPHubName, "MyIAPs", call =>
             {

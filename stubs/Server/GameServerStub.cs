@@ -330,13 +330,6 @@ namespace ServerStub
             return state;
         }
 
-        /// <summary>Sets what ExecuteIAP answers the account (purchases answer unpaid unless a test sets this).</summary>
-        public void SetPurchasesPaid(Guid accountId, bool paid)
-        {
-            lock (sync)
-                RequireState(accountId).PurchasesPaid = paid;
-        }
-
         #endregion
 
         private void Note(string text)

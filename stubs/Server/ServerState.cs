@@ -1,5 +1,5 @@
 // Stand-in for the game server's storage: what it keeps in memory per account (friends, notifications, statistics
-// per game, online times, consent, purchases) and per game (the rules library's live game, its setup data, seats,
+// per game, online times, consent) and per game (the rules library's live game, its setup data, seats,
 // invitations, archive marks, chat thread and end-of-game results).
 using System;
 using System.Collections.Generic;
@@ -57,9 +57,6 @@ namespace ServerStub
         public SignPrivacyPolicySignal Consent { get; set; }
 
         public string MergeKey { get; }
-
-        /// <summary>What ExecuteIAP answers: false (unpaid) unless a test's own call set it.</summary>
-        public bool PurchasesPaid { get; set; }
 
         /// <summary>Games whose replay the account removed.</summary>
         public HashSet<Guid> RemovedReplays { get; } = new HashSet<Guid>();

@@ -115,12 +115,10 @@ namespace Tests.Online
         }
 
         [Fact]
-        public void Purchases_answer_unpaid_until_the_store_says_otherwise()
+        public void A_purchase_is_answered_unpaid()
         {
-            var me = client.LogIn();
+            client.LogIn();
             Assert.False(client.Get(Net.IAP.ExecuteIAP(new ExecuteIAPSignal()), "purchase").IsSuccess);
-            client.Server.Game.SetPurchasesPaid(me, true);
-            Assert.True(client.Get(Net.IAP.ExecuteIAP(new ExecuteIAPSignal()), "purchase").IsSuccess);
         }
 
         [Fact]
