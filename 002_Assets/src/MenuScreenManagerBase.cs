@@ -22,9 +22,6 @@ public class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSing
     [Tooltip("The invitation toast (a GameInviteNotification); each invitation is shown as a copy beside it.")]
     public GameObject InvitationToast;
 
-    /// <summary>The game the running-games screen shows first (its list is filled afresh).</summary>
-    public Guid FocusedGame { get; private set; }
-
     protected virtual void Start()
     {
         // A game that matchmaking created is shown in the running games; a cancelled one leaves them.
@@ -64,7 +61,6 @@ public class MenuScreenManagerBase<TGame, TPlayer, TStats> : zfMonoBehaviourSing
 
     public void RunningClicked(Guid focus)
     {
-        FocusedGame = focus;
         gameObject.SetActive(true);
         Show(NewGameScreen, false);
         Show(RunningGamesScreen, true);

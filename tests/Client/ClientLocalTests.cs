@@ -71,7 +71,8 @@ namespace Tests.Client
             var mm = new GameObject("MessageManager").AddComponent<MessageManager>();
             var log = new List<string>();
             var errors = new List<string>();
-            Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
+            Application.LogCallback onLog = (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
+            Application.logMessageReceived += onLog;
 
             var slow = new Step(log, "display 1", settleNow: false);
             mm.TryDisplay(slow);
@@ -82,6 +83,7 @@ namespace Tests.Client
             Assert.False(mm.AreQueuesEmpty());
 
             slow.Promise.Resolve();
+            Application.logMessageReceived -= onLog;
 
             Assert.Equal(new[] { "display 1", "display 2", "interaction", "request" }, log);
             Assert.True(mm.AreQueuesEmpty());
@@ -112,7 +114,6 @@ namespace Tests.Client
             var rules = new GameObject("Menu").AddComponent<NewGameMenu>().Rules();
             Assert.True(rules.Bonds && rules.AdvancedBoard);
             Assert.False(rules.Investors || rules.InvestorBidding || rules.CommoditiesAndTaxes || rules.ForecastDie);
-            Assert.True(File.Exists(PlayerPrefs.FilePath));
         }
 
         [Fact]

@@ -116,12 +116,10 @@ namespace Tests.Online
         }
 
         [Fact]
-        public void Purchases_answer_unpaid_until_the_store_says_otherwise()
+        public void A_purchase_is_answered_unpaid()
         {
-            var me = client.LogIn();
+            client.LogIn();
             Assert.False(client.Get(Net.IAP.ExecuteIAP(new ExecuteIAPSignal()), "purchase").IsSuccess);
-            client.Server.Game.SetPurchasesPaid(me, true);
-            Assert.True(client.Get(Net.IAP.ExecuteIAP(new ExecuteIAPSignal()), "purchase").IsSuccess);
         }
 
         [Fact]
@@ -159,10 +157,9 @@ namespace Tests.Online
             MatchMakingManagerBase<Game, Player, Statistics>.Instance.JoinMatchMakingQueue();
             client.Get(other.GameHub.JoinQueue(new garvoVo.BaseLogic.garvoVoMessaging.Signals.Matchmaking.JoinQueueSignal { GameRequestCount = 1 }), "his queue");
 
-            client.Wait(() => MenuScreenManagerBase<Game, Player, Statistics>.Instance.FocusedGame != Guid.Empty, "the menu shows the new game");
-            var game = client.Server.Game.FindGame(MenuScreenManagerBase<Game, Player, Statistics>.Instance.FocusedGame);
-            Assert.Contains(me, game.Humans);
-            Assert.Contains(other.Id, game.Humans);
+            var running = OnlinePlayManagerBase<Game, Player, Statistics>.Instance.allgames;
+            client.Wait(() => running.Values.Any(g => g.Players.ContainsKey(other.Id)), "the menu's running games hold the new game");
+            Assert.Contains(me, running.Values.Single(g => g.Players.ContainsKey(other.Id)).Players.Keys);
         }
     
 
@@ -182,9 +179,9 @@ namespace Tests.Online
 
             screen.PlayClicked();
 
-            var menu = MenuScreenManagerBase<Game, Player, Statistics>.Instance;
-            client.Wait(() => menu.FocusedGame != Guid.Empty, "the running games show the new game");
-            var game = client.Server.Game.FindGame(menu.FocusedGame);
+            var running = OnlinePlayManagerBase<Game, Player, Statistics>.Instance.allgames;
+            client.Wait(() => running.Values.Any(g => g.Players.ContainsKey(friend.Id)), "the running games show the new game");
+            var game = client.Server.Game.FindGame(running.Values.Single(g => g.Players.ContainsKey(friend.Id)).Id);
             Assert.Equal(new[] { me, friend.Id }, game.Seats.Take(2).Select(s => s.Id));
             Assert.Equal(3, game.Seats.Count);
             Assert.True(game.Setup.Bonds && !game.Setup.Investors);

@@ -22,7 +22,7 @@ namespace UnityEngine
         static string loadedFrom;
 
         /// <summary>The file the values are kept in.</summary>
-        public static string FilePath => Path.Combine(Application.persistentDataPath, FileName);
+        static string FilePath => Path.Combine(Application.persistentDataPath, FileName);
 
         static Store Current()
         {
