@@ -1,5 +1,6 @@
 using System;
 using Assets.Scripts.Commands;
+using Assets.Scripts.Utils;
 using garvoVo.BaseLogic.BaseModel;
 using Promises;
 
@@ -28,9 +29,7 @@ public class DisplayReplayGameCommandBase<TGame, TPlayer, TStats> : ICommand
 
     protected virtual Promise AdditionalStartGameAnimations()
     {
-        var def = new Deferred();
-        def.Resolve();
-        return def.Promise();
+        return DisplayReadyToPlayCommandBase.Resolved();
     }
 
     public Promise<Exception> Execute()
@@ -43,14 +42,8 @@ public class DisplayReplayGameCommandBase<TGame, TPlayer, TStats> : ICommand
             var holder = GameHolderBase<TGame, TPlayer, TStats>.Instance;
             holder.Games[data.GameId] = gameData;
             holder.CurrentGameGuid = data.GameId;
-
-            var menu = MenuScreenManagerBase<TGame, TPlayer, TStats>.Instance;
-            if (menu != null)
-                menu.gameObject.SetActive(false);
-            MainGameScreenManager.Instance.gameObject.SetActive(true);
-            MainGameScreenManager.Instance.InitGameScreen(false, false, data.GameId).Done(() =>
+            DisplayReadyToPlayCommandBase.OpenScreen<TGame, TPlayer, TStats>(data.GameId, () =>
             {
-                MessageManager.Instance.TryDisplay(new DisplayReadyToPlayCommand(data.GameId));
                 ReplayManager.Instance.TurnStepIndex = 0;
                 ReplayManager.Instance.ActionIndex = 0;
                 ReplayManager.Instance.ToggleControls(true);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Commands;
+using Assets.Scripts.Utils;
 using garvoVo.BaseLogic.BaseModel;
 using Promises;
 
@@ -58,16 +59,7 @@ public class DisplayStartGameCommandBase<TGame, TPlayer, TStats> : ICommand
             holder.Games[gameId] = data;
             holder.CurrentGameGuid = gameId;
             InitAIs(gameId);
-
-            var menu = MenuScreenManagerBase<TGame, TPlayer, TStats>.Instance;
-            if (menu != null)
-                menu.gameObject.SetActive(false);
-            MainGameScreenManager.Instance.gameObject.SetActive(true);
-            MainGameScreenManager.Instance.InitGameScreen(false, false, gameId).Done(() =>
-            {
-                MessageManager.Instance.TryDisplay(new DisplayReadyToPlayCommand(gameId));
-                def.Resolve();
-            });
+            DisplayReadyToPlayCommandBase.OpenScreen<TGame, TPlayer, TStats>(gameId, () => def.Resolve());
         }
         catch (Exception e)
         {

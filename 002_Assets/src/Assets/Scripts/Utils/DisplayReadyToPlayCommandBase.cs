@@ -1,5 +1,6 @@
 using System;
 using Assets.Scripts.Commands;
+using garvoVo.BaseLogic.BaseModel;
 using Promises;
 
 namespace Assets.Scripts.Utils
@@ -17,22 +18,46 @@ namespace Assets.Scripts.Utils
             this.gameId = gameId;
         }
 
+        /// <summary>
+        /// Hides the menu and opens the game screen set up for the held game, then queues this
+        /// command for it and calls opened.
+        /// </summary>
+        public static void OpenScreen<TGame, TPlayer, TStats>(Guid gameId, Action opened)
+            where TGame : IBaseGame<TGame, TPlayer, TStats>
+            where TPlayer : IBasePlayer<TPlayer, TStats>
+            where TStats : IGameStatistics
+        {
+            var menu = MenuScreenManagerBase<TGame, TPlayer, TStats>.Instance;
+            if (menu != null)
+                menu.gameObject.SetActive(false);
+            MainGameScreenManager.Instance.gameObject.SetActive(true);
+            MainGameScreenManager.Instance.InitGameScreen(false, false, gameId).Done(() =>
+            {
+                MessageManager.Instance.TryDisplay(new DisplayReadyToPlayCommand(gameId));
+                opened();
+            });
+        }
+
+        /// <summary>A step that has nothing to wait for.</summary>
+        public static Promise Resolved()
+        {
+            var def = new Deferred();
+            def.Resolve();
+            return def.Promise();
+        }
+
         protected virtual void AdditionalSetup()
         {
         }
 
         protected virtual Promise StartGameAnimation()
         {
-            var def = new Deferred();
-            def.Resolve();
-            return def.Promise();
+            return Resolved();
         }
 
         protected virtual Promise StartGame()
         {
-            var def = new Deferred();
-            def.Resolve();
-            return def.Promise();
+            return Resolved();
         }
 
         public Promise<Exception> Execute()
