@@ -29,25 +29,8 @@ namespace UnityHost
                 if (trace)
                     Console.WriteLine(stack);
             };
-            var parameters = Boot<ParameterHolder>();
-            parameters.Prefix = "sxp";
-            parameters.GUIMovementDuration = 0.2f;
-            parameters.AINames = new[] { "Ada", "Ben", "Cleo", "Dan" };
-            parameters.AIDifficulties = new[] { "Hard", "Random" };
-            var lp = Boot<LPManager>();
-
-            // Every other manager of the client is a scene singleton: one object each.
-            var singletons = typeof(MessageManager).Assembly.GetTypes()
-                .Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters && IsSingleton(t)
-                            && t != typeof(ParameterHolder) && t != typeof(LPManager))
-                .OrderBy(t => t.Name);
-            foreach (var type in singletons)
-                new GameObject(type.Name).AddComponent(type);
-
+            Boot();
             var aiHolder = AIHolder.Instance;
-            new GameObject("StandardAI").AddComponent<StandardAI>().transform.SetParent(aiHolder.transform);
-            new GameObject("RandomAI").AddComponent<RandomAI>().transform.SetParent(aiHolder.transform);
-            PlayerLoop.RunFrames(2);
 
             // The new-game screen's result: one player here, two AIs; AlwaysAI lets the AI play
             // the local seat too, so the game runs without input.
@@ -87,9 +70,44 @@ namespace UnityHost
             return 0;
         }
 
-        private static T Boot<T>() where T : MonoBehaviour
+        /// <summary>
+        /// Creates the boot objects with their components, inactive; calls wire on each (as a scene's
+        /// deserialisation fills the fields before Awake), then activates them in the same order.
+        /// </summary>
+        public static void Boot(Action<GameObject> wire = null)
         {
-            return new GameObject(typeof(T).Name).AddComponent<T>();
+            var objects = new List<GameObject>();
+            var parameters = Create<ParameterHolder>(objects);
+            parameters.Prefix = "sxp";
+            parameters.GUIMovementDuration = 0.2f;
+            parameters.AINames = new[] { "Ada", "Ben", "Cleo", "Dan" };
+            parameters.AIDifficulties = new[] { "Hard", "Random" };
+            Create<LPManager>(objects);
+
+            // Every other manager of the client is a scene singleton: one object each.
+            var singletons = typeof(MessageManager).Assembly.GetTypes()
+                .Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters && IsSingleton(t)
+                            && t != typeof(ParameterHolder) && t != typeof(LPManager))
+                .OrderBy(t => t.Name);
+            foreach (var type in singletons)
+                Create<MonoBehaviour>(objects, type);
+
+            var aiHolder = objects.Single(o => o.GetComponent<AIHolder>() != null).transform;
+            Create<StandardAI>(objects).transform.SetParent(aiHolder);
+            Create<RandomAI>(objects).transform.SetParent(aiHolder);
+            foreach (var go in objects)
+                wire?.Invoke(go);
+            foreach (var go in objects)
+                go.SetActive(true);
+            PlayerLoop.RunFrames(2);
+        }
+
+        private static T Create<T>(List<GameObject> objects, Type type = null) where T : MonoBehaviour
+        {
+            var go = new GameObject((type ?? typeof(T)).Name);
+            go.SetActive(false);
+            objects.Add(go);
+            return (T)go.AddComponent(type ?? typeof(T));
         }
 
         private static bool IsSingleton(Type type)
