@@ -117,33 +117,6 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void A_local_game_saved_as_json_comes_back_into_the_running_games()
-        {
-            var holder = new GameObject("GameHolder").AddComponent<GameHolder>();
-            var screen = new GameObject("MainGameScreenManager").AddComponent<MainGameScreenManager>();
-            var running = new GameObject("OnlinePlayManager").AddComponent<OnlinePlayManager>();
-            new GameObject("LPManager").AddComponent<LPManager>();
-
-            var game = Play.NewGame(3, true, seed: 12);
-            game.Players[game.PlayerGuidsSorted[2]].IsAI = true;
-            Play.Until(game, () => game.CurrentRoundIndex == 2);
-            holder.Games[game.Id] = _GarvoVoSharedScripts.Helpers.LocalGames.Held<Game, Player, Statistics>(game);
-            holder.CurrentGameGuid = game.Id;
-
-            screen.SaveGameCopy();
-            holder.Games.Clear();
-            running.Init(Guid.Empty).MoveNext();
-
-            var loaded = holder.Games[game.Id];
-            Assert.True(loaded.IsLocal);
-            Assert.Equal(game.PlayerGuidsSorted.Take(2), loaded.LocalPlayers);
-            Assert.Equal(new[] { game.PlayerGuidsSorted[2] }, loaded.AiPlayers);
-            Assert.Equal(game.CurrentRoundIndex, loaded.Data.CurrentRoundIndex);
-            Assert.Equal(game.Players.Values.Select(p => p.Cash), loaded.Data.Players.Values.Select(p => p.Cash));
-            Assert.Equal(game.RoundDescription.ActionToComplete.Type, loaded.Data.RoundDescription.ActionToComplete.Type);
-        }
-
-        [Fact]
         public void An_opened_push_notification_ends_the_intro_then_shows_the_running_games()
         {
             new GameObject("LPManager").AddComponent<LPManager>();

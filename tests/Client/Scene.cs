@@ -40,7 +40,7 @@ namespace Tests.Client
 
         public static void Wire(GameObject go)
         {
-            foreach (var component in go.GetComponents<MonoBehaviour>())
+            foreach (var component in go.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.gameObject == go))
                 Fill(component, false, 0);
         }
 
@@ -119,7 +119,7 @@ namespace Tests.Client
 
         private static Component Ensure(GameObject go, Type type, bool prefab, int depth)
         {
-            var component = go.GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType);
+            var component = go.GetComponentsInChildren<Component>(true).FirstOrDefault(c => c.gameObject == go && type.IsInstanceOfType(c));
             if (component != null)
                 return component;
             component = go.AddComponent(type);

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Assets._04_Scripts.Specific.History;
+using garvoVo.BaseLogic;
+using garvoVo.BaseLogic.BaseModel;
+using garvoVo.Logic.SXP.Controller;
+using garvoVo.Logic.SXP.Model;
+using Tests.Logic;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Client
+{
+    /// <summary>
+    /// Local games through the client as its start joins it (examples/UnityHost), on a scene whose
+    /// wired fields are filled as the engine's scene would fill them.
+    /// </summary>
+    [Collection("Engine")]
+    public class LocalGameTests : IDisposable
+    {
+        private readonly string dataPath = Path.Combine(Path.GetTempPath(), "sxp-tests-" + Guid.NewGuid());
+
+        public LocalGameTests()
+        {
+            PlayerLoop.Reset();
+            Application.persistentDataPath = dataPath;
+            foreach (var rule in new[] { "Bonds", "CommoditiesAndTaxes", "AdvancedBoard", "ForecastDie", "Investors", "InvestorBidding" })
+                PlayerPrefs.SetInt(rule, 1);
+            // A fresh start of the app: no sound manager was taken yet.
+            typeof(SoundManager).GetField("instanceTaken", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
+            UnityHost.Program.Boot(Scene.Wire);
+        }
+
+        public void Dispose()
+        {
+            PlayerLoop.Reset();
+            if (Directory.Exists(dataPath))
+                Directory.Delete(dataPath, true);
+        }
+
+        /// <summary>The new-game screen's result as the start gives it: one seat on this device (played by the AI, as AlwaysAI lets it), two AIs.</summary>
+        private static Game StartLocalGame()
+        {
+            const int locals = 1;
+            var seats = Play.Seats(3);
+            AIHolder.Instance.AlwaysAI = true;
+            MenuScreenManagerBase<Game, Player, Statistics>.Instance.StartLocalGame(GameType.Local2Players, seats,
+                seats.Skip(locals).Select(s => s.Id).ToArray(), seats.Take(locals).Select(s => s.Id).ToArray(), 0);
+            return GameHolder.Instance.GetCurrentGameData().Data;
+        }
+
+        private static void RunUntil(Func<bool> condition)
+        {
+            Assert.True(PlayerLoop.RunUntil(condition, 20000, 1f));
+        }
+
+        [Fact]
+        public void A_local_game_logs_its_moves_the_top_bar_follows_it_and_quit_after_the_victory_returns_to_the_menu()
+        {
+            var game = StartLocalGame();
+            var bar = TopPanelManager.Instance;
+            var states = new HashSet<GameState>();
+            RunUntil(() =>
+            {
+                states.Add(bar.State);
+                return game.CurrentRoundIndex == 2;
+            });
+            Assert.Superset(new HashSet<GameState> { GameState.InGame, GameState.Calculation }, states);
+            var log = (Transform)typeof(HistoryManager).GetField("Content", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(HistoryManager.Instance);
+            Assert.True(log.childCount > 10);
+
+            MessageManager.Instance.DisplayVictory(game.PlayerGuidsSorted);
+            RunUntil(() => bar.State == GameState.GameEnded);
+            GameOverScreen.Instance.QuitClicked();
+            Assert.Equal(GameState.InMenu, bar.State);
+            Assert.False(GameHolder.Instance.Games.ContainsKey(game.Id));
+            Assert.True(MenuScreenManagerBase<Game, Player, Statistics>.Instance.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void Skip_turns_the_animations_off_again_before_a_seat_on_this_device_gets_the_turn()
+        {
+            StartLocalGame();
+            var bar = TopPanelManager.Instance;
+            RunUntil(() => bar.State == GameState.Calculation);
+
+            bar.SkipClicked();
+            Assert.True(MainGameScreenManager.Instance.SkipAnimations);
+            RunUntil(() => bar.State == GameState.InGame);
+            Assert.False(MainGameScreenManager.Instance.SkipAnimations);
+        }
+
+        [Fact]
+        public void A_saved_local_game_comes_back_into_the_running_games_with_its_ai_seats()
+        {
+            var game = StartLocalGame();
+            RunUntil(() => game.CurrentRoundIndex == 2);
+            MainGameScreenManager.Instance.SaveGameCopy();
+            GameHolder.Instance.Games.Clear();
+
+            OnlinePlayManager.Instance.Init(Guid.Empty).MoveNext();
+
+            var loaded = GameHolder.Instance.Games[game.Id];
+            Assert.True(loaded.IsLocal);
+            Assert.Equal(game.PlayerGuidsSorted.Take(1), loaded.LocalPlayers);
+            Assert.Equal(game.PlayerGuidsSorted.Skip(1), loaded.AiPlayers);
+            Assert.Equal(game.CurrentRoundIndex, loaded.Data.CurrentRoundIndex);
+            Assert.Equal(game.Players.Values.Select(p => p.Cash), loaded.Data.Players.Values.Select(p => p.Cash));
+        }
+
+        [Fact]
+        public void A_replay_plays_its_turn_steps_by_itself()
+        {
+            var seats = Play.Seats(3);
+            var setup = new SXPAdditionalData { Bonds = true, Investors = true, RandomSeed = 3 };
+            var game = GameLogicController.CreateNewGame(GameType.Local2Players, Guid.NewGuid(), 5, seats, false, true, true, false, false, false, 3);
+            var moves = Play.Until(game, () => game.CurrentRoundIndex == 1).Recorded;
+            moves.ForEach(m => m.GameId = game.Id);
+            var replay = new GameReplayData
+            {
+                GameId = game.Id,
+                PlayerOrder = seats.Select(s => s.Id).ToList(),
+                PlayerDict = seats.ToDictionary(s => s.Id, s => new ReplayPlayerInfo { Name = s.Name, ProfilePic = s.ImageUrl }),
+                AdditionalGameData = setup,
+                TurnSteps = moves.Select(m => new TurnStep { Actions = { m } }).ToList()
+            };
+
+            MessageManager.Instance.DisplayReplayGame(replay);
+
+            RunUntil(() =>
+            {
+                HotSeatBlendController.Instance.ContinueHotSeat(); // a viewer taps through the seat changes
+                return ReplayManager.Instance.TurnStepIndex == replay.TurnSteps.Count;
+            });
+            Assert.Equal(1, GameHolder.Instance.GetCurrentGameData().Data.CurrentRoundIndex);
+        }
+
+        [Fact]
+        public void The_end_of_a_tutorial_lesson_greys_it_out_in_the_tutorial_menu()
+        {
+            MessageManager.Instance.DisplayStartTutorial(1);
+            RunUntil(() => MainGameScreenManager.Instance.InTutorial && MessageManager.Instance.AreQueuesEmpty());
+
+            TutorialHelper.Instance.EndOfTutorial();
+            TutorialMenuManager.Instance.Init();
+
+            Assert.NotEqual(Color.white, TutorialMenuManager.Instance.TutorialImage1.color);
+            Assert.Equal(Color.white, TutorialMenuManager.Instance.TutorialImage0.color);
+        }
+    }
+}
