@@ -57,7 +57,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void A_local_game_logs_its_moves_the_top_bar_follows_it_and_quit_after_the_victory_returns_to_the_menu()
+        public void A_local_game_logs_its_moves_the_top_bar_follows_it_and_quit_after_the_end_returns_to_the_menu()
         {
             var game = StartLocalGame();
             var bar = TopPanelManager.Instance;
@@ -65,14 +65,13 @@ namespace Tests.Client
             RunUntil(() =>
             {
                 states.Add(bar.State);
-                return game.CurrentRoundIndex == 2;
+                return game.MetaGameInfos.GameEnded && MessageManager.Instance.AreQueuesEmpty();
             });
             Assert.Superset(new HashSet<GameState> { GameState.InGame, GameState.Calculation }, states);
+            Assert.Equal(GameState.GameEnded, bar.State);
             var log = (Transform)typeof(HistoryManager).GetField("Content", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(HistoryManager.Instance);
             Assert.True(log.childCount > 10);
 
-            MessageManager.Instance.DisplayVictory(game.PlayerGuidsSorted);
-            RunUntil(() => bar.State == GameState.GameEnded);
             GameOverScreen.Instance.QuitClicked();
             Assert.Equal(GameState.InMenu, bar.State);
             Assert.False(GameHolder.Instance.Games.ContainsKey(game.Id));

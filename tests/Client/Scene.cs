@@ -21,13 +21,15 @@ namespace Tests.Client
     public static class Scene
     {
         // Array lengths: one per stock type (players are up to 5); a price track's slots, the bid
-        // places, the investors, the share and commodity counters; prefab arrays one per investor.
+        // places, the investors, the share and commodity counters and icons (with the hidden face or the tax),
+        // the fee kinds; prefab arrays one per investor.
         private const int Length = 6;
         private const int Prefabs = 16;
         private static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
         {
             { @"\.slots$", 13 }, { @"\.(blend|frame)$", 12 }, { @"\.pricing$", 8 }, { @"\.[iI]nvestors$", 16 },
-            { @"^PortfolioController\..*Counter$|commodityCounter$", 7 }
+            { @"^PortfolioController\..*Counter$|commodityCounter$|commodityStamps$|^AddCardToStockpileHistory\.(Share|Commodity)Types$", 7 },
+            { @"^PaidFeesHistory\.Fees$", 3 }
         };
 
         private const int MaxDepth = 4;
@@ -174,6 +176,12 @@ namespace Tests.Client
                     {
                         var receiver = Regex.Replace(Regex.Replace(m.Groups[1].Value, @"^this\.|\[\w*\]", ""), @"\.?transform\.GetChild\(0\)\.$", "/");
                         uses.Add((Regex.Replace(receiver, @"\.?(gameObject|transform)\.$", "").TrimEnd('.') + (m.Groups[2].Success ? "/" : ""), m.Groups[3].Value));
+                    }
+                    // A local name for a field's entry (var stamp = commodityStamps[index]) asks of the field's objects.
+                    foreach (Match m in Regex.Matches(text, @"var (\w+) = (?:this\.)?(\w+)\["))
+                    {
+                        foreach (Match c in Regex.Matches(text, @"\b" + m.Groups[1].Value + @"(?:\.gameObject)?\.GetComponent<(?:\w+\.)*(\w+)>"))
+                            uses.Add((m.Groups[2].Value, c.Groups[1].Value));
                     }
                     foreach (Match m in Regex.Matches(text, @"(\w+)(\[\w*\])?\.transform\.GetChild\(0\)"))
                         uses.Add((m.Groups[1].Value + "/", ""));
