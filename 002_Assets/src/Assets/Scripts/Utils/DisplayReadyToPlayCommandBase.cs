@@ -18,11 +18,8 @@ namespace Assets.Scripts.Utils
             this.gameId = gameId;
         }
 
-        /// <summary>
-        /// Hides the menu and opens the game screen set up for the held game, then queues this
-        /// command for it and calls opened.
-        /// </summary>
-        public static void OpenScreen<TGame, TPlayer, TStats>(Guid gameId, Action opened)
+        /// <summary>Hides the menu and shows the game screen.</summary>
+        public static MainGameScreenManager ShowScreen<TGame, TPlayer, TStats>()
             where TGame : IBaseGame<TGame, TPlayer, TStats>
             where TPlayer : IBasePlayer<TPlayer, TStats>
             where TStats : IGameStatistics
@@ -31,7 +28,19 @@ namespace Assets.Scripts.Utils
             if (menu != null)
                 menu.gameObject.SetActive(false);
             MainGameScreenManager.Instance.gameObject.SetActive(true);
-            MainGameScreenManager.Instance.InitGameScreen(false, false, gameId).Done(() =>
+            return MainGameScreenManager.Instance;
+        }
+
+        /// <summary>
+        /// Opens the game screen set up for the held game, then queues this command for it and
+        /// calls opened.
+        /// </summary>
+        public static void OpenScreen<TGame, TPlayer, TStats>(Guid gameId, Action opened)
+            where TGame : IBaseGame<TGame, TPlayer, TStats>
+            where TPlayer : IBasePlayer<TPlayer, TStats>
+            where TStats : IGameStatistics
+        {
+            ShowScreen<TGame, TPlayer, TStats>().InitGameScreen(false, false, gameId).Done(() =>
             {
                 MessageManager.Instance.TryDisplay(new DisplayReadyToPlayCommand(gameId));
                 opened();

@@ -125,11 +125,7 @@ namespace garvoVo.Logic.Base.garvoVoMessaging
             where TPlayer : IBasePlayer<TPlayer, TStats>
             where TStats : IGameStatistics
         {
-            var menu = MenuScreenManagerBase<TGame, TPlayer, TStats>.Instance;
-            if (menu != null)
-                menu.gameObject.SetActive(false);
-            var screen = MainGameScreenManager.Instance;
-            screen.gameObject.SetActive(true);
+            var screen = Assets.Scripts.Utils.DisplayReadyToPlayCommandBase.ShowScreen<TGame, TPlayer, TStats>();
             screen.Reloading = true;
             screen.InitGameScreen(true, false, data.Data.Id).Done(() =>
             {
