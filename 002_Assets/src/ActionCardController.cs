@@ -64,14 +64,14 @@ public class ActionCardController : zfMonoBehaviourSingleton<ActionCardControlle
     {
         cardToStock[card] = stock;
 
-        // When one action card is placed, any action card of a different type is unassigned and
-        // its marker hidden.
-        if (card.cardType == CardType.Action)
+        // When one Cramer card is placed, the other Cramer card is unassigned and its marker
+        // hidden.
+        if (card.cardType == CardType.CramerAction)
         {
             CardDragController otherCardObject = null;
             foreach (CardDragController cardDragController in cardToStock.Keys)
             {
-                if (cardDragController.cardType == CardType.Action && cardDragController.actionCardType != card.actionCardType)
+                if (cardDragController.cardType == CardType.CramerAction && cardDragController.actionCardType != card.actionCardType)
                 {
                     otherCardObject = cardDragController;
                 }
@@ -84,12 +84,12 @@ public class ActionCardController : zfMonoBehaviourSingleton<ActionCardControlle
             }
         }
 
-        // Action cards may stay at -1; only the other cards must have a stock before End Turn is
+        // Cramer cards may stay at -1; only the other cards must have a stock before End Turn is
         // enabled.
         bool allSelected = true;
         foreach (KeyValuePair<CardDragController, int> pair in cardToStock)
         {
-            if (pair.Value == -1 && pair.Key.cardType != CardType.Action)
+            if (pair.Value == -1 && pair.Key.cardType != CardType.CramerAction)
             {
                 allSelected = false;
             }
@@ -113,15 +113,16 @@ public class ActionCardController : zfMonoBehaviourSingleton<ActionCardControlle
     }
 
     /// <summary>
-    /// Action cards go out as CrazyCramer requests; unassigned ones are skipped. The remaining
-    /// cards send a pair [card type, stock].
+    /// Cramer cards go out as CrazyCramer requests; unassigned ones are skipped. The remaining
+    /// cards send a pair [card type, stock]. Cramer left unused answers the step asked again with
+    /// [-1, -1].
     /// </summary>
     public void ConfirmAction()
     {
         List<CardDragController> crazyCramerCards = new List<CardDragController>();
         foreach (KeyValuePair<CardDragController, int> pair in cardToStock)
         {
-            if (pair.Key.cardType == CardType.Action)
+            if (pair.Key.cardType == CardType.CramerAction)
             {
                 crazyCramerCards.Add(pair.Key);
 
@@ -133,6 +134,8 @@ public class ActionCardController : zfMonoBehaviourSingleton<ActionCardControlle
             }
         }
 
+        bool cramerUnused = crazyCramerCards.Count > 0 && crazyCramerCards.TrueForAll(card => cardToStock[card] == -1);
+
         // Removal happens after the loop because changing a dictionary while iterating over it
         // throws.
         foreach (CardDragController card in crazyCramerCards)
@@ -143,6 +146,10 @@ public class ActionCardController : zfMonoBehaviourSingleton<ActionCardControlle
         foreach (KeyValuePair<CardDragController, int> pair in cardToStock)
         {
             MessageManager.Instance.RequestCompleteIntegerList(MainGameScreenManager.Instance.ActiveLocalPlayer, new List<int>(new[] { (int)pair.Key.actionCardType, pair.Value }));
+        }
+        if (cramerUnused)
+        {
+            MessageManager.Instance.RequestCompleteIntegerList(MainGameScreenManager.Instance.ActiveLocalPlayer, new List<int> { -1, -1 });
         }
         Clear();
     }

@@ -51,9 +51,73 @@ namespace Tests.Client
             return GameHolder.Instance.GetCurrentGameData().Data;
         }
 
+        /// <summary>The local game's start, its game made with the setup's seed instead of the time of day.</summary>
+        private class SeededStart : DisplayStartGameCommand
+        {
+            private readonly SXPAdditionalData setup;
+
+            public SeededStart(Guid[] ai, List<PlayerIdNamePic> seats, Guid[] local, SXPAdditionalData setup)
+                : base(true, GameType.Local2Players, ai, seats, local, setup.GameId, 0, setup)
+            {
+                this.setup = setup;
+            }
+
+            protected override GameData<Game, Player, Statistics> CreateGameData()
+            {
+                var data = base.CreateGameData();
+                data.Data = GameLogicController.CreateNewGame(GameType.Local2Players, setup.GameId, 0, setup.SortedPlayerNamePairs,
+                    setup.AdvancedBoard, setup.Investors, setup.Bonds, setup.CommoditiesAndTaxes, setup.ForecastDie, setup.InvestorBidding, setup.RandomSeed);
+                return data;
+            }
+        }
+
         private static void RunUntil(Func<bool> condition)
         {
             Assert.True(PlayerLoop.RunUntil(condition, 20000, 1f));
+        }
+
+        /// <summary>
+        /// Seed 10 seats Crazy Cramer on this device (left unused while held cards are aimed, used from round 3),
+        /// seed 14 Dividend Deborah; in both an AI's Maverick Mark moves cards on the board.
+        /// </summary>
+        [Theory]
+        [InlineData(10, InvestorType.CrazyCramer)]
+        [InlineData(14, InvestorType.DividendDeborah)]
+        public void A_seat_played_through_the_controls_plays_to_the_end_with_no_refused_command_and_the_board_holds_the_games_piles(int seed, InvestorType investor)
+        {
+            var refused = new List<string>();
+            Application.LogCallback onLog = (text, stack, type) => { if (type == LogType.Error && text.Contains(" was rejected")) refused.Add(text); };
+            Application.logMessageReceived += onLog;
+            var seats = Play.Seats(3);
+            for (var i = 0; i < seats.Count; i++)
+                seats[i].Id = new Guid(i + 1, 0, 0, new byte[8]);
+            var setup = new SXPAdditionalData { Bonds = true, CommoditiesAndTaxes = true, AdvancedBoard = true, ForecastDie = true, Investors = true, InvestorBidding = true,
+                RandomSeed = seed, GameId = Guid.NewGuid(), SortedPlayerNamePairs = seats };
+            MessageManager.Instance.TryDisplay(new SeededStart(seats.Skip(1).Select(s => s.Id).ToArray(), seats, new[] { seats[0].Id }, setup));
+            var game = GameHolder.Instance.GetCurrentGameData().Data;
+            var seat = new Seat(seats[0].Id, 3);
+            var unlike = new List<int>();
+            RunUntil(() =>
+            {
+                seat.Act();
+                // The demand phase's bids come after its Maverick Mark.
+                if (game.Phase == GamePhase.DemandPhase && game.AwaitingInputFromPlayers.Contains(seats[0].Id) && MessageManager.Instance.AreQueuesEmpty())
+                    unlike.AddRange(Enumerable.Range(0, game.StockPiles.Length).Where(p => !Cards(StockpileController.Instance.GetStockpile(p).GetStocks().Select(c => (c.cardType, c.stockType)))
+                        .SequenceEqual(Cards(game.StockPiles[p].Select(c => (c.CardType, c.StockType))))));
+                return game.MetaGameInfos.GameEnded && MessageManager.Instance.AreQueuesEmpty();
+            });
+            Application.logMessageReceived -= onLog;
+
+            Assert.Empty(refused);
+            Assert.Empty(unlike);
+            Assert.Contains(investor, game.Players[seats[0].Id].Investors);
+            Assert.Contains(investor, game.InvestorsTriggered);
+            Assert.Contains(InvestorType.MaverickMark, game.Players.Values.Where(p => p.Id != seats[0].Id).SelectMany(p => p.Investors));
+        }
+
+        private static IEnumerable<string> Cards(IEnumerable<(CardType Type, StockType Stock)> cards)
+        {
+            return cards.Select(c => c.Type + (c.Type == CardType.Stock ? " " + c.Stock : "")).OrderBy(c => c);
         }
 
         [Fact]

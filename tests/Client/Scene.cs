@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using Assets._04_Scripts.Specific.History;
+using garvoVo.Logic.SXP.Model;
 using UnityEngine;
 
 namespace Tests.Client
@@ -28,8 +29,15 @@ namespace Tests.Client
         private static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
         {
             { @"\.slots$", 13 }, { @"\.(blend|frame)$", 12 }, { @"\.pricing$", 8 }, { @"\.[iI]nvestors$", 16 },
-            { @"^PortfolioController\..*Counter$|commodityCounter$|commodityStamps$|^AddCardToStockpileHistory\.(Share|Commodity)Types$", 7 },
+            { @"^PortfolioController\..*Counter$|commodityCounter$|commodityStamps$|taxStamps$|^AddCardToStockpileHistory\.(Share|Commodity)Types$", 7 },
             { @"^PaidFeesHistory\.Fees$", 3 }
+        };
+
+        // The card prefabs carry the kind of card that their list in Prefabholder holds, and their place in it.
+        private static readonly Dictionary<string, CardType> Kinds = new Dictionary<string, CardType>
+        {
+            { "StockCards", CardType.Stock }, { "ActionCards", CardType.Action }, { "CommodityCards", CardType.Commodity },
+            { "FeeCards", CardType.Fee }, { "CramerCards", CardType.CramerAction }, { "WarrenCard", CardType.WarrenAction }
         };
 
         private const int MaxDepth = 4;
@@ -67,6 +75,20 @@ namespace Tests.Client
                     var value = field.GetValue(component);
                     if (value == null || value is UnityEngine.Object o && !o)
                         field.SetValue(component, Make(field.FieldType, field.Name, component, field.Name, prefab || Spawned(type, field.Name), depth));
+                }
+            }
+            foreach (var kind in component is Prefabholder ? Kinds : new Dictionary<string, CardType>())
+            {
+                var value = type.GetField(kind.Key, Fields).GetValue(component);
+                var cards = (value as GameObject[] ?? new[] { (GameObject)value }).Select(c => c.GetComponent<CardDragController>()).ToArray();
+                for (var i = 0; i < cards.Length; i++)
+                {
+                    // A list is indexed by its cards' own type (Prefabholder.GetCard).
+                    cards[i].cardType = kind.Value;
+                    cards[i].stockType = (StockType)i;
+                    cards[i].CommodityType = (CommodityType)i;
+                    cards[i].feeType = (FeeType)i;
+                    cards[i].actionCardType = (ActionCardType)i;
                 }
             }
         }

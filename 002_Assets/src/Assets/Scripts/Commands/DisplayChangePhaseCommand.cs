@@ -68,6 +68,7 @@ namespace Assets.Scripts.Commands
                 case GamePhase.DemandPhase:
                     StockMarketInfoController._.Darken(true);
                     PlayerInfoController._.HideSupplyMarker();
+                    StockpileController._.UpdatePiles(false);
                     Run.After(ParameterHolder.Instance.GUIMovementDuration, () =>
                     {
                         def.Resolve();
@@ -76,6 +77,7 @@ namespace Assets.Scripts.Commands
                 // The demand and action phases resolve at once and do not wait for their visual
                 // changes.
                 case GamePhase.ActionPhase:
+                    ActionCardController._.StopActionPhase();
                     StockMarketInfoController._.Darken(true);
                     PlayerInfoController._.HideDemandMarker();
                     def.Resolve();
