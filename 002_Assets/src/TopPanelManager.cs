@@ -90,7 +90,7 @@ public class TopPanelManager : zfMonoBehaviourSingleton<TopPanelManager>
             if (GameHolder.Instance.Games.ContainsKey(GameHolder.@_.CurrentGameGuid))
             {
                 GameType type = GameHolder.Instance.Games[GameHolder.@_.CurrentGameGuid].Data.MetaGameInfos.GameType;
-                if ((type == GameType.Online || type == GameType.OnlineOpen) && !MainGameScreenManager.Instance.Reloading)
+                if ((type == GameType.Online || type == GameType.OnlineOpen || type == GameType.OnlinePrivate) && !MainGameScreenManager.Instance.Reloading)
                 {
                     GameData<Game, Player, Statistics> gameData = GameHolder.Instance.Games[GameHolder.@_.CurrentGameGuid];
                     Guid idToCheck;

@@ -250,6 +250,23 @@ namespace Tests.Online
             Assert.True(open.MetaGameInfos.GameEnded);
         }
 
+        [Fact]
+        public void The_top_bar_counts_down_the_turn_of_an_open_game_with_friends()
+        {
+            var me = client.LogIn();
+            var other = new OtherPlayer(client.Server, "timer@players.example");
+            client.Server.Game.MakeFriends(me, other.Id);
+            var game = Join(client.Server.Game.CreateCustomGame(other.Id, new[] { me }), me);
+            var timer = new GameObject("Timer").AddComponent<Text>();
+            Wire(TopPanelManager.Instance, "timer", timer);
+            GameHolder.Instance.CurrentGameGuid = game.Id;
+            TopPanelManager.Instance.State = garvoVo.BaseLogic.BaseModel.GameState.InGame;
+
+            PlayerLoop.Tick();
+
+            Assert.NotEmpty(timer.text);
+        }
+
         /// <summary>Accepts the invitation and holds this client's copy of the game, as the running games do.</summary>
         private Game Join(Guid gameId, Guid me)
         {
