@@ -96,13 +96,12 @@ namespace ServerStub
                 return new GameCommandReplySignal();
             });
 
-            // A custom game from the client's new-game screen: the seats of accounts are invited, the others are AI seats.
+            // A custom game from the client's new-game screen, seated in its order: the seats of accounts are invited, the others are AI seats.
             On(hub, "CreateCustomGame", call =>
             {
                 var description = call.Signal<CustomGameDescription>();
-                var seats = description.SortedPlayerNamePairs;
-                var invited = seats.Where(s => State(s.Id) != null).Select(s => s.Id).ToList();
-                return new GuidSignal(CreateCustomGame(call.Caller, invited, seats.Count - invited.Count, description.AdditionalGameData as SXPAdditionalData,
+                var seats = description.SortedPlayerNamePairs.Select(s => State(s.Id) != null ? s.Id : Guid.Empty);
+                return new GuidSignal(CreateCustomGame(call.Caller, seats, 0, description.AdditionalGameData as SXPAdditionalData,
                     description.TurnTimeInMinutes, call.Prefix));
             });
 

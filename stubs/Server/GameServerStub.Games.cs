@@ -83,8 +83,9 @@ namespace ServerStub
         }
 
         /// <summary>
-        /// Creates a custom game (GameType.OnlinePrivate): the creator in the first seat, the invited accounts next
-        /// (friends of the creator unless friendsOnly is false), then aiSeats seats of the server's AI. Each invitee
+        /// Creates a custom game (GameType.OnlinePrivate) seated as invitedIds lists it, Guid.Empty for a seat of the
+        /// server's AI: the creator first unless listed, the invited accounts (friends of the creator unless
+        /// friendsOnly is false), then aiSeats more seats of the server's AI. Each invitee
         /// gets a NotifyCustomTwoPlayerGameCreated in the notifications thread and as a stream message, and plays
         /// once he accepted (CustomGameReply). The client asks for one with the game hub's CreateCustomGame; a host
         /// or a test may create it here. options: rule switches (its RandomSeed, when not 0, seeds the game).
@@ -95,7 +96,10 @@ namespace ServerStub
             return Change(outbox =>
             {
                 var creator = RequireState(creatorId);
-                var invited = (invitedIds ?? Enumerable.Empty<Guid>()).Distinct().Where(id => id != creatorId).ToList();
+                var order = (invitedIds ?? Enumerable.Empty<Guid>()).Concat(Enumerable.Repeat(Guid.Empty, aiSeats)).ToList();
+                if (!order.Contains(creatorId))
+                    order.Insert(0, creatorId);
+                var invited = order.Distinct().Where(id => id != creatorId && id != Guid.Empty).ToList();
                 foreach (var id in invited)
                 {
                     RequireState(id);
@@ -103,14 +107,13 @@ namespace ServerStub
                     if (friendsOnly && (!creator.Friends.TryGetValue(id, out link) || !link.AcceptedSelf || !link.AcceptedOther))
                         throw new HubRefusal(Describe(id) + " is not a friend of " + Describe(creatorId));
                 }
-                var seats = new List<PlayerIdNamePic> { Seat(creatorId) };
-                seats.AddRange(invited.Select(Seat));
+                var seats = new List<PlayerIdNamePic>();
                 var ais = new List<Guid>();
-                for (int i = 0; i < aiSeats; i++)
+                foreach (var id in order.Where((id, i) => id == Guid.Empty || order.IndexOf(id) == i))
                 {
-                    var ai = AiSeat(i);
-                    seats.Add(ai);
-                    ais.Add(ai.Id);
+                    seats.Add(id == Guid.Empty ? AiSeat(ais.Count) : Seat(id));
+                    if (id == Guid.Empty)
+                        ais.Add(seats.Last().Id);
                 }
                 var sg = CreateGame(prefix, GameOrigin.Custom, seats, ais, options,
                     turnTimeInMinutes > 0 ? turnTimeInMinutes : CustomTurnTimeInMinutes, outbox);

@@ -189,6 +189,26 @@ namespace Tests.Online
             Assert.Contains(client.Server.Game.State(friend.Id).Notifications, m => m.Notification.GameId == game.Id);
         }
 
+        [Fact]
+        public void A_custom_game_is_seated_as_the_lobby_seats_it()
+        {
+            var me = client.LogIn();
+            var friend = new OtherPlayer(client.Server, "seated@players.example");
+            client.Server.Game.MakeFriends(me, friend.Id);
+            var screen = new GameObject("NewGame").AddComponent<NewGameManager>();
+            screen.DropHandlers = new[] { new GameObject("Seat 1"), new GameObject("Seat 2"), new GameObject("Seat 3") };
+            screen.InitCustomGame();
+            screen.SetPlayer(Entry(true, false, me), 0);
+            screen.SetPlayer(Entry(false, true, Guid.Empty), 1);
+            screen.SetPlayer(Entry(false, false, friend.Id), 2);
+
+            screen.PlayClicked();
+
+            client.Wait(() => client.Server.Game.Games.Count == 1, "the game");
+            var seats = client.Server.Game.Games[0].Seats;
+            Assert.Equal(new[] { me, friend.Id }, new[] { seats[0].Id, seats[2].Id });
+        }
+
         private static MenuPlayer Entry(bool own, bool ai, Guid account)
         {
             var entry = new GameObject("Player").AddComponent<MenuPlayer>();
