@@ -137,6 +137,19 @@ namespace Tests.Client
         }
 
         [Fact]
+        public void Leaving_a_replay_hides_its_controls()
+        {
+            var seats = Play.Seats(2);
+            MessageManager.Instance.DisplayReplayGame(new GameReplayData { GameId = Guid.NewGuid(), PlayerOrder = seats.Select(s => s.Id).ToList(), AdditionalGameData = new SXPAdditionalData(),
+                PlayerDict = seats.ToDictionary(s => s.Id, s => new ReplayPlayerInfo { Name = s.Name }), TurnSteps = new List<TurnStep>() });
+            RunUntil(() => ReplayManager.Instance.ReplayActive);
+
+            MainGameScreenManager.Instance.ToMainMenuClicked();
+
+            Assert.False(ReplayManager.Instance.ReplayActive);
+        }
+
+        [Fact]
         public void The_end_of_a_tutorial_lesson_greys_it_out_in_the_tutorial_menu()
         {
             MessageManager.Instance.DisplayStartTutorial(1);

@@ -78,6 +78,7 @@ namespace _00_Scripts.Game
             InTutorial = false;
             Tutorial = -1;
             LastStadium = default(TGame);
+            ReplayManager.Instance.ToggleControls(false);
             gameObject.SetActive(false);
             GameHolderBase<TGame, TPlayer, TStats>.Instance.CurrentGameGuid = Guid.Empty;
             var menu = MenuScreenManagerBase<TGame, TPlayer, TStats>.Instance;
