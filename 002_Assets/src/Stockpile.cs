@@ -181,7 +181,7 @@ public class Stockpile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDragHa
         priceFrame.color = Color.white;
     }
 
-    private void Clear() {
+    public void Clear() {
         var children = new List<Transform>();
         
         foreach (Transform child in firstLayer) {

@@ -144,6 +144,14 @@ public class StockpileController : zfMonoBehaviourSingleton<StockpileController>
 		);
 	}
 
+	public void ClearPiles()
+	{
+		for (int i = 0; i < stockPiles.Count; i++)
+		{
+			stockPiles[i].Clear();
+		}
+	}
+
 	public void ShowPiles()
 	{
 		for (int i = 0; i < stockPiles.Count; i++)

@@ -150,6 +150,17 @@ namespace Tests.Client
         }
 
         [Fact]
+        public void Leaving_a_game_during_investor_bidding_leaves_none_of_its_tokens_on_the_board()
+        {
+            var game = StartLocalGame();
+            RunUntil(() => game.Phase == GamePhase.InvestorBiddingPhase && MessageManager.Instance.AreQueuesEmpty());
+
+            MainGameScreenManager.Instance.ToMainMenuClicked();
+
+            Assert.Equal(0, StockpileController.Instance.GetStockCount(game.PlayerGuidsSorted[0]));
+        }
+
+        [Fact]
         public void The_end_of_a_tutorial_lesson_greys_it_out_in_the_tutorial_menu()
         {
             MessageManager.Instance.DisplayStartTutorial(1);

@@ -79,6 +79,7 @@ namespace _00_Scripts.Game
             Tutorial = -1;
             LastStadium = default(TGame);
             ReplayManager.Instance.ToggleControls(false);
+            StockpileController._.ClearPiles();
             gameObject.SetActive(false);
             GameHolderBase<TGame, TPlayer, TStats>.Instance.CurrentGameGuid = Guid.Empty;
             var menu = MenuScreenManagerBase<TGame, TPlayer, TStats>.Instance;
