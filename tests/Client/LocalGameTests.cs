@@ -201,6 +201,30 @@ namespace Tests.Client
         }
 
         [Fact]
+        public void Leaving_a_replay_hides_its_controls()
+        {
+            var seats = Play.Seats(2);
+            MessageManager.Instance.DisplayReplayGame(new GameReplayData { GameId = Guid.NewGuid(), PlayerOrder = seats.Select(s => s.Id).ToList(), AdditionalGameData = new SXPAdditionalData(),
+                PlayerDict = seats.ToDictionary(s => s.Id, s => new ReplayPlayerInfo { Name = s.Name }), TurnSteps = new List<TurnStep>() });
+            RunUntil(() => ReplayManager.Instance.ReplayActive);
+
+            MainGameScreenManager.Instance.ToMainMenuClicked();
+
+            Assert.False(ReplayManager.Instance.ReplayActive);
+        }
+
+        [Fact]
+        public void Leaving_a_game_during_investor_bidding_leaves_none_of_its_tokens_on_the_board()
+        {
+            var game = StartLocalGame();
+            RunUntil(() => game.Phase == GamePhase.InvestorBiddingPhase && MessageManager.Instance.AreQueuesEmpty());
+
+            MainGameScreenManager.Instance.ToMainMenuClicked();
+
+            Assert.Equal(0, StockpileController.Instance.GetStockCount(game.PlayerGuidsSorted[0]));
+        }
+
+        [Fact]
         public void The_end_of_a_tutorial_lesson_greys_it_out_in_the_tutorial_menu()
         {
             MessageManager.Instance.DisplayStartTutorial(1);
