@@ -101,7 +101,7 @@ namespace ServerStub
             {
                 var description = call.Signal<CustomGameDescription>();
                 var seats = description.SortedPlayerNamePairs.Select(s => State(s.Id) != null ? s.Id : Guid.Empty);
-                return new GuidSignal(CreateCustomGame(call.Caller, seats, 0, description.AdditionalGameData as SXPAdditionalData,
+                return new GuidSignal(CreateCustomGame(call.Caller, seats, description.AdditionalGameData as SXPAdditionalData,
                     description.TurnTimeInMinutes, call.Prefix));
             });
 

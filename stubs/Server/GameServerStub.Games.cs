@@ -84,22 +84,23 @@ namespace ServerStub
 
         /// <summary>
         /// Creates a custom game (GameType.OnlinePrivate) seated as invitedIds lists it, Guid.Empty for a seat of the
-        /// server's AI: the creator first unless listed, the invited accounts (friends of the creator unless
-        /// friendsOnly is false), then aiSeats more seats of the server's AI. Each invitee
+        /// server's AI, each account once: the creator first unless listed, the invited accounts (friends of the
+        /// creator unless friendsOnly is false). Each invitee
         /// gets a NotifyCustomTwoPlayerGameCreated in the notifications thread and as a stream message, and plays
         /// once he accepted (CustomGameReply). The client asks for one with the game hub's CreateCustomGame; a host
         /// or a test may create it here. options: rule switches (its RandomSeed, when not 0, seeds the game).
         /// </summary>
-        public Guid CreateCustomGame(Guid creatorId, IEnumerable<Guid> invitedIds, int aiSeats = 0, SXPAdditionalData options = null,
+        public Guid CreateCustomGame(Guid creatorId, IEnumerable<Guid> invitedIds, SXPAdditionalData options = null,
                                      int turnTimeInMinutes = 0, string prefix = "sxp", bool friendsOnly = true)
         {
             return Change(outbox =>
             {
                 var creator = RequireState(creatorId);
-                var order = (invitedIds ?? Enumerable.Empty<Guid>()).Concat(Enumerable.Repeat(Guid.Empty, aiSeats)).ToList();
-                if (!order.Contains(creatorId))
-                    order.Insert(0, creatorId);
-                var invited = order.Distinct().Where(id => id != creatorId && id != Guid.Empty).ToList();
+                var listed = (invitedIds ?? Enumerable.Empty<Guid>()).ToList();
+                if (!listed.Contains(creatorId))
+                    listed.Insert(0, creatorId);
+                var order = listed.Where((id, i) => id == Guid.Empty || listed.IndexOf(id) == i).ToList();
+                var invited = order.Where(id => id != creatorId && id != Guid.Empty).ToList();
                 foreach (var id in invited)
                 {
                     RequireState(id);
@@ -109,7 +110,7 @@ namespace ServerStub
                 }
                 var seats = new List<PlayerIdNamePic>();
                 var ais = new List<Guid>();
-                foreach (var id in order.Where((id, i) => id == Guid.Empty || order.IndexOf(id) == i))
+                foreach (var id in order)
                 {
                     seats.Add(id == Guid.Empty ? AiSeat(ais.Count) : Seat(id));
                     if (id == Guid.Empty)
