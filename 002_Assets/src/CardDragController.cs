@@ -107,7 +107,7 @@ public class CardDragController : MonoBehaviour, IBeginDragHandler, IDragHandler
 
         // A maverick picked up while another object is held sends that object back first, so two
         // objects are never out of place at once.
-        if (this.isMaverick && draggedObject != this && draggedObject != null)
+        if (this.isMaverick && draggedObject != this && draggedObject != null && draggedObject.isMaverick && draggedObject.IsSelected)
         {
             draggedObject.ReturnCard();
         }
@@ -166,6 +166,9 @@ public class CardDragController : MonoBehaviour, IBeginDragHandler, IDragHandler
 		}
 		var parentScrollRect = GetComponentInParent<ScrollRect>();
 		if(this.DragState == DragState.NoLongClick) {
+			if (parentScrollRect != null) {
+				parentScrollRect.SendMessage("OnDrag", eventData);
+			}
 			return;
 		}
 		
