@@ -157,7 +157,7 @@ public class GameDownloader : MonoBehaviour
                             {
                                 GameId = g.Id,
                                 PlayerDict = dict,
-                                PlayerOrder = g.PlayerGuidsSorted,
+                                PlayerOrder = new System.Collections.Generic.List<Guid>(),
                                 AdditionalGameData = g.NetworkGameInfos.AdditionalGameData,
                                 GameEndTime = DateTime.UtcNow,
                                 GameStartTime = g.MetaGameInfos.GameStartDate,
