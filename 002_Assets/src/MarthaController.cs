@@ -46,6 +46,8 @@ public class MarthaController : zfMonoBehaviourSingleton<MarthaController> {
             Token.anchoredPosition = Vector2.zero;
         }
         for (int i = 0; i < InformationBroker.Length; i++) {
+            InformationBroker[i].interactable = false;
+            InformationBroker[i].blocksRaycasts = false;
             Go.to(InformationBroker[i], zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration * 0.5f, new GoTweenConfig().floatProp("alpha", 0f));
         }
     }
