@@ -71,10 +71,10 @@ public class PortfolioTest : MonoBehaviour {
         // degrees.
         var angleSpan = Mathf.Min ((maxAngle - minAngle) / count, minSpan);
         float midAngle = minAngle + (maxAngle - minAngle) * 0.5f;
-        // Integer division centres the fan on the mid angle: with 4 items at 30 degrees from a mid
-        // of 90, angles run 150, 120, 90, 60. Zero items would divide by zero in the span but the
-        // loop then adds nothing.
-        var currentAngle = midAngle + (count / 2) * angleSpan;
+        // Half of (count - 1) steps centres the fan on the mid angle: with 4 items at 30 degrees
+        // from a mid of 90, angles run 135, 105, 75, 45. Zero items would divide by zero in the
+        // span but the loop then adds nothing.
+        var currentAngle = midAngle + (count - 1) * 0.5f * angleSpan;
 
         for (var i = 0; i < count; i++) {
             // Angles step downward from the start, so item 0 sits at the highest angle and later
