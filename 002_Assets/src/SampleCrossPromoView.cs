@@ -31,12 +31,20 @@ public class SampleCrossPromoView : MonoBehaviour
 
 	private void Start()
 	{
-		// The handler is never removed here, so the analytics manager keeps a reference to this
-		// view after the scene unloads.
+		// The handler is removed in OnDestroy, so the analytics manager drops its reference to this
+		// view when the scene unloads.
 		CoreApplication.Instance.AnalyticsManager.AnalyticsEvent += Instance_AnalyticsEvent;
 		// CrossPromoView must be assigned in the inspector; a null reference throws here before
 		// the screen is reported.
 		CoreApplication.Instance.AnalyticsManager.SetCurrentScreen(CrossPromoView.ScreenNameForAnalytics, "not_applicable", null);
+	}
+
+	private void OnDestroy()
+	{
+		if (CoreApplication.Instance != null)
+		{
+			CoreApplication.Instance.AnalyticsManager.AnalyticsEvent -= Instance_AnalyticsEvent;
+		}
 	}
 
 	/// <summary>
