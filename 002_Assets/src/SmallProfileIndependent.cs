@@ -170,7 +170,7 @@ public class SmallProfileIndependent : MonoBehaviour
         });
 
         // This runs right after the request is sent, without waiting for the server's answer.
-        ProfileRepo.Instance.AddFriend(new FriendInfo() { garvoVoAccountID = ID, DisplayName = Name.text, AcceptedOther = true, AcceptedSelf = false });
+        ProfileRepo.Instance.AddFriend(new FriendInfo() { garvoVoAccountID = ID, DisplayName = Name.text, AcceptedOther = true, AcceptedSelf = true });
     }
 
     public void RejectFriendship()

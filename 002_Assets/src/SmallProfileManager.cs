@@ -129,7 +129,7 @@ public abstract class SmallProfileManager : zfMonoBehaviourSingleton<SmallProfil
         });
 
         // Recorded locally without waiting for the server's answer to the acceptance.
-        ProfileRepo.Instance.AddFriend(new FriendInfo() { garvoVoAccountID = ID, DisplayName = Name.text, AcceptedOther = true, AcceptedSelf = false });
+        ProfileRepo.Instance.AddFriend(new FriendInfo() { garvoVoAccountID = ID, DisplayName = Name.text, AcceptedOther = true, AcceptedSelf = true });
     }
 
     public void RejectFriendship()
