@@ -296,6 +296,11 @@ public class StockCounter : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         }
         else if (!dragsuccess)
         {
+            if (draggedObject != null && draggedObject.stockCounter == this)
+            {
+                Destroy(draggedObject.gameObject);
+                draggedObject = null;
+            }
             DragState = DragState.Waiting;
         }
         else

@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Assets._04_Scripts.Specific.History;
+using Assets.Scripts.Shared;
 using garvoVo.BaseLogic;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.Logic.SXP.Controller;
 using garvoVo.Logic.SXP.Model;
+using garvoVo.Logic.SXP.Model.Actions;
 using Tests.Logic;
 using UnityEngine;
 using Xunit;
@@ -88,12 +90,7 @@ namespace Tests.Client
             var refused = new List<string>();
             Application.LogCallback onLog = (text, stack, type) => { if (type == LogType.Error && text.Contains(" was rejected")) refused.Add(text); };
             Application.logMessageReceived += onLog;
-            var seats = Play.Seats(3);
-            for (var i = 0; i < seats.Count; i++)
-                seats[i].Id = new Guid(i + 1, 0, 0, new byte[8]);
-            var setup = new SXPAdditionalData { Bonds = true, CommoditiesAndTaxes = true, AdvancedBoard = true, ForecastDie = true, Investors = true, InvestorBidding = true,
-                RandomSeed = seed, GameId = Guid.NewGuid(), SortedPlayerNamePairs = seats };
-            MessageManager.Instance.TryDisplay(new SeededStart(seats.Skip(1).Select(s => s.Id).ToArray(), seats, new[] { seats[0].Id }, setup));
+            var seats = StartSeededGame(seed);
             var game = GameHolder.Instance.GetCurrentGameData().Data;
             var seat = new Seat(seats[0].Id, 3);
             var unlike = new List<int>();
@@ -113,6 +110,55 @@ namespace Tests.Client
             Assert.Contains(investor, game.Players[seats[0].Id].Investors);
             Assert.Contains(investor, game.InvestorsTriggered);
             Assert.Contains(InvestorType.MaverickMark, game.Players.Values.Where(p => p.Id != seats[0].Id).SelectMany(p => p.Investors));
+        }
+
+        /// <summary>A 3-player local game with every optional rule, made with the seed; seat 0 is on this device.</summary>
+        private static List<PlayerIdNamePic> StartSeededGame(int seed)
+        {
+            var seats = Play.Seats(3);
+            for (var i = 0; i < seats.Count; i++)
+                seats[i].Id = new Guid(i + 1, 0, 0, new byte[8]);
+            var setup = new SXPAdditionalData { Bonds = true, CommoditiesAndTaxes = true, AdvancedBoard = true, ForecastDie = true, Investors = true, InvestorBidding = true,
+                RandomSeed = seed, GameId = Guid.NewGuid(), SortedPlayerNamePairs = seats };
+            MessageManager.Instance.TryDisplay(new SeededStart(seats.Skip(1).Select(s => s.Id).ToArray(), seats, new[] { seats[0].Id }, setup));
+            return seats;
+        }
+
+        [Fact]
+        public void A_share_dragged_to_the_sale_after_a_tap_on_its_counter_leaves_the_portfolio_and_is_sold()
+        {
+            var me = StartSeededGame(10)[0].Id;
+            var game = GameHolder.Instance.GetCurrentGameData().Data;
+            var seat = new Seat(me, 3);
+            var counters = (List<StockCounter>)typeof(PortfolioController).GetField("portfolioCounter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(PortfolioController.Instance);
+            StockCounter counter = null;
+            RunUntil(() =>
+            {
+                if (game.RoundDescription.ActionToComplete?.Type == ActionType.Selling && game.AwaitingInputFromPlayers.Contains(me) && MessageManager.Instance.AreQueuesEmpty()
+                    && (counter = counters.Take(6).FirstOrDefault(c => c.Interactable && c.GetAmount() > 0)) != null)
+                    return true;
+                seat.Act();
+                return false;
+            });
+            // As the scene sets them: the counters drag either way, and a counter's token is of its stock.
+            counter.DragTriggerDir = DragTriggerDir.Both;
+            counter.DragPrefab.GetComponent<StockToken>().StockIndex = counter.Index;
+            var held = game.Players[me].NumberRegularShares[game.PlayerGuidsSorted.IndexOf(me)][counter.Index];
+
+            Input.mousePosition = Vector3.zero;
+            counter.OnBeginDrag(null);
+            counter.OnEndDrag(null);
+            counter.OnBeginDrag(null);
+            Input.mousePosition = Vector3.right * 100;
+            counter.OnDrag(null);
+            SellingController.Instance.OnDrop(null);
+            counter.OnEndDrag(null);
+            Assert.Equal(held - 1, counter.GetAmount());
+
+            PlayerLoop.RunFrames(10);
+            EndTurnButton.Instance.EndTurn();
+            RunUntil(() => !game.AwaitingInputFromPlayers.Contains(me) || game.RoundDescription.ActionToComplete?.Type != ActionType.Selling);
+            Assert.Equal(held - 1, game.Players[me].NumberRegularShares[game.PlayerGuidsSorted.IndexOf(me)][counter.Index]);
         }
 
         private static IEnumerable<string> Cards(IEnumerable<(CardType Type, StockType Stock)> cards)
