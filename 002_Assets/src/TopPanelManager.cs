@@ -249,7 +249,8 @@ public class TopPanelManager : zfMonoBehaviourSingleton<TopPanelManager>
                 // The skip button appears only after 2 seconds of calculation.
                 Run.After(2f, () =>
                 {
-                    SetSkipState(true);
+                    if (State == GameState.Calculation)
+                        SetSkipState(true);
                 });
                 break;
             case GameState.Skip:
