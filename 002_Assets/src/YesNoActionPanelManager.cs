@@ -83,18 +83,20 @@ public class YesNoActionPanelManager : zfMonoBehaviourSingleton<YesNoActionPanel
     {
         // The chosen action runs only after the exit transition completes. The lock is released at
         // once, so a new Init can arrive before it.
+        Action chosenAction1 = Action1;
         gameObject.GetComponent<zfUGUITweener>().StartTransition("Exit", () =>
        {
-           Action1();
+           chosenAction1();
        });
         currentlyInExclusiveMode = false;
     }
 
     public void DoAction2()
     {
+        Action chosenAction2 = Action2;
         gameObject.GetComponent<zfUGUITweener>().StartTransition("Exit", () =>
         {
-            Action2();
+            chosenAction2();
         });
         currentlyInExclusiveMode = false;
     }

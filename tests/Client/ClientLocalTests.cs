@@ -90,6 +90,25 @@ namespace Tests.Client
             Assert.Contains(errors, e => e.Contains("interaction failed"));
         }
 
+        [Fact]
+        public void A_yes_no_answer_runs_its_own_questions_action_when_another_question_comes_before_the_dialog_has_closed()
+        {
+            var dialog = new GameObject("YesNo");
+            dialog.AddComponent<CanvasGroup>();
+            dialog.AddComponent<Image>();
+            dialog.AddComponent<zfUGUITweener>();
+            var panel = dialog.AddComponent<YesNoActionPanelManager>();
+            panel.ContentText = new GameObject("Content").AddComponent<Text>();
+            var ran = new List<string>();
+
+            panel.Init("Really Menu", () => ran.Add("menu"), () => ran.Add("stay"));
+            panel.DoAction1();
+            panel.Init("Really quit", () => ran.Add("quit"), () => ran.Add("keep playing"));
+            PlayerLoop.RunFrames(60);
+
+            Assert.Equal(new[] { "menu" }, ran);
+        }
+
         private class NewGameMenu : MenuManager
         {
             public SXPAdditionalData Rules() { return (SXPAdditionalData)CreateAdditionalGameData(false); }
