@@ -79,8 +79,8 @@ namespace _GarvoVoSharedScripts.Helpers
         public static Promise CheckForOpenGamesWhereItIsMyTurn()
         {
             var def = new Deferred();
-            // The returned promise is only rejected on failure and is never resolved on success,
-            // so callers waiting on Done are never called.
+            // The returned promise is rejected on failure and resolved once the open online
+            // games count has been set.
             MessageManager.GameHub.MyRunningGamesWithMyTurnCount(new EmptySignal()).Done(signal =>
             {
                 //check if new open games are added
@@ -90,12 +90,14 @@ namespace _GarvoVoSharedScripts.Helpers
                     // two-player game and adds them to the server's my-turn count.
                     var count = ct.ChatThread.ChatMessages.Count(msg => msg.Notification != null && msg.Notification.GamePrefix == garvoVoIdentityManagervNext._.GamePrefix && msg.Notification.MessageType == "garvoVo.BaseLogic.garvoVoMessaging.NotifyCustomTwoPlayerGameCreated");
                     BaseManagerHolder.OnlinePlayManager.SetOpenOnlineGames(signal.Integer + count);
+                    def.Resolve();
 
                 }).Fail(() =>
                 {
                     // If the notifications thread can't be fetched, the count falls back to the
                     // my-turn games alone.
                     BaseManagerHolder.OnlinePlayManager.SetOpenOnlineGames(signal.Integer);
+                    def.Resolve();
                 });
 
             }).Fail(() =>
