@@ -794,9 +794,9 @@ namespace garvoVo.Logic.SXP.AI
 
             var maxBid = 0;
 
-            foreach (var kv in playerids)
+            foreach (var opponentId in playerids)
             {
-                var b = MaximumBidLevel(game, game.Players[kv], overridePileIndex);
+                var b = MaximumBidLevel(game, game.Players[opponentId], overridePileIndex);
 
                 // 7 is the ceiling, so the search can stop early.
                 if (b == 7)

@@ -737,7 +737,7 @@ namespace garvoVo.Logic.SXP.AI
                 pileValues[i] -= meanPileValue;
             bool dollarMatters = Math.Abs(cashDelta)<StandardAI.aiParameters[aiPersonality,(int)AI_PARAMETER.MULTIPLE_PILE_CASH_THRESHOLD] || ((cashDelta>0.0) && OutOfPositionAgainstLeader(game, player));
             double[] predicatedValue = new double[moveList.Count];
-            double minimumValue = 0.0;
+            double totalWeight = 0.0;
             double maximumValue = 0.0;
             for (int i = 0; i < moveList.Count; i++)
             {
@@ -790,15 +790,15 @@ namespace garvoVo.Logic.SXP.AI
                 // at 0, an all-negative list gives weights below 1, and if they all underflow the
                 // random fallback below is used.
                 predicatedValue[i] = Math.Exp(predicatedValue[i] - maximumValue);
-                minimumValue += predicatedValue[i];
+                totalWeight += predicatedValue[i];
             }
-            if (minimumValue < 0.000001)
+            if (totalWeight < 0.000001)
                 finalAction = moveList[game.RandGenerator.Next(moveList.Count)];
             else
             {
                 // Roulette wheel. With weights 1.0, 0.5 and 0.5, choice falls in [0, 2), and 0.7
                 // picks the first move while 1.2 picks the second.
-                double choice = game.RandGenerator.NextDouble()*minimumValue;
+                double choice = game.RandGenerator.NextDouble()*totalWeight;
                 for (int betIndex = 0; betIndex < moveList.Count; betIndex++)
                 {
                     if (choice < predicatedValue[betIndex])
@@ -922,9 +922,9 @@ namespace garvoVo.Logic.SXP.AI
             bool dollarMatters = Math.Abs(cashDelta)<StandardAI.aiParameters[aiPersonality,(int)AI_PARAMETER.MULTIPLE_PILE_CASH_THRESHOLD] || ((cashDelta>0.0) && OutOfPositionAgainstLeader(game, player));
 
             bool warrenInPlay = BaseSXPAI.OpponentHasInvestor(game, playerId, InvestorType.WiseWarren);
-            Guid warrenIndex = Guid.Empty; // only fill in if it's valid
+            Guid warrenId = Guid.Empty; // only fill in if it's valid
             if (warrenInPlay)
-                warrenIndex = game.PlayerGuidsSorted[PlayerIndexWithInvestor(game, InvestorType.WiseWarren)];
+                warrenId = game.PlayerGuidsSorted[PlayerIndexWithInvestor(game, InvestorType.WiseWarren)];
 
             // The public forecast is added to my known forecasts only for the scoring below, then
             // removed as the last item before the action. Nothing may add to KnownForecasts in
@@ -934,7 +934,7 @@ namespace garvoVo.Logic.SXP.AI
 
             double[] predictedValue = new double[moveList.Count];
             double maxValue = 0.0;
-            double minValue = 0.0;
+            double totalWeight = 0.0;
             for (int i = 0; i < moveList.Count; i++)
             {
                 AIActionHolder aiAction = moveList[i];
@@ -1042,7 +1042,7 @@ namespace garvoVo.Logic.SXP.AI
                         }
                     }
                     if (warrenInPlay)
-                        aiAction.Value -= 25 * NumFaceDownCardsInPile(game.StockPiles[action[1]], warrenIndex);
+                        aiAction.Value -= 25 * NumFaceDownCardsInPile(game.StockPiles[action[1]], warrenId);
                 }
                 else if ((numCards == 2) && (cardstoplace[0].CardType!=CardType.Commodity))
                 {
@@ -1061,7 +1061,7 @@ namespace garvoVo.Logic.SXP.AI
                         }
                     }
                     if (warrenInPlay)
-                        aiAction.Value -= 25 * NumFaceDownCardsInPile(game.StockPiles[action[4]], warrenIndex);
+                        aiAction.Value -= 25 * NumFaceDownCardsInPile(game.StockPiles[action[4]], warrenId);
                 }
                 // CARD_CHOICE_TEMPERATURE scales the softmax. The enum note lists typical values
                 // by player count, with more players giving a lower temperature and a sharper
@@ -1072,12 +1072,12 @@ namespace garvoVo.Logic.SXP.AI
             for (int i = 0; i < moveList.Count; i++)
             {
                 predictedValue[i] = Math.Exp(predictedValue[i] - maxValue);
-                minValue += predictedValue[i];
+                totalWeight += predictedValue[i];
             }
             // roulette wheel selection
-            double randomDouble = game.RandGenerator.NextDouble()*minValue;
+            double randomDouble = game.RandGenerator.NextDouble()*totalWeight;
             AIActionHolder finalAction = new AIActionHolder();
-            if (minValue < 0.000001)
+            if (totalWeight < 0.000001)
                 finalAction = moveList[game.RandGenerator.Next(moveList.Count)];
             else
             {
@@ -1416,57 +1416,57 @@ namespace garvoVo.Logic.SXP.AI
                 forecastTypes.Remove(game.PublicForecast.ForecastType);
 
             }// get rid of forecasts I know
-            double bestForecastValue = 0.0;
+            double forecastMoveSum = 0.0;
             foreach (var ft in forecastTypes)
             {
                 switch (ft)
                 {
                     case ForecastType.Bust1:
-                        bestForecastValue -= BaseSXPAI.StockVolitility(game, type, false);
+                        forecastMoveSum -= BaseSXPAI.StockVolitility(game, type, false);
                         break;
 
                     case ForecastType.Bust2:
-                        bestForecastValue -= 2.0*BaseSXPAI.StockVolitility(game, type, false);
+                        forecastMoveSum -= 2.0*BaseSXPAI.StockVolitility(game, type, false);
                         break;
 
                     case ForecastType.Bust3:
-                        bestForecastValue -= 3.0*BaseSXPAI.StockVolitility(game, type, false);
+                        forecastMoveSum -= 3.0*BaseSXPAI.StockVolitility(game, type, false);
                         break;
 
                     case ForecastType.Bust4:
-                        bestForecastValue -= 4.0*BaseSXPAI.StockVolitility(game, type, false);
+                        forecastMoveSum -= 4.0*BaseSXPAI.StockVolitility(game, type, false);
                         break;
 
                     case ForecastType.Grow1:
-                        bestForecastValue += BaseSXPAI.StockVolitility(game, type, true);
+                        forecastMoveSum += BaseSXPAI.StockVolitility(game, type, true);
                         break;
 
                     case ForecastType.Grow2:
-                        bestForecastValue += 2.0*BaseSXPAI.StockVolitility(game, type, true);
+                        forecastMoveSum += 2.0*BaseSXPAI.StockVolitility(game, type, true);
                         break;
 
                     case ForecastType.Grow3:
-                        bestForecastValue += 3.0*BaseSXPAI.StockVolitility(game, type, true);
+                        forecastMoveSum += 3.0*BaseSXPAI.StockVolitility(game, type, true);
                         break;
 
                     case ForecastType.Grow4:
-                        bestForecastValue += 4.0*BaseSXPAI.StockVolitility(game, type, true);
+                        forecastMoveSum += 4.0*BaseSXPAI.StockVolitility(game, type, true);
                         break;
 
                     case ForecastType.Grow5:
-                        bestForecastValue += 5.0*BaseSXPAI.StockVolitility(game, type, true);
+                        forecastMoveSum += 5.0*BaseSXPAI.StockVolitility(game, type, true);
                         break;
 
                     case ForecastType.Dividend1:
-                        bestForecastValue += 1.0;
+                        forecastMoveSum += 1.0;
                         break;
 
                     case ForecastType.Dividend2:
-                        bestForecastValue += 2.0;
+                        forecastMoveSum += 2.0;
                         break;
 
                     case ForecastType.Dividend3:
-                        bestForecastValue += 3.0;
+                        forecastMoveSum += 3.0;
                         break;
 
                     default:
@@ -1479,7 +1479,7 @@ namespace garvoVo.Logic.SXP.AI
             // The expected move averages over the forecasts still possible. With remaining Bust1,
             // Grow2 and Dividend1 at volatility 1, the move is (−1 + 2 + 1) / 3 ≈ 0.67. An empty
             // pool divides by zero.
-            return CurrentStockValue(game, type) + bestForecastValue / forecastTypes.Count;
+            return CurrentStockValue(game, type) + forecastMoveSum / forecastTypes.Count;
         }
 
         private double AverageResultingSquaredUncertainty(Game game, Player player, StockType type)
@@ -1875,9 +1875,9 @@ namespace garvoVo.Logic.SXP.AI
                     }
                     else
                     {
-                        foreach (var losePoints in game.Players.Values)
+                        foreach (var otherPlayer in game.Players.Values)
                         {
-                            if (losePoints.Investors.Contains(InvestorType.WiseWarren))
+                            if (otherPlayer.Investors.Contains(InvestorType.WiseWarren))
                                 retVal -= 1.5;
                         }
                     }
@@ -2529,7 +2529,7 @@ namespace garvoVo.Logic.SXP.AI
         /// </summary>
         public static void loadParameters(string path, bool loadFromEmbedded)
         {
-            List<double> cashParams = new List<double>();
+            List<double> parameterValues = new List<double>();
             //Get all the lines from the .csv file
             if (loadFromEmbedded)
             {
@@ -2539,7 +2539,7 @@ namespace garvoVo.Logic.SXP.AI
                 {
                     var values = line.Split(',');
                     foreach (var value in values)
-                        cashParams.Add(System.Double.Parse(value));
+                        parameterValues.Add(System.Double.Parse(value));
                 }
             }
             else
@@ -2549,7 +2549,7 @@ namespace garvoVo.Logic.SXP.AI
                 {
                     var values = line.Split(',');
                     foreach (var value in values)
-                        cashParams.Add((double)System.Single.Parse(value));
+                        parameterValues.Add((double)System.Single.Parse(value));
                 }
             }
             int numberIndex = 0;
@@ -2557,7 +2557,7 @@ namespace garvoVo.Logic.SXP.AI
             for (int i = 0; i < NUM_PERSONALITIES; i++)
             {
                 for (int j = 0; j < (int)AI_PARAMETER.NUM_AI_PARAMETERS; j++)
-                    aiParameters[i, j] = cashParams[numberIndex++];
+                    aiParameters[i, j] = parameterValues[numberIndex++];
             }
         }
     }

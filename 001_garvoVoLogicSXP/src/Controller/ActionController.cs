@@ -14,7 +14,7 @@ namespace garvoVo.Logic.SXP.Controller
             var action = (InvestorBidAction)game.RoundDescription.ActionToComplete;
             game.AwaitingInputFromPlayers.Remove(activeplayer.Id);
             var pileIndex = game.RoundDescription.IntergerListReply[0];
-            var meeplePlacelgn = game.RoundDescription.IntergerListReply[1];
+            var meeplePlace = game.RoundDescription.IntergerListReply[1];
             if (pileIndex < 0 || pileIndex >= game.StockPileBids.Length) throw new Exception("Trying to bid on a pile that doesn't exist");
 
             var bid = game.StockPileBids[pileIndex];
@@ -31,9 +31,9 @@ namespace garvoVo.Logic.SXP.Controller
                 minBidding = bid.CurrentMeeplePlace + 1;
             }
 
-            if (meeplePlacelgn < minBidding) throw new Exception("Not bidding high enough");
+            if (meeplePlace < minBidding) throw new Exception("Not bidding high enough");
 
-            var cost = GameComponentsController.GetBidCost(meeplePlacelgn, activeplayer);
+            var cost = GameComponentsController.GetBidCost(meeplePlace, activeplayer);
 
             var investorCash = GameComponentsController.GetInvestorCash(game.InvestorToBid[pileIndex], game.OptionalRules[2]);
             if (cost > investorCash) throw new Exception("Not enough Cash");
@@ -41,7 +41,7 @@ namespace garvoVo.Logic.SXP.Controller
             //can't afford or not allowed to bid 
             if (cost == -1) throw new Exception("Cant place the meeple on this stockpile");
 
-            bid.CurrentMeeplePlace = meeplePlacelgn;
+            bid.CurrentMeeplePlace = meeplePlace;
             bid.Owner = activeplayer.Id;
 
             // show the other player what you bid
@@ -520,7 +520,7 @@ namespace garvoVo.Logic.SXP.Controller
             game.AwaitingInputFromPlayers.Remove(activeplayer.Id);
 
             var pileIndex = game.RoundDescription.IntergerListReply[0];
-            var meeplePlacelgn = game.RoundDescription.IntergerListReply[1];
+            var meeplePlace = game.RoundDescription.IntergerListReply[1];
 
             if (pileIndex < 0 || pileIndex >= game.StockPileBids.Length) throw new Exception("Trying to bid on a pile that doesn't exist");
 
@@ -541,9 +541,9 @@ namespace garvoVo.Logic.SXP.Controller
                     minBidding++;
             }
 
-            if (meeplePlacelgn < minBidding) throw new Exception("Not bidding high enough");
+            if (meeplePlace < minBidding) throw new Exception("Not bidding high enough");
 
-            var cost = GameComponentsController.GetBidCost(meeplePlacelgn, activeplayer);
+            var cost = GameComponentsController.GetBidCost(meeplePlace, activeplayer);
 
             //check for full park
             if (game.OptionalRules[2])
@@ -566,7 +566,7 @@ namespace garvoVo.Logic.SXP.Controller
             //can't afford or not allowed to bid 
             if (cost == -1) throw new Exception("Cant place the meeple on this stockpile");
 
-            bid.CurrentMeeplePlace = meeplePlacelgn;
+            bid.CurrentMeeplePlace = meeplePlace;
 
             if (activeplayer.Investors.Contains(InvestorType.CunningCarlos))
             {
@@ -747,30 +747,30 @@ namespace garvoVo.Logic.SXP.Controller
             var action = (CleverChandaAction)game.RoundDescription.ActionToComplete;
             game.AwaitingInputFromPlayers.Remove(activeplayer.Id);
 
-            var index2 = game.PlayerGuidsSorted.IndexOf(activeplayer.Id);
+            var indexInGame = game.PlayerGuidsSorted.IndexOf(activeplayer.Id);
 
             if (action.StockToUpgrade != StockType.None)
             {
-                if (activeplayer.NumberRegularShares[index2][(int)action.StockToUpgrade] < 1)
+                if (activeplayer.NumberRegularShares[indexInGame][(int)action.StockToUpgrade] < 1)
                     throw new Exception("Dont have the stock I want to upgrade");
 
                 if (!action.DiscardFromSplit)
                 {
                     if (action.StockToUpgrade == action.StockToDiscard &&
-                        activeplayer.NumberRegularShares[index2][(int)action.StockToUpgrade] < 2)
+                        activeplayer.NumberRegularShares[indexInGame][(int)action.StockToUpgrade] < 2)
                         throw new Exception("Dont have enough of the stock to discard");
-                    if (activeplayer.NumberRegularShares[index2][(int)action.StockToDiscard] < 1)
+                    if (activeplayer.NumberRegularShares[indexInGame][(int)action.StockToDiscard] < 1)
                         throw new Exception("Dont have enough of the stock to discard");
-                    GameComponentsController.RemoveStockFromNormal(index2, action.StockToDiscard, game);
+                    GameComponentsController.RemoveStockFromNormal(indexInGame, action.StockToDiscard, game);
                 }
                 else
                 {
-                    if (activeplayer.NumberSplitShares[index2][(int)action.StockToDiscard] < 1)
+                    if (activeplayer.NumberSplitShares[indexInGame][(int)action.StockToDiscard] < 1)
                         throw new Exception("Dont have enough of the stock to discard");
-                    GameComponentsController.TransferStockFromSplitToNormal(index2, action.StockToDiscard, game);
+                    GameComponentsController.TransferStockFromSplitToNormal(indexInGame, action.StockToDiscard, game);
                 }
-                GameComponentsController.RemoveStockFromNormal(index2, action.StockToUpgrade, game);
-                GameComponentsController.AddStockToSplit(index2, action.StockToUpgrade, game);
+                GameComponentsController.RemoveStockFromNormal(indexInGame, action.StockToUpgrade, game);
+                GameComponentsController.AddStockToSplit(indexInGame, action.StockToUpgrade, game);
 
                 messageManager.DisplayCleverChandaAction(activeplayer.Id, action.StockToDiscard, action.StockToUpgrade, action.DiscardFromSplit);
                 messageManager.DisplayInvestorTriggered(activeplayer.Id, InvestorType.CleverChanda);
@@ -1228,16 +1228,16 @@ namespace garvoVo.Logic.SXP.Controller
             if (command.Count != 12)
                 throw new Exception("Wrong sell order list size");
 
-            var index2 = game.PlayerGuidsSorted.IndexOf(activeplayer.Id);
+            var indexInGame = game.PlayerGuidsSorted.IndexOf(activeplayer.Id);
 
             for (int stockIter = 0; stockIter < 6; stockIter++)
             {
-                if (activeplayer.NumberRegularShares[index2][stockIter] + activeplayer.NumberSplitShares[index2][stockIter] < command[stockIter])
+                if (activeplayer.NumberRegularShares[indexInGame][stockIter] + activeplayer.NumberSplitShares[indexInGame][stockIter] < command[stockIter])
                     throw new Exception("Want to sell " + command[stockIter] + " shares of regular " + (StockType)stockIter + " but only have " +
-                                        (activeplayer.NumberRegularShares[index2][stockIter] + activeplayer.NumberSplitShares[index2][stockIter]));
-                if (activeplayer.NumberSplitShares[index2][stockIter] < command[stockIter + 6])
+                                        (activeplayer.NumberRegularShares[indexInGame][stockIter] + activeplayer.NumberSplitShares[indexInGame][stockIter]));
+                if (activeplayer.NumberSplitShares[indexInGame][stockIter] < command[stockIter + 6])
                     throw new Exception("Want to sell " + command[stockIter + 6] + " shares of split " +
-                                        (StockType)stockIter + " but only have " + activeplayer.NumberSplitShares[index2][stockIter]);
+                                        (StockType)stockIter + " but only have " + activeplayer.NumberSplitShares[indexInGame][stockIter]);
 
                 if (command[stockIter] > 0)
                     game.StockSoldThisRound[stockIter] = true;
@@ -1247,19 +1247,19 @@ namespace garvoVo.Logic.SXP.Controller
 
             for (int stockIter = 0; stockIter < 6; stockIter++)
             {
-                for (int Numberhardship = 0; Numberhardship < command[stockIter + 6]; Numberhardship++)
+                for (int shareIter = 0; shareIter < command[stockIter + 6]; shareIter++)
                 {
-                    GameComponentsController.RemoveStockFromSplit(index2, (StockType)stockIter, game);
-                    GameComponentsController.AddRegularStock(index2, (StockType)stockIter, true, game);
+                    GameComponentsController.RemoveStockFromSplit(indexInGame, (StockType)stockIter, game);
+                    GameComponentsController.AddRegularStock(indexInGame, (StockType)stockIter, true, game);
                 }
                 if (game.OptionalRules[0])
                     valueOfStock += command[stockIter + 6] * StockMovementController.AdvancedStockValues[stockIter][game.StockValues[stockIter]];
                 else
                     valueOfStock += command[stockIter + 6] * game.StockValues[stockIter];
 
-                for (int Numberhardship = 0; Numberhardship < command[stockIter]; Numberhardship++)
+                for (int shareIter = 0; shareIter < command[stockIter]; shareIter++)
                 {
-                    GameComponentsController.RemoveStockFromNormal(index2, (StockType)stockIter, game);
+                    GameComponentsController.RemoveStockFromNormal(indexInGame, (StockType)stockIter, game);
                 }
                 if (game.OptionalRules[0])
                     valueOfStock += command[stockIter] * StockMovementController.AdvancedStockValues[stockIter][game.StockValues[stockIter]];
