@@ -1178,7 +1178,7 @@ namespace garvoVo.Logic.SXP.AI
                     double extraSharesIWant = (double)myShareValue - HighestOpponentEstimatedShares(myIndex, i, player);
                     if (extraSharesIWant > StandardAI.aiParameters[aiPersonality, (int)AI_PARAMETER.SELL_MAJORITY_THRESHOLD]) // I want to take the lead
                     {
-                        int numberWeNeed = (int)Math.Min(myShareValue, extraSharesIWant - (double)StandardAI.aiParameters[aiPersonality,(int)AI_PARAMETER.SELL_MAJORITY_THRESHOLD]);
+                        int numberWeNeed = (int)Math.Min(myShareValue, extraSharesIWant - StandardAI.aiParameters[aiPersonality,(int)AI_PARAMETER.SELL_MAJORITY_THRESHOLD]);
                         amountSelling[i] = numberWeNeed;
                         // Each down-split removes two share-value. (n+1)/2 rounds up, so 5 needed
                         // gives 3 down-splits, capped by my split holdings. Regular sales then
