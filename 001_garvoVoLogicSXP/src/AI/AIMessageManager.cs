@@ -47,9 +47,7 @@ namespace garvoVo.Logic.SXP.AI
             // The flag is set before DoEndTurn and cleared after it. Any end-turn request raised
             // while the AI is deciding therefore waits in the queue.
             RunningCommand = true;
-            Guid player;
-            player = QueuedCommands.Dequeue();
-            Ai.DoEndTurn(game, this, player);
+            Ai.DoEndTurn(game, this, QueuedCommands.Dequeue());
             RunningCommand = false;
         }
 

@@ -1092,8 +1092,7 @@ namespace garvoVo.Logic.SXP.Controller
             var stockType = game.RoundDescription.IntegerReply;
             if (stockType != -1)
             {
-                var st = (StockType)stockType;
-                StockMovementController.Dividends(st, 1, game, messageManager);
+                StockMovementController.Dividends((StockType)stockType, 1, game, messageManager);
             }
 
             DoFollowupAction(action, game, activeplayer, messageManager);

@@ -345,14 +345,13 @@ namespace garvoVo.Logic.SXP.Controller
         {
             var originalimpl = (Game) original;
             var data = (SXPAdditionalData) originalimpl.NetworkGameInfos.AdditionalGameData;
-            Game game = CreateNewGame(original.MetaGameInfos.GameType, original.Id,
+            return CreateNewGame(original.MetaGameInfos.GameType, original.Id,
                                       data.TurnTimeInMinutes,
                                       data.SortedPlayerNamePairs,
                                       data.AdvancedBoard,
                                       data.Investors, data.Bonds,
                                       data.CommoditiesAndTaxes,
                                       data.ForecastDie, data.InvestorBidding, data.RandomSeed);
-            return game;
         }
 
         public override void PostReloadByTurnStepsAction(IBaseGameBase original, IBaseGameBase newgame)
@@ -593,9 +592,7 @@ namespace garvoVo.Logic.SXP.Controller
             // EndPhase sorts cash in descending order, so it is reversed here to give
             // CalculateEloPosition the ascending order it relies on; the poorest player gets
             // position 0.
-            var reversePoints = Enumerable.Reverse(points);
-            var reversePointsList = reversePoints.ToList();
-            game.MetaGameInfos.PlayerIdRankDictionary = CalculateEloPosition(reversePointsList);
+            game.MetaGameInfos.PlayerIdRankDictionary = CalculateEloPosition(Enumerable.Reverse(points).ToList());
         }
 
         /// <summary>
