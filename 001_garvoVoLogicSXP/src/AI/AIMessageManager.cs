@@ -356,7 +356,7 @@ namespace garvoVo.Logic.SXP.AI
                         // needs at least seven entries and each split row at least six.
                         for (int j = 0; j < 6; j++)
                             Console.Write("{0}+{1}, ", p.NumberRegularShares[i][j], p.NumberSplitShares[i][j]);
-                        Console.WriteLine(p.NumberRegularShares[i][6]);
+                        Console.WriteLine(p.NumberRegularShares[i][(int)StockType.Unknown]);
                     }
                 }
             }

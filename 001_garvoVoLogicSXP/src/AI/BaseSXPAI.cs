@@ -151,7 +151,7 @@ namespace garvoVo.Logic.SXP.AI
                     var bidCost = GameComponentsController.GetBidCost(t, player);
                     // Double Pay variant: the cost of the player's existing bid on another pile is
                     // added. Only the first such pile counts because of the break.
-                    if (game.OptionalRules[2])
+                    if (game.OptionalRules[(int)OptionalRules.TwoPlayers])
                     {
                         for (int j = 0; j < game.StockPileBids.Length; j++)
                         {
@@ -259,7 +259,7 @@ namespace garvoVo.Logic.SXP.AI
                     var bidCost = GameComponentsController.GetBidCost(t, player);
                     // The first level the investor's cash cannot cover ends the scan for this
                     // pile.
-                    if (bidCost <= GameComponentsController.GetInvestorCash(game.InvestorToBid[i], game.OptionalRules[2]))
+                    if (bidCost <= GameComponentsController.GetInvestorCash(game.InvestorToBid[i], game.OptionalRules[(int)OptionalRules.TwoPlayers]))
                     {
                         actions.Add(new AIActionHolder()
                         {
@@ -743,7 +743,7 @@ namespace garvoVo.Logic.SXP.AI
             for (var l = 7; l > 0; l--)
             {
                 var cost = GameComponentsController.GetBidCost(l, player);
-                if (game.OptionalRules[2]) //Double Pay
+                if (game.OptionalRules[(int)OptionalRules.TwoPlayers]) //Double Pay
                 {
                     for (int i = 0; i < game.StockPileBids.Length; i++)
                     {
@@ -778,7 +778,7 @@ namespace garvoVo.Logic.SXP.AI
             var playerids = new List<Guid>(game.PlayerGuidsSorted);
             playerids.Remove(player.Id);
 
-            if (!game.OptionalRules[2]) //variant 3 - Double pay. If not enabled, players with bids somewhere cant bid
+            if (!game.OptionalRules[(int)OptionalRules.TwoPlayers]) //variant 3 - Double pay. If not enabled, players with bids somewhere cant bid
             {
                 for (int i = 0; i < game.StockPileBids.Length; i++)
                 {
@@ -866,7 +866,7 @@ namespace garvoVo.Logic.SXP.AI
             var bidlevel = (pile.CurrentMeeplePlace >= 6 || !player.Investors.Contains(InvestorType.CunningCarlos)) ? 7 : 6;
 
             var bidcost = GameComponentsController.GetBidCost(bidlevel, player);
-            if (game.OptionalRules[2]) //Double Pay
+            if (game.OptionalRules[(int)OptionalRules.TwoPlayers]) //Double Pay
             {
                 for (int i = 0; i < game.StockPileBids.Length; i++)
                 {
@@ -904,7 +904,7 @@ namespace garvoVo.Logic.SXP.AI
         /// </summary>
         public static double StockVolitility(Game game, StockType type, bool up)
         {
-            if (!game.OptionalRules[0])
+            if (!game.OptionalRules[(int)OptionalRules.AdvancedBoard])
                 return 1.0;
 
             return up ? VOLITILITY_MULT_UP[(int)type] : VOLITILITY_MULT_DOWN[(int)type];
@@ -912,7 +912,7 @@ namespace garvoVo.Logic.SXP.AI
 
         public static double StockVolitility(Game game, int type, bool up)
         {
-            if (!game.OptionalRules[0])
+            if (!game.OptionalRules[(int)OptionalRules.AdvancedBoard])
                 return 1.0;
 
             return up ?  VOLITILITY_MULT_UP[type] : VOLITILITY_MULT_DOWN[type];

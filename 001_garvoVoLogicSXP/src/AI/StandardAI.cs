@@ -500,7 +500,7 @@ namespace garvoVo.Logic.SXP.AI
                     // Under optional rule 2, with two unowned piles left and none of them mine,
                     // the AI contests an owned pile where it can, picking the best value minus
                     // cost.
-                    if ((game.OptionalRules[2]) && HeHasTwoIHaveNone(game, player))
+                    if ((game.OptionalRules[(int)OptionalRules.TwoPlayers]) && HeHasTwoIHaveNone(game, player))
                     {
                         if (canBidOnHisPile(game, moveList, player))
                         {
@@ -652,7 +652,7 @@ namespace garvoVo.Logic.SXP.AI
                     double threshold = (player.Investors.Contains(InvestorType.LucrativeLi)) ? StandardAI.aiParameters[aiPersonality, (int)AI_PARAMETER.BOND_THRESHOLD_LI] : StandardAI.aiParameters[aiPersonality, (int)AI_PARAMETER.BOND_THRESHOLD_NORMAL];
                     // In the rule-2 game without Li, the two-player threshold replaces both
                     // others.
-                    if (game.OptionalRules[2] && (!player.Investors.Contains(InvestorType.LucrativeLi)))
+                    if (game.OptionalRules[(int)OptionalRules.TwoPlayers] && (!player.Investors.Contains(InvestorType.LucrativeLi)))
                         threshold = StandardAI.aiParameters[aiPersonality, (int)AI_PARAMETER.TWO_P_BOND_THRESHOLD];
                     if (benefit < threshold)
                         i++;
@@ -820,7 +820,7 @@ namespace garvoVo.Logic.SXP.AI
             // stay away from all the really useless things about picking investors, at least for now...
             // maybe I can be helped to do a better job, if I'm using these to help experiment some more, and make sure I'm picking somewhat intelligently.
 
-            bool random = game.OptionalRules[6];
+            bool random = game.OptionalRules[(int)OptionalRules.InvestorBidding];
             if (random)
                 BaseSXPAI.CallActualAction(playerId, moveList[game.RandGenerator.Next(moveList.Count)], messageManager);
             else
@@ -1136,7 +1136,7 @@ namespace garvoVo.Logic.SXP.AI
                 }
                 bool lastRound = game.CurrentRoundIndex == game.EndRoundIndex;
                 // Under optional rule 0, StanfordSteel is held until the last round.
-                if ((game.OptionalRules[0]) && (i == (int)StockType.StanfordSteel) && !lastRound)
+                if ((game.OptionalRules[(int)OptionalRules.AdvancedBoard]) && (i == (int)StockType.StanfordSteel) && !lastRound)
                     continue;
                 // minority stock people want to hang on for a while, in case we go bust, unless I have I what I want out of it
                 // and protect against not selling it forever in case someone was hooking me that round
@@ -1334,7 +1334,7 @@ namespace garvoVo.Logic.SXP.AI
         {
             // Under optional rule 0 the position index maps through the advanced value table.
             // Otherwise the position itself is the price.
-            return game.OptionalRules[0] ? StockMovementController.AdvancedStockValues[(int) type][game.StockValues[(int) type]] : game.StockValues[(int) type];
+            return game.OptionalRules[(int)OptionalRules.AdvancedBoard] ? StockMovementController.AdvancedStockValues[(int) type][game.StockValues[(int) type]] : game.StockValues[(int) type];
         }
         private double StockValuation(Game game, Player currentPlayer, StockType type, Player thinkingPlayer)
         {
@@ -1825,10 +1825,10 @@ namespace garvoVo.Logic.SXP.AI
                 case InvestorType.AgileAna:
                     // Hand-tuned base worth of each investor, with shifts for the optional rules
                     // that are active.
-                    return 1.4 + (game.OptionalRules[0] ? -1.3 : 0.0);
+                    return 1.4 + (game.OptionalRules[(int)OptionalRules.AdvancedBoard] ? -1.3 : 0.0);
 
                 case InvestorType.BillionaireBill:
-                    return 8.0 + (game.OptionalRules[0] ? -2 : 0) + (game.OptionalRules[3] ? 0.6 : -2.3); 
+                    return 8.0 + (game.OptionalRules[(int)OptionalRules.AdvancedBoard] ? -2 : 0) + (game.OptionalRules[(int)OptionalRules.Bonds] ? 0.6 : -2.3); 
 
                 case InvestorType.BrokerBernie:
                     return -1.2;
@@ -1837,28 +1837,28 @@ namespace garvoVo.Logic.SXP.AI
                     return -2.9;
 
                 case InvestorType.CrazyCramer:
-                    return 0.0 + (game.OptionalRules[0] ? 2.5 : 0.0);
+                    return 0.0 + (game.OptionalRules[(int)OptionalRules.AdvancedBoard] ? 2.5 : 0.0);
 
                 case InvestorType.CunningCarlos:
-                    return -2.9 + (game.OptionalRules[0] ? 1.2 : 0.0);
+                    return -2.9 + (game.OptionalRules[(int)OptionalRules.AdvancedBoard] ? 1.2 : 0.0);
 
                 case InvestorType.DaringDangote:
                     return 0.5;
 
                 case InvestorType.DiscountDonald:
-                    return -2.8 + (game.OptionalRules[4] ? -0.3 : 1.0);
+                    return -2.8 + (game.OptionalRules[(int)OptionalRules.CommoditiesAndTaxes] ? -0.3 : 1.0);
 
                 case InvestorType.DividendDeborah:
                     return 0.6;
 
                 case InvestorType.GoldenGraham:
-                    return -5.0 + (game.OptionalRules[0] ? 0.3 : -1.3);
+                    return -5.0 + (game.OptionalRules[(int)OptionalRules.AdvancedBoard] ? 0.3 : -1.3);
 
                 case InvestorType.LucrativeLi:
-                    return 5.8 + (game.OptionalRules[0]? -0.4 : 1.4) + (game.OptionalRules[4] ? 0.2 : -1.0);
+                    return 5.8 + (game.OptionalRules[(int)OptionalRules.AdvancedBoard]? -0.4 : 1.4) + (game.OptionalRules[(int)OptionalRules.CommoditiesAndTaxes] ? 0.2 : -1.0);
 
                 case InvestorType.MaverickMark:
-                    return 5.7 + (game.OptionalRules[0] ? -0.3 : 1.4) + (game.OptionalRules[4] ? -0.2 : 1.0);
+                    return 5.7 + (game.OptionalRules[(int)OptionalRules.AdvancedBoard] ? -0.3 : 1.4) + (game.OptionalRules[(int)OptionalRules.CommoditiesAndTaxes] ? -0.2 : 1.0);
 
                 case InvestorType.MayknowMartha:
                     return 2.6;
@@ -1866,7 +1866,7 @@ namespace garvoVo.Logic.SXP.AI
                 case InvestorType.SecretiveStuart:
                     double retVal = -1.5;
                     // hidden forecast is not visible if optional rules is on
-                    if (game.OptionalRules[6])
+                    if (game.OptionalRules[(int)OptionalRules.InvestorBidding])
                     {
                         // Under rule 6, Stuart loses 1.5 if Warren is among the investors up for
                         // bid. Otherwise it loses 1.5 for each player who holds Warren.
@@ -1965,7 +1965,7 @@ namespace garvoVo.Logic.SXP.AI
             // Column 6 holds that opponent's shares of unknown type, spread evenly across the
             // stocks not ruled out. Six unknown shares with two stocks ruled out gives 1.5 per
             // stock. If all six were ruled out, this stock would already have returned above.
-            return thinkingPlayer.NumberRegularShares[oppIndex][stockIndex] + 2.0*thinkingPlayer.NumberSplitShares[oppIndex][stockIndex] + ((double)thinkingPlayer.NumberRegularShares[oppIndex][6])/numberNotNoing;
+            return thinkingPlayer.NumberRegularShares[oppIndex][stockIndex] + 2.0*thinkingPlayer.NumberSplitShares[oppIndex][stockIndex] + ((double)thinkingPlayer.NumberRegularShares[oppIndex][(int)StockType.Unknown])/numberNotNoing;
         }
 
         #endregion
@@ -2013,7 +2013,7 @@ namespace garvoVo.Logic.SXP.AI
         {
             int max = MaximumBid(player, alternateCashAmt);
             double multiplier = StandardAI.aiParameters[aiPersonality, (int) AI_PARAMETER.EXCESS_CASH_VALUE];
-            if (game.OptionalRules[3])
+            if (game.OptionalRules[(int)OptionalRules.Bonds])
                 multiplier *= 1.1;
             else
                 multiplier *= .6;
@@ -2049,7 +2049,7 @@ namespace garvoVo.Logic.SXP.AI
         private bool CausesRiskySplit(Game game, Player player, int stockIndex, int steps)
         {
             // Only under optional rule 0, and only for a move of at least one step.
-            if (!game.OptionalRules[0] || (steps == 0))
+            if (!game.OptionalRules[(int)OptionalRules.AdvancedBoard] || (steps == 0))
                 return false;
             int maxPositions = StockMovementController.AdvancedStockValues[stockIndex].Length;
             if (game.StockValues[stockIndex] + steps >= maxPositions)
@@ -2241,7 +2241,7 @@ namespace garvoVo.Logic.SXP.AI
                 {
                     // On the standard track, 11 positions. A growth that reaches the end pays 10
                     // per split share.
-                    int maxValue = game.OptionalRules[0] ? StockMovementController.AdvancedStockValues[stckIdx].Length : 11;
+                    int maxValue = game.OptionalRules[(int)OptionalRules.AdvancedBoard] ? StockMovementController.AdvancedStockValues[stckIdx].Length : 11;
                     if (game.StockValues[stckIdx] + (1 + ft - ForecastType.Grow1) >= maxValue)
                         retVal += 10 * targetPlayer.NumberSplitShares[playerIndex][stckIdx];
                 }
@@ -2387,7 +2387,7 @@ namespace garvoVo.Logic.SXP.AI
                         thisValue++;
                     if (game.StockSoldThisRound[i] && MightBankrupt(game, i, player))
                         thisValue += 100.0;
-                    if (game.OptionalRules[2])
+                    if (game.OptionalRules[(int)OptionalRules.TwoPlayers])
                         thisValue -= 2;    // two player games lead to cash outs, we want to be ready
                     if (thisValue > oldValue)
                     {
@@ -2499,7 +2499,7 @@ namespace garvoVo.Logic.SXP.AI
                     maximumEstimatedStock = i;
                 }
                 // extra smarts on advanced StanfordSteel
-                if (game.OptionalRules[0] && (i == (int)StockType.StanfordSteel))
+                if (game.OptionalRules[(int)OptionalRules.AdvancedBoard] && (i == (int)StockType.StanfordSteel))
                     myValue *= BaseSXPAI.StockVolitility(game, i, false) / BaseSXPAI.StockVolitility(game, i, true);
                 if (myValue < minimumEstimatedValue)
                 {

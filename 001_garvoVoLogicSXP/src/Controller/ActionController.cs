@@ -35,7 +35,7 @@ namespace garvoVo.Logic.SXP.Controller
 
             var cost = GameComponentsController.GetBidCost(meeplePlace, activeplayer);
 
-            var investorCash = GameComponentsController.GetInvestorCash(game.InvestorToBid[pileIndex], game.OptionalRules[2]);
+            var investorCash = GameComponentsController.GetInvestorCash(game.InvestorToBid[pileIndex], game.OptionalRules[(int)OptionalRules.TwoPlayers]);
             if (cost > investorCash) throw new Exception("Not enough Cash");
 
             //can't afford or not allowed to bid 
@@ -66,7 +66,7 @@ namespace garvoVo.Logic.SXP.Controller
                     }
                 }
 
-                if (bids == 0 || (game.OptionalRules[2] && bids == 1))
+                if (bids == 0 || (game.OptionalRules[(int)OptionalRules.TwoPlayers] && bids == 1))
                     members.Add(player);
             }
 
@@ -263,7 +263,7 @@ namespace garvoVo.Logic.SXP.Controller
             messageManager.DisplayChangePhase(GamePhase.InformationPhase);
 
             List<ForecastType> forecastDice;
-            if (game.OptionalRules[5])
+            if (game.OptionalRules[(int)OptionalRules.ForecastDice])
             {
                 forecastDice = GameComponentsController.RollForcastDice(game);
                 messageManager.DisplayForecastDiceRolled(new List<ForecastType>(forecastDice));
@@ -310,7 +310,7 @@ namespace garvoVo.Logic.SXP.Controller
                     StockType = stockType
                 });
 
-                if (game.OptionalRules[2])
+                if (game.OptionalRules[(int)OptionalRules.TwoPlayers])
                 {
                     stockType = stockTypes[game.RandGenerator.Next(stockTypes.Count)];
                     stockTypes.Remove(stockType);
@@ -328,7 +328,7 @@ namespace garvoVo.Logic.SXP.Controller
                 messageManager.DisplayPlayerForecast(player.Id, new List<ForecastPair>(player.KnownForecasts));
             }
 
-            if (!game.OptionalRules[2])
+            if (!game.OptionalRules[(int)OptionalRules.TwoPlayers])
             {
                 var stockType = stockTypes[game.RandGenerator.Next(stockTypes.Count)];
                 stockTypes.Remove(stockType);
@@ -446,7 +446,7 @@ namespace garvoVo.Logic.SXP.Controller
                 bid.CunningCarlosBlocker = false;
             }
 
-            if (game.OptionalRules[1])
+            if (game.OptionalRules[(int)OptionalRules.Investors])
             {
                 foreach (var playerId in game.PlayerOrder)
                 {
@@ -546,7 +546,7 @@ namespace garvoVo.Logic.SXP.Controller
             var cost = GameComponentsController.GetBidCost(meeplePlace, activeplayer);
 
             //check for full park
-            if (game.OptionalRules[2])
+            if (game.OptionalRules[(int)OptionalRules.TwoPlayers])
             {
                 for (int i = 0; i < game.StockPileBids.Length; i++)
                 {
@@ -841,7 +841,7 @@ namespace garvoVo.Logic.SXP.Controller
             game.Phase = GamePhase.EndPhase;
             messageManager.DisplayChangePhase(GamePhase.EndPhase);
 
-            if (game.OptionalRules[3])
+            if (game.OptionalRules[(int)OptionalRules.Bonds])
             {
                 messageManager.DisplaySellingAllBonds();
                 foreach (var member in game.PlayerOrder)
@@ -859,7 +859,7 @@ namespace garvoVo.Logic.SXP.Controller
                 }
             }
 
-            if (game.OptionalRules[4])
+            if (game.OptionalRules[(int)OptionalRules.CommoditiesAndTaxes])
             {
                 messageManager.DisplayEvaluateCommoditiesAndTaxes();
 
@@ -941,7 +941,7 @@ namespace garvoVo.Logic.SXP.Controller
                     {
                         GameComponentsController.RemoveStockFromNormal(index, (StockType)i, game);
                     }
-                    if (game.OptionalRules[0])
+                    if (game.OptionalRules[(int)OptionalRules.AdvancedBoard])
                         value += numberRegular * StockMovementController.AdvancedStockValues[i][game.StockValues[i]];
                     else
                         value += numberRegular * game.StockValues[i];
@@ -951,7 +951,7 @@ namespace garvoVo.Logic.SXP.Controller
                     {
                         GameComponentsController.RemoveStockFromSplit(index, (StockType)i, game);
                     }
-                    if (game.OptionalRules[0])
+                    if (game.OptionalRules[(int)OptionalRules.AdvancedBoard])
                         value += 2 * numberSplit * StockMovementController.AdvancedStockValues[i][game.StockValues[i]];
                     else
                         value += 2 * numberSplit * game.StockValues[i];
@@ -1142,12 +1142,12 @@ namespace garvoVo.Logic.SXP.Controller
             game.Phase = GamePhase.RoundEndPhase;
             messageManager.DisplayChangePhase(GamePhase.RoundEndPhase);
 
-            if (game.OptionalRules[3])
+            if (game.OptionalRules[(int)OptionalRules.Bonds])
             {
                 game.RoundDescription.EnqueuedActions.Add(new BondsIncomeAction());
             }
 
-            if (game.OptionalRules[1])
+            if (game.OptionalRules[(int)OptionalRules.Investors])
             {
                 foreach (var member in game.PlayerOrder)
                 {
@@ -1251,7 +1251,7 @@ namespace garvoVo.Logic.SXP.Controller
                     GameComponentsController.RemoveStockFromSplit(indexInGame, (StockType)stockIter, game);
                     GameComponentsController.AddRegularStock(indexInGame, (StockType)stockIter, true, game);
                 }
-                if (game.OptionalRules[0])
+                if (game.OptionalRules[(int)OptionalRules.AdvancedBoard])
                     valueOfStock += command[stockIter + 6] * StockMovementController.AdvancedStockValues[stockIter][game.StockValues[stockIter]];
                 else
                     valueOfStock += command[stockIter + 6] * game.StockValues[stockIter];
@@ -1260,7 +1260,7 @@ namespace garvoVo.Logic.SXP.Controller
                 {
                     GameComponentsController.RemoveStockFromNormal(indexInGame, (StockType)stockIter, game);
                 }
-                if (game.OptionalRules[0])
+                if (game.OptionalRules[(int)OptionalRules.AdvancedBoard])
                     valueOfStock += command[stockIter] * StockMovementController.AdvancedStockValues[stockIter][game.StockValues[stockIter]];
                 else
                     valueOfStock += command[stockIter] * game.StockValues[stockIter];
@@ -1433,7 +1433,7 @@ namespace garvoVo.Logic.SXP.Controller
                     }
                 }
 
-                if (bids == 0 || (game.OptionalRules[2] && bids == 1))
+                if (bids == 0 || (game.OptionalRules[(int)OptionalRules.TwoPlayers] && bids == 1))
                     members.Add(player);
             }
 
@@ -1510,7 +1510,7 @@ namespace garvoVo.Logic.SXP.Controller
                                     }
                                     else
                                     {
-                                        otherPlayer.NumberActionCards[pindex][2]++;
+                                        otherPlayer.NumberActionCards[pindex][(int)ActionCardType.Unknown]++;
                                     }
                                 }
                             }
@@ -1613,7 +1613,7 @@ namespace garvoVo.Logic.SXP.Controller
             var currentCards = new List<StockpileCard>();
 
             var horses = 1;
-            if (game.OptionalRules[2])
+            if (game.OptionalRules[(int)OptionalRules.TwoPlayers])
                 horses = 2;
             //Flip as many Cards as you have Playing Pieces on Commodity Tracks
             for (int i = 0; i < horses; i++)
@@ -1737,7 +1737,7 @@ namespace garvoVo.Logic.SXP.Controller
 
             messageManager.DisplayNewRound(game.CurrentRoundIndex);
 
-            if (game.OptionalRules[3])
+            if (game.OptionalRules[(int)OptionalRules.Bonds])
                 game.RoundDescription.EnqueuedActions.Add(new BondsBuyingPhaseAction());
             else
                 game.RoundDescription.EnqueuedActions.Add(new InformationPhaseAction());
@@ -1778,7 +1778,7 @@ namespace garvoVo.Logic.SXP.Controller
             messageManager.DisplayChangePhase(GamePhase.SupplyPhase);
 
             int pilescount = game.Players.Count;
-            if (game.OptionalRules[2])
+            if (game.OptionalRules[(int)OptionalRules.TwoPlayers])
                 pilescount = 4;
 
             for (var pilecount = 0; pilecount < pilescount; pilecount++)
@@ -1806,7 +1806,7 @@ namespace garvoVo.Logic.SXP.Controller
                 game.RoundDescription.EnqueuedActions.Add(new EndTurnAction());
             }
 
-            if (game.OptionalRules[2])
+            if (game.OptionalRules[(int)OptionalRules.TwoPlayers])
             {
                 foreach (var member in game.PlayerOrder)
                 {
@@ -1816,7 +1816,7 @@ namespace garvoVo.Logic.SXP.Controller
                 }
             }
 
-            if (game.OptionalRules[4])
+            if (game.OptionalRules[(int)OptionalRules.CommoditiesAndTaxes])
                 game.RoundDescription.EnqueuedActions.Add(new CommoditySupplyPhaseAction());
             else
                 game.RoundDescription.EnqueuedActions.Add(new DemandPhaseAction());
@@ -1831,8 +1831,8 @@ namespace garvoVo.Logic.SXP.Controller
 
             game.AwaitingInputFromPlayers.Remove(activeplayer.Id);
 
-            if ((intList.Count != 1 || game.OptionalRules[2]) &&
-                (intList.Count != 2 || !game.OptionalRules[2]))
+            if ((intList.Count != 1 || game.OptionalRules[(int)OptionalRules.TwoPlayers]) &&
+                (intList.Count != 2 || !game.OptionalRules[(int)OptionalRules.TwoPlayers]))
                 throw new Exception("Incorrect investor amount chosen");
 
             foreach (var e in intList)
@@ -1843,7 +1843,7 @@ namespace garvoVo.Logic.SXP.Controller
 
             activeplayer.Investors.Clear();
 
-            if (game.OptionalRules[6])
+            if (game.OptionalRules[(int)OptionalRules.InvestorBidding])
             {
                 foreach (var e in intList)
                 {
@@ -1871,7 +1871,7 @@ namespace garvoVo.Logic.SXP.Controller
 
             var investorAmount = 2;
 
-            if (game.OptionalRules[2])
+            if (game.OptionalRules[(int)OptionalRules.TwoPlayers])
                 investorAmount = 4;
 
             for (var i = 0; i < investorAmount; i++)
@@ -1927,7 +1927,7 @@ namespace garvoVo.Logic.SXP.Controller
             for (int i = 0; i < game.PlayerGuidsSorted.Count; i++)
             {
                 var player = game.Players[game.PlayerGuidsSorted[i]];
-                if (game.OptionalRules[1])
+                if (game.OptionalRules[(int)OptionalRules.Investors])
                 {
                     foreach (var investor in player.Investors)
                     {
@@ -1937,7 +1937,7 @@ namespace garvoVo.Logic.SXP.Controller
                 else
                 {
                     player.Cash = 20;
-                    if (game.OptionalRules[2])
+                    if (game.OptionalRules[(int)OptionalRules.TwoPlayers])
                         player.Cash = 30;
                 }
 
@@ -1949,7 +1949,7 @@ namespace garvoVo.Logic.SXP.Controller
                     if (j == i)
                         otherPlayer.NumberRegularShares[i][(int)st]++;
                     else
-                        otherPlayer.NumberRegularShares[i][6]++;
+                        otherPlayer.NumberRegularShares[i][(int)StockType.Unknown]++;
                 }
 
                 //find a card of the starting stock in the market deck and remove it
@@ -1967,7 +1967,7 @@ namespace garvoVo.Logic.SXP.Controller
 
             game.MarketDeck = game.MarketDeck.OrderBy(a => game.RandGenerator.Next()).ToList();
 
-            if (game.OptionalRules[4])
+            if (game.OptionalRules[(int)OptionalRules.CommoditiesAndTaxes])
             {
                 game.CommerceDeck = GameComponentsController.CreateSuffledCommerceDeck(game);
             }
@@ -2002,10 +2002,10 @@ namespace garvoVo.Logic.SXP.Controller
                 InvestorType.WiseWarren,
             };
 
-            if (game.OptionalRules[4])
+            if (game.OptionalRules[(int)OptionalRules.CommoditiesAndTaxes])
                 game.InvestorsLeft.Add(InvestorType.DaringDangote);
 
-            if (game.OptionalRules[3])
+            if (game.OptionalRules[(int)OptionalRules.Bonds])
                 game.InvestorsLeft.Add(InvestorType.LucrativeLi);
 
             game.InvestorToBid = new List<InvestorType>();
@@ -2017,7 +2017,7 @@ namespace garvoVo.Logic.SXP.Controller
                 game.RoundDescription.EnqueuedActions.Add(new EndTurnAction());
             }
 
-            if (game.OptionalRules[6])
+            if (game.OptionalRules[(int)OptionalRules.InvestorBidding])
             {
                 game.RoundDescription.EnqueuedActions.Add(new InvestorBiddingPhaseAction());
             }
@@ -2033,7 +2033,7 @@ namespace garvoVo.Logic.SXP.Controller
         {
             var a = (StartGameAction)action;
 
-            if (game.OptionalRules[1])
+            if (game.OptionalRules[(int)OptionalRules.Investors])
             {
                 game.RoundDescription.EnqueuedActions.Add(new InvestorPickingPhaseAction());
             }

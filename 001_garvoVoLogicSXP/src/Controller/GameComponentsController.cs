@@ -246,45 +246,45 @@ namespace garvoVo.Logic.SXP.Controller
 
             // Fee slots 2, 1 and 0 hold 3K, 2K and 1K fees. With BrokerBernie every fee is earned
             // instead of paid, so 1 of each gives +6 instead of -6.
-            for (int i = 0; i < player.UnpaidFees[2]; i++)
+            for (int i = 0; i < player.UnpaidFees[(int)FeeType.F3K]; i++)
             {
                 if (player.Investors.Contains(InvestorType.BrokerBernie))
                 {
                     money += 3;
-                    amountpaid[2]++;
+                    amountpaid[(int)FeeType.F3K]++;
                 }
                 else
                 {
                     money -= 3;
-                    amountpaid[2]++;
+                    amountpaid[(int)FeeType.F3K]++;
                 }
             }
 
-            for (int i = 0; i < player.UnpaidFees[1]; i++)
+            for (int i = 0; i < player.UnpaidFees[(int)FeeType.F2K]; i++)
             {
                 if (player.Investors.Contains(InvestorType.BrokerBernie))
                 {
                     money += 2;
-                    amountpaid[1]++;
+                    amountpaid[(int)FeeType.F2K]++;
                 }
                 else
                 {
                     money -= 2;
-                    amountpaid[1]++;
+                    amountpaid[(int)FeeType.F2K]++;
                 }
             }
 
-            for (int i = 0; i < player.UnpaidFees[0]; i++)
+            for (int i = 0; i < player.UnpaidFees[(int)FeeType.F1K]; i++)
             {
                 if (player.Investors.Contains(InvestorType.BrokerBernie))
                 {
                     money++;
-                    amountpaid[0]++;
+                    amountpaid[(int)FeeType.F1K]++;
                 }
                 else
                 {
                     money--;
-                    amountpaid[0]++;
+                    amountpaid[(int)FeeType.F1K]++;
                 }
             }
 
@@ -322,12 +322,12 @@ namespace garvoVo.Logic.SXP.Controller
                 {
                     // Without visibility of the exact type, the viewer's hidden-share slot (index
                     // 6) is spent instead, so the count of unknown cards shrinks by one.
-                    player.NumberRegularShares[indexofplayer][6]--;
-                    if (player.NumberRegularShares[indexofplayer][6] < 0) throw new Exception("Negative shares");
+                    player.NumberRegularShares[indexofplayer][(int)StockType.Unknown]--;
+                    if (player.NumberRegularShares[indexofplayer][(int)StockType.Unknown] < 0) throw new Exception("Negative shares");
                 }
                 // HasNoShares is set only when both the specific count and the hidden count are
                 // zero, meaning this viewer can rule out the stock entirely.
-                if (player.NumberRegularShares[indexofplayer][(int)stockType] == 0 && player.NumberRegularShares[indexofplayer][6] == 0) player.HasNoShares[indexofplayer][(int)stockType] = true;
+                if (player.NumberRegularShares[indexofplayer][(int)stockType] == 0 && player.NumberRegularShares[indexofplayer][(int)StockType.Unknown] == 0) player.HasNoShares[indexofplayer][(int)stockType] = true;
             }
         }
 
@@ -403,8 +403,8 @@ namespace garvoVo.Logic.SXP.Controller
                 if (difference > 0)
                 {
                     player.NumberRegularShares[indexofplayer][(int)stockType] += difference;
-                    player.NumberRegularShares[indexofplayer][6] -= difference;
-                    if (player.NumberRegularShares[indexofplayer][6] < 0) throw new Exception("Negative shares");
+                    player.NumberRegularShares[indexofplayer][(int)StockType.Unknown] -= difference;
+                    if (player.NumberRegularShares[indexofplayer][(int)StockType.Unknown] < 0) throw new Exception("Negative shares");
                 }
             }
         }
@@ -427,7 +427,7 @@ namespace garvoVo.Logic.SXP.Controller
                 }
                 else
                 {
-                    player.NumberRegularShares[indexofplayer][6]++;
+                    player.NumberRegularShares[indexofplayer][(int)StockType.Unknown]++;
                     // An unknown card could be any of the six stocks, so every "has none" flag for
                     // that player is cleared for this viewer.
                     for (int i = 0; i < 6; i++) player.HasNoShares[indexofplayer][i] = false;
@@ -450,7 +450,7 @@ namespace garvoVo.Logic.SXP.Controller
                 }
                 else
                 {
-                    player.NumberRegularShares[indexofplayer][6]++;
+                    player.NumberRegularShares[indexofplayer][(int)StockType.Unknown]++;
                     // The same rule as the card overload: a hidden share clears all six "has none"
                     // flags, since the viewer cannot tell which stock it is.
                     for (int i = 0; i < 6; i++) player.HasNoShares[indexofplayer][i] = false;
@@ -507,7 +507,7 @@ namespace garvoVo.Logic.SXP.Controller
             var player = game.Players[playerId];
             // Commodities[6] holds the tax cards. The table allows 0 to 7 of them, which matches
             // the seven Taxes cards in the commerce deck. Three tax cards cost 12.
-            int tax = TaxValue[player.Commodities[6]];
+            int tax = TaxValue[player.Commodities[(int)CommodityType.Taxes]];
             if (tax < 0)
             {
                 player.Cash += tax;
@@ -543,7 +543,7 @@ namespace garvoVo.Logic.SXP.Controller
                 {
                     // A viewer who does not know this card's type holds it in the hidden slot at
                     // index 2, so that count drops instead.
-                    relaventPlayer.NumberActionCards[playerindex][2]--;
+                    relaventPlayer.NumberActionCards[playerindex][(int)ActionCardType.Unknown]--;
                 }
             }
         }

@@ -72,22 +72,22 @@ namespace garvoVo.Logic.SXP.Controller
                 PlayerOrder = new List<Guid>(),
                 UndoActions = new List<SXPActionBase>(),
                 RandomSeed = randSeed,
-                OptionalRules = new bool[7],
+                OptionalRules = new bool[(int)OptionalRules.COUNT],
                 CurrentRoundIndex = 0,
                 InvestorsTriggered = new List<InvestorType>(),
                 HiddenForecast = new List<ForecastPair>()
             };
 
             var retgame = game;
-            retgame.OptionalRules[0] = advancedboard;
-            retgame.OptionalRules[3] = bonds;
-            retgame.OptionalRules[4] = commoditiesandtaxes;
-            retgame.OptionalRules[1] = investors;
-            retgame.OptionalRules[5] = forecastdie;
+            retgame.OptionalRules[(int)OptionalRules.AdvancedBoard] = advancedboard;
+            retgame.OptionalRules[(int)OptionalRules.Bonds] = bonds;
+            retgame.OptionalRules[(int)OptionalRules.CommoditiesAndTaxes] = commoditiesandtaxes;
+            retgame.OptionalRules[(int)OptionalRules.Investors] = investors;
+            retgame.OptionalRules[(int)OptionalRules.ForecastDice] = forecastdie;
             // Two-player games are switched on by player count, not by a caller flag, and this
             // slot later fixes the number of stock piles at 4.
-            retgame.OptionalRules[2] = sortedPlayerNamePairs.Count == 2;
-            retgame.OptionalRules[6] = investorbidding;
+            retgame.OptionalRules[(int)OptionalRules.TwoPlayers] = sortedPlayerNamePairs.Count == 2;
+            retgame.OptionalRules[(int)OptionalRules.InvestorBidding] = investorbidding;
             
             // Every player's first deadline is one turn length from creation time.
             retgame.MetaGameInfos.PlayerDueTimes = sortedPlayerNamePairs.Select(pic => pic.Id).ToDictionary(guid => guid, guid => DateTime.UtcNow + retgame.MetaGameInfos.TimeForTurn);
@@ -160,7 +160,7 @@ namespace garvoVo.Logic.SXP.Controller
             // pile count set here (players, or 4 in a two-player game) takes effect. StockPileBids
             // keeps the branch sizing, which gives the same count.
             numberOfStockpiles = retgame.Players.Count;
-            if (retgame.OptionalRules[2])
+            if (retgame.OptionalRules[(int)OptionalRules.TwoPlayers])
                 numberOfStockpiles = 4;
             retgame.StockPiles = new List<StockpileCard>[numberOfStockpiles];
             for (var i = 0; i < numberOfStockpiles; i++)

@@ -47,7 +47,7 @@ namespace garvoVo.Logic.SXP.Controller
                 game.StockValues[(int)stockType] += 1;
 
                 //dividend for stanford steel in advanced mode
-                if ( stockType == StockType.StanfordSteel && game.StockValues[(int)stockType] % 2 ==0 && game.OptionalRules[0])
+                if ( stockType == StockType.StanfordSteel && game.StockValues[(int)stockType] % 2 ==0 && game.OptionalRules[(int)OptionalRules.AdvancedBoard])
                 {
                     int dividendAmount = game.StockValues[(int)stockType] == 10 ? 2 : 1;
                     messageManager.DisplayStockMoved(stockType, stepsAllreadyMade, true);
@@ -60,8 +60,8 @@ namespace garvoVo.Logic.SXP.Controller
 
                 // Split threshold is the row length in advanced mode, e.g. 6 for the first stock,
                 // and 11 in the basic game.
-                if ((game.OptionalRules[0] && game.StockValues[(int)stockType] == AdvancedStockValues[(int) stockType].Length)
-                    || ((!game.OptionalRules[0]) && game.StockValues[(int)stockType]  == 11 ))
+                if ((game.OptionalRules[(int)OptionalRules.AdvancedBoard] && game.StockValues[(int)stockType] == AdvancedStockValues[(int) stockType].Length)
+                    || ((!game.OptionalRules[(int)OptionalRules.AdvancedBoard]) && game.StockValues[(int)stockType]  == 11 ))
                 {
                     messageManager.DisplayStockMoved(stockType, stepsAllreadyMade, true);
                     // Split resets the price before the remaining steps resume, so a Grow5 from 9
@@ -110,7 +110,7 @@ namespace garvoVo.Logic.SXP.Controller
 
                 // The price reset sits inside the player loop, so it runs once per player with the
                 // same value.
-                if(!game.OptionalRules[0])
+                if(!game.OptionalRules[(int)OptionalRules.AdvancedBoard])
                     game.StockValues[(int)stockType] = 6;
                 else
                 {
@@ -168,7 +168,7 @@ namespace garvoVo.Logic.SXP.Controller
 
             // Restart price after bankruptcy is 5 in the basic game, or the per-stock value in
             // advanced mode.
-            if (game.OptionalRules[0])
+            if (game.OptionalRules[(int)OptionalRules.AdvancedBoard])
             {
                 game.StockValues[(int)stockType] = AdvancedStockStarts[(int)stockType];
             } 
