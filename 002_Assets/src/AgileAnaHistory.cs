@@ -29,8 +29,7 @@ public class AgileAnaHistory : MonoBehaviour
         HistoryManager.Instance.ProfileHelperFunction(playerId,AvatarRing,AvatarImage);
         for (var i = 0; i < ShareTypes.Count; i++)
         {
-            var stockType = ShareTypes[i];
-            stockType.SetActive(stocktypes.Contains((StockType)i));
+            ShareTypes[i].SetActive(stocktypes.Contains((StockType)i));
         }
 
         // Income is shown in thousands, e.g. 12 becomes "12k".

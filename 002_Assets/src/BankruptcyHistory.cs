@@ -15,8 +15,7 @@ public class BankruptcyHistory : MonoBehaviour
     {
         for (var i = 0; i < ShareTypes.Count; i++)
         {
-            var stockType2 = ShareTypes[i];
-            stockType2.SetActive(i==(int)stockType);
+            ShareTypes[i].SetActive(i==(int)stockType);
         }
     }
 

@@ -264,9 +264,9 @@ public class CardDragController : MonoBehaviour, IBeginDragHandler, IDragHandler
 		// at the raw pointer position; the first hit with an IDropHandler gets the drop and may
 		// call DragSuccess.
 		if(this.DragState == DragState.Dragging && !dragsuccess) {
-			var canvas = zfMonoBehaviourSingleton<zfTransitionQueueManager>.@_.gameObject.GetComponent<EventSystem>();
+			var eventSystem = zfMonoBehaviourSingleton<zfTransitionQueueManager>.@_.gameObject.GetComponent<EventSystem>();
 			//// Fire ray
-            var data = new PointerEventData(canvas);
+            var data = new PointerEventData(eventSystem);
 
             var mainCanvas = zfMonoBehaviourSingleton<zfTransitionQueueManager>.@_.GetComponent<Canvas>();
 

@@ -32,13 +32,11 @@ public class CleverChandaHistory : MonoBehaviour
         HistoryManager.Instance.ProfileHelperFunction(playerId,AvatarRing,AvatarImage);
         for (var i = 0; i < UpgradeShares.Count; i++)
         {
-            var stockType2 = UpgradeShares[i];
-            stockType2.SetActive((int)stockToUpgrade==i);
+            UpgradeShares[i].SetActive((int)stockToUpgrade==i);
         }
         for (var i = 0; i < DowngradeShares.Count; i++)
         {
-            var stockType2 = DowngradeShares[i];
-            stockType2.SetActive((int)stockToDiscard==i);
+            DowngradeShares[i].SetActive((int)stockToDiscard==i);
         }
 
         // The two arrows are exclusive. The downgrade arrow is shown when the discard came from a

@@ -23,8 +23,7 @@ public class DividendPayoutHistory : MonoBehaviour
     {
         for (var i = 0; i < Shares.Count; i++)
         {
-            var stockType2 = Shares[i];
-            stockType2.SetActive((int)stockType == i);
+            Shares[i].SetActive((int)stockType == i);
         }
         Div1.SetActive(amount==1);
         Div2.SetActive(amount==2);

@@ -84,16 +84,16 @@ public class EndTurnButton : zfMonoBehaviourSingleton<EndTurnButton>
             return;
         }
 
-        var instance = GameHolder.Instance.GetCurrentGameData();
+        var gameData = GameHolder.Instance.GetCurrentGameData();
 
-        switch (instance.Data.RoundDescription.ActionToComplete.Type)
+        switch (gameData.Data.RoundDescription.ActionToComplete.Type)
         {
             case garvoVo.Logic.SXP.Model.Actions.ActionType.ActionCard:
             case garvoVo.Logic.SXP.Model.Actions.ActionType.CleverChanda:
                 // When the player holds CleverChanda and it has not triggered yet, the confirm and
                 // end-turn wait until the Chanda animation completes.
-                if (instance.Data.Players[currentPlayer].Investors.Contains(garvoVo.Logic.SXP.Model.InvestorType.CleverChanda) &&
-                    !instance.Data.InvestorsTriggered.Contains(garvoVo.Logic.SXP.Model.InvestorType.CleverChanda))
+                if (gameData.Data.Players[currentPlayer].Investors.Contains(garvoVo.Logic.SXP.Model.InvestorType.CleverChanda) &&
+                    !gameData.Data.InvestorsTriggered.Contains(garvoVo.Logic.SXP.Model.InvestorType.CleverChanda))
                 {
                     ChandaController._.AnimateLocalChanda().Done(
                         delegate
@@ -155,7 +155,7 @@ public class EndTurnButton : zfMonoBehaviourSingleton<EndTurnButton>
             // Unknown action types are logged but still end the turn, so the player is never left
             // stuck.
             default:
-                _GarvoVoLibs.Db.LogWarning("<><><><><><> COMPLETE ACTION: " + instance.Data.RoundDescription.ActionToComplete.Type,
+                _GarvoVoLibs.Db.LogWarning("<><><><><><> COMPLETE ACTION: " + gameData.Data.RoundDescription.ActionToComplete.Type,
                     null);
                 MessageManager._.RequestEndTurn(currentPlayer);
                 break;

@@ -47,7 +47,7 @@ public class FullScreenUI : MonoBehaviour
             // width/height, capped at 1.77. Example: 4:3 gives 1.333, and 1.333 / 2.8 ≈ 0.476.
             float scale = Mathf.Min(1.77f, (float)Screen.width / Screen.height);
 
-            float diffScaleTo127 = scale / scaleValue;
+            float unadjustedScale = scale / scaleValue;
             if (wideScreen != null)
             {
                 if (wideScreen.IsWideScreen && useWideScreen)
@@ -55,7 +55,7 @@ public class FullScreenUI : MonoBehaviour
                     // Widescreen mode shifts the rect up by half the difference between the two
                     // scaled heights.
                     scale /= 1.72f;
-                    var offset1 = width * (diffScaleTo127);
+                    var offset1 = width * (unadjustedScale);
                     var offset2 = size.y * (scale / scaleValue);
                     this.GetComponent<RectTransform>().anchoredPosition = Vector2.up * (offset1 - offset2) * 0.5f;
                     // Publishes the fitted height plus a fixed 200 to the controller.

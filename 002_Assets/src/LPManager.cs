@@ -44,7 +44,7 @@ public class LPManager : zfMonoBehaviourSingleton<LPManager> {
 		Db.Log("LPManager awake start. CurrentBundleversion: " + CurrentBundleVersion);
 		try {
 			var bundlevers = Convert.ToDouble(CurrentBundleVersion);
-			var ddnetverssers = Convert.ToInt32(CurrentddNetVersion);
+			var ddNetVersion = Convert.ToInt32(CurrentddNetVersion);
 		}
 		catch (Exception) {
 

@@ -141,10 +141,10 @@ public class OnlinePlayManager : OnlinePlayManagerBase<Game, Player, Statistics>
 
 					// Collects custom two-player game notifications for this game prefix; Fill
 					// receives them as games to reject.
-					foreach (var temp in chatThreadSignal.ChatThread.ChatMessages)
+					foreach (var chatMessage in chatThreadSignal.ChatThread.ChatMessages)
 					{
-						if (temp.Notification == null || temp.Notification.MessageType != "garvoVo.BaseLogic.garvoVoMessaging.NotifyCustomTwoPlayerGameCreated") continue;
-						var notification = (object)temp.Notification as NotifyCustomTwoPlayerGameCreated;
+						if (chatMessage.Notification == null || chatMessage.Notification.MessageType != "garvoVo.BaseLogic.garvoVoMessaging.NotifyCustomTwoPlayerGameCreated") continue;
+						var notification = (object)chatMessage.Notification as NotifyCustomTwoPlayerGameCreated;
 						if (notification.GamePrefix != zfMonoBehaviourSingleton<ParameterHolder>._.Prefix) continue;
 						rejectGames.Add(notification);
 					}

@@ -61,8 +61,7 @@ public class ParameterHolder : zfMonoBehaviourSingleton<ParameterHolder>
         // "Bob".
         if (name.IndexOf('(') > -1)
         {
-            var show = name.Substring(0, name.IndexOf('(') - 1); //hack for lazy designers
-            return show;
+            return name.Substring(0, name.IndexOf('(') - 1); //hack for lazy designers
         }
         return name;
     }

@@ -65,8 +65,7 @@ public class RunningGame : RunningGameBase<garvoVo.Logic.SXP.Model.Game, garvoVo
                 ActionPending.gameObject.SetActive(true);
                 // Green means the local player owes an action; white means the row waits on
                 // someone else.
-                bool b = g.AwaitingInputFromPlayers.Contains(garvoVoIdentityManagervNext.Instance.garvoVoId);
-                if (b)
+                if (g.AwaitingInputFromPlayers.Contains(garvoVoIdentityManagervNext.Instance.garvoVoId))
                 {
                     ActionPending.text = ScriptLocalization.Get("Waiting for Action");
                     ActionPending.color = Color.green;
@@ -132,13 +131,13 @@ public class RunningGame : RunningGameBase<garvoVo.Logic.SXP.Model.Game, garvoVo
             // Every awaited player must have an entry in PlayerDueTimes, otherwise the lookup
             // throws.
             DateTime gameDueTime = game.MetaGameInfos.PlayerDueTimes[game.AwaitingInputFromPlayers[0]];
-            Guid billyOutOfTime = game.AwaitingInputFromPlayers[0];
+            Guid earliestDuePlayer = game.AwaitingInputFromPlayers[0];
             for (int i = 1; i < game.AwaitingInputFromPlayers.Count; i++)
             {
                 if (game.MetaGameInfos.PlayerDueTimes[game.AwaitingInputFromPlayers[i]] < gameDueTime)
                 {
                     gameDueTime = game.MetaGameInfos.PlayerDueTimes[game.AwaitingInputFromPlayers[i]];
-                    billyOutOfTime = game.AwaitingInputFromPlayers[i];
+                    earliestDuePlayer = game.AwaitingInputFromPlayers[i];
                 }
             }
             // Due times are converted to UTC before subtracting, so ServerTimeHolder time is
@@ -153,7 +152,7 @@ public class RunningGame : RunningGameBase<garvoVo.Logic.SXP.Model.Game, garvoVo
                 TimeLeft.text = ScriptLocalization.Get("Out of Time");
                 // Victory is offered only when the late player is someone else and the local
                 // player owes nothing themselves.
-                if (billyOutOfTime != garvoVoIdentityManagervNext.Instance.garvoVoId && !game.AwaitingInputFromPlayers.Contains(garvoVoIdentityManagervNext.Instance.garvoVoId))
+                if (earliestDuePlayer != garvoVoIdentityManagervNext.Instance.garvoVoId && !game.AwaitingInputFromPlayers.Contains(garvoVoIdentityManagervNext.Instance.garvoVoId))
                 {
                     SurrenderButton.gameObject.SetActive(false);
                     VictoryButton.gameObject.SetActive(true);

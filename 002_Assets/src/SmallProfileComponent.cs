@@ -47,8 +47,7 @@ public class SmallProfileComponent : SmallProfileManager
 			})
 			.Fail(reply =>
 			{
-				string errrqr = "An error occured";
-				LoadingBlockerManager.Instance.ShowBlock(errrqr, "Ok", () => LoadingBlockerManager.Instance.HideBlock());
+				LoadingBlockerManager.Instance.ShowBlock("An error occured", "Ok", () => LoadingBlockerManager.Instance.HideBlock());
 			});
 
 	}

@@ -252,14 +252,14 @@ public class Stockpile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDragHa
 
             var childPos = ChildPositions(1);
             
-            var touch = TrashMan.spawn(Prefabholder.Instance.GetInvestorToken(investorType));
+            var token = TrashMan.spawn(Prefabholder.Instance.GetInvestorToken(investorType));
             
-            touch.transform.SetParent(firstLayer);
-            touch.transform.localScale = Vector3.one;
-            touch.transform.localPosition = Vector3.zero;
+            token.transform.SetParent(firstLayer);
+            token.transform.localScale = Vector3.one;
+            token.transform.localPosition = Vector3.zero;
                 
-            var touchRect = touch.GetComponent<RectTransform>();
-            touchRect.anchoredPosition = childPos[0];
+            var tokenRect = token.GetComponent<RectTransform>();
+            tokenRect.anchoredPosition = childPos[0];
         }
         else {
             if (PileIndex < gameData.Data.StockPiles.Length) {
@@ -619,28 +619,28 @@ public class Stockpile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDragHa
             
             var positions = GetRadialPositions(pricing.Count-currentBid.CurrentMeeplePlace);
             int pos = 0;
-            float price = 0;
+            float delay = 0;
             
             for (int i = currentBid.CurrentMeeplePlace; i < pricing.Count; i++) {
-                var tempPrice = pricing[i];
+                var option = pricing[i];
                 // An option is enabled if it is free or affordable. When CunningCarlosBlocker is
                 // set, the very next step above the current price is barred.
-                tempPrice.Setup(i == activeBid.Index, this, i != activeBid.Index,
+                option.Setup(i == activeBid.Index, this, i != activeBid.Index,
                     (MeepleToCash(i, localPlayer.Investors.Contains(InvestorType.DiscountDonald)) == 0 ||
                      MeepleToCash(i, localPlayer.Investors.Contains(InvestorType.DiscountDonald)) <= cash) &&
                     !(currentBid.CunningCarlosBlocker && i == currentBid.CurrentMeeplePlace + 1));
                 if (i == activeBid.Index) {
                     var targetPos = positions[pos];
-                    Go.to(tempPrice.GetComponent<RectTransform>(), 0.25f,  new GoTweenConfig().vector2Prop("anchoredPosition", targetPos));
+                    Go.to(option.GetComponent<RectTransform>(), 0.25f,  new GoTweenConfig().vector2Prop("anchoredPosition", targetPos));
                 }
                 else {
-                    tempPrice.GetComponent<RectTransform>().anchoredPosition = positions[pos];
+                    option.GetComponent<RectTransform>().anchoredPosition = positions[pos];
                 }
                 
                 // Each option pops in 0.05 seconds after the one before it, giving a staggered
                 // reveal.
-                Run.After(price, () => Go.to(tempPrice.transform, 0.2f,  new GoTweenConfig().scale(1)));
-                price += 0.05f;
+                Run.After(delay, () => Go.to(option.transform, 0.2f,  new GoTweenConfig().scale(1)));
+                delay += 0.05f;
                 pos++;
             }
             
