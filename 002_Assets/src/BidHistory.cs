@@ -36,7 +36,7 @@ public class BidHistory : MonoBehaviour
         Carlos.SetActive(cunningCarlosBlocker);
         // The cost is worked out from the new meeple index with no player passed in, so any
         // player-specific change is left out.
-        Amount.text=GameComponentsController.GetBidCost(newmeepleindex,(Player)null)+"k";
+        Amount.text=GameComponentsController.GetBidCost(newmeepleindex,null)+"k";
     }
 
 }

@@ -12,7 +12,7 @@ public class ChangeImageForStandalone : MonoBehaviour
     void Start()
     {
         #if !UNITY_WEBGL && !UNITY_EDITOR && !UNITY_IOS && !UNITY_ANDROID
-        var image = GetComponent<Image>() as Image;
+        var image = GetComponent<Image>();
         if (image != null)
         {
 
@@ -25,7 +25,7 @@ public class ChangeImageForStandalone : MonoBehaviour
         }
         else
         {
-            var spriteRenderer = GetComponent<SpriteRenderer>() as SpriteRenderer;
+            var spriteRenderer = GetComponent<SpriteRenderer>();
             if (spriteRenderer != null)
             {
                 if (PcSprite == null)

@@ -76,7 +76,7 @@ public class OnlinePlayManager : OnlinePlayManagerBase<Game, Player, Statistics>
 					{
 						try
 						{
-							var data = (SXPAdditionalData)(object)turnstep.AdditionalGameData;
+							var data = turnstep.AdditionalGameData;
 							var ga = GameLogicController.CreateNewGame(data.GameType, data.GameId, data.TurnTimeInMinutes, data.SortedPlayerNamePairs, data.AdvancedBoard, data.Investors, data.Bonds, data.CommoditiesAndTaxes, data.ForecastDie, data.InvestorBidding, data.RandomSeed);
 							var args = new ReloadMessageManager(false) { Game = ga };
 							RepopulateGameByTurnsteps(controller, ga, messageManager, turnstep, args, data.PlayerDueTimes);
@@ -93,7 +93,7 @@ public class OnlinePlayManager : OnlinePlayManagerBase<Game, Player, Statistics>
 					{
 						try
 						{
-							var data = (SXPAdditionalData)(object)turnstep.AdditionalGameData;
+							var data = turnstep.AdditionalGameData;
 							var ga = GameLogicController.CreateNewGame(data.GameType, data.GameId, data.TurnTimeInMinutes, data.SortedPlayerNamePairs, data.AdvancedBoard, data.Investors, data.Bonds, data.CommoditiesAndTaxes, data.ForecastDie, data.InvestorBidding, data.RandomSeed);
 							var args = new ReloadMessageManager(false) { Game = ga };
 							RepopulateGameByTurnsteps(controller, ga, messageManager, turnstep, args, data.PlayerDueTimes);
@@ -108,7 +108,7 @@ public class OnlinePlayManager : OnlinePlayManagerBase<Game, Player, Statistics>
 					// try/catch, so one bad entry aborts the whole load.
 					foreach (var turnstep in mygamessignal.GamesWithPlayerIsAi)
 					{
-						var data = (SXPAdditionalData)(object)turnstep.AdditionalGameData;
+						var data = turnstep.AdditionalGameData;
 						var ga = GameLogicController.CreateNewGame(data.GameType, data.GameId, data.TurnTimeInMinutes, data.SortedPlayerNamePairs, data.AdvancedBoard, data.Investors, data.Bonds, data.CommoditiesAndTaxes, data.ForecastDie, data.InvestorBidding, data.RandomSeed);
 						ga.MetaGameInfos.GameType = garvoVo.BaseLogic.BaseModel.GameType.PlayerIsAi;
 						waitingOnOtherHuman.Add(ga);
@@ -144,7 +144,7 @@ public class OnlinePlayManager : OnlinePlayManagerBase<Game, Player, Statistics>
 					foreach (var chatMessage in chatThreadSignal.ChatThread.ChatMessages)
 					{
 						if (chatMessage.Notification == null || chatMessage.Notification.MessageType != "garvoVo.BaseLogic.garvoVoMessaging.NotifyCustomTwoPlayerGameCreated") continue;
-						var notification = (object)chatMessage.Notification as NotifyCustomTwoPlayerGameCreated;
+						var notification = chatMessage.Notification as NotifyCustomTwoPlayerGameCreated;
 						if (notification.GamePrefix != zfMonoBehaviourSingleton<ParameterHolder>._.Prefix) continue;
 						rejectGames.Add(notification);
 					}

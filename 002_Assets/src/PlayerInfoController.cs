@@ -68,7 +68,7 @@ public class PlayerInfoController : zfMonoBehaviourSingleton<PlayerInfoControlle
         
         for (int i = 0; i < gd.Data.PlayerOrder.Count; i++)
         {
-            Db.LogWarning(("Player " + i + ": " + gd.Data.PlayerOrder[i]).ToString());
+            Db.LogWarning("Player " + i + ": " + gd.Data.PlayerOrder[i]);
         }
     }
 

@@ -127,7 +127,7 @@ public class StockMarketInfo : MonoBehaviour
 
     public void UpdateHighlight()
     {
-        var gameData = (GameData<Game, Player, Statistics>) GameHolder.Instance.GetCurrentGameData();
+        var gameData = GameHolder.Instance.GetCurrentGameData();
         currentValue = gameData.Data.StockValues[(int) stockType];
 
         Highlight(currentValue);
@@ -135,7 +135,7 @@ public class StockMarketInfo : MonoBehaviour
 
     private void Highlight(int highlightValue)
     {
-        var gameData = (GameData<Game, Player, Statistics>) GameHolder.Instance.GetCurrentGameData();
+        var gameData = GameHolder.Instance.GetCurrentGameData();
 
         // Out-of-range prices are pinned to the ends of the track. With 12 blend entries, -1 shows
         // as 0 and 15 shows as 11, but the unclamped value stays in currentValue.

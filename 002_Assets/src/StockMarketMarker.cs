@@ -26,7 +26,7 @@ public class StockMarketMarker : MonoBehaviour
     {
         Value.text = $"{value}";
         
-        string cashText = $"{string.Empty}";
+        string cashText = string.Empty;
         // Zero or negative cash leaves an empty string; cash of 3 gives "$$$".
         for (int i = 0; i < cash; i++)
         {

@@ -43,7 +43,7 @@ public class TutorialMenuManager : zfMonoBehaviourSingleton<TutorialMenuManager>
 		// without a mouse.
 		if (Input.GetJoystickNames().Length > 0 && FocusButton0 != null)
 		{
-			EventSystem.current.GetComponent<EventSystem>().SetSelectedGameObject(FocusButton0.gameObject);
+			EventSystem.current.SetSelectedGameObject(FocusButton0.gameObject);
 		}
 
 	}
