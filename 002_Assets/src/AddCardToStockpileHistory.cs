@@ -35,8 +35,7 @@ public class AddCardToStockpileHistory : MonoBehaviour
 
     public void Setup(Guid playerId, garvoVo.Logic.SXP.Model.StockpileCard card, int stockPileIndex)
     {
-        var currentGameData = GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData();
-        var gameData = currentGameData.Data;
+        var gameData = GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData().Data;
       
         // An empty Guid marks a public placement, which shows the public image and a white ring
         // instead of an avatar.

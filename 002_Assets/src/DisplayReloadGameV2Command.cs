@@ -38,7 +38,7 @@ public class DisplayReloadGameV2Command:DisplayReloadGameV2CommandBase<Game, Pla
 
         // The stored random seed is passed in so the rebuilt game reproduces the same random
         // outcomes before the recorded actions are applied again.
-        var resGame = GameLogicController.CreateNewGame(
+        return GameLogicController.CreateNewGame(
                 adi.GameType,
                 adi.GameId,
                 adi.TurnTimeInMinutes,
@@ -49,8 +49,6 @@ public class DisplayReloadGameV2Command:DisplayReloadGameV2CommandBase<Game, Pla
                 adi.CommoditiesAndTaxes,
                 adi.ForecastDie,
                 adi.InvestorBidding,adi.RandomSeed);
-
-        return resGame;
     }
 
     protected override void StartGame(Game game)

@@ -107,8 +107,6 @@ public class Follow3dObject : MonoBehaviour
     /// <returns>Vector.</returns>
     public static Vector2 GetScreenPosition(Transform transform, Canvas canvas, Camera cam)
     {
-        Vector2 position;
-
         // Uses the canvas size, so the result is in canvas units with the origin at the center;
         // for a 1920-wide canvas and x = 0.5 this gives 0.
         float refX = canvas.GetComponent<RectTransform>().sizeDelta.x;
@@ -118,7 +116,6 @@ public class Follow3dObject : MonoBehaviour
         float x = Camera.main.WorldToScreenPoint(transform.position).x / Screen.width;
         float y = Camera.main.WorldToScreenPoint(transform.position).y / Screen.height;
         
-        position = new Vector2((refX * x) - (refX / 2f), (y * refY) - (refY / 2f));
-        return position;
+        return new Vector2((refX * x) - (refX / 2f), (y * refY) - (refY / 2f));
     }
 }

@@ -36,9 +36,8 @@ public class GameDownloader : MonoBehaviour
     [ContextMenu("DownloadGame")]
     void DownloadGame()
     {
-        var hub =   MessageManager.GameHub;
         // GameId must parse as a Guid, or the Guid constructor throws FormatException.
-        hub.Game(new GameSignal(Guid.Empty, new Guid(GameId))).Done(signal =>
+        MessageManager.GameHub.Game(new GameSignal(Guid.Empty, new Guid(GameId))).Done(signal =>
         {
             Game game = signal.Game;
             // Drops the previous state and marks the game Local2Players so it plays as a local game.
@@ -51,8 +50,7 @@ public class GameDownloader : MonoBehaviour
     [ContextMenu("Download Game with Replay")]
     void DownloadGameWithReplay()
     {
-        var hub = MessageManager.GameHub;
-        hub.Game(new GameSignal(Guid.Empty, new Guid(GameId))).Done(signal =>
+        MessageManager.GameHub.Game(new GameSignal(Guid.Empty, new Guid(GameId))).Done(signal =>
         {
             Game game = signal.Game;
             

@@ -77,14 +77,12 @@ public class LPManager : zfMonoBehaviourSingleton<LPManager> {
 
 	public Promise<string> Login() {
 
-		var promise = zfMonoBehaviourSingleton<SRManager>.Instance.Connect();
-		return promise;
+		return zfMonoBehaviourSingleton<SRManager>.Instance.Connect();
 	}
 
 
 	public void OnDisable() {
-		var keys = listeners.Keys;
-		var keysList = keys.ToList();
+		var keysList = listeners.Keys.ToList();
 
 		foreach (var key in keysList) {
 			listeners[key] = null;

@@ -423,11 +423,9 @@ public class StockMarketInfoController : zfMonoBehaviourSingleton<StockMarketInf
                 markerTween[index].StartTransition("Enter");
             }
 
-            var transform = foreCasts[index].transform;
-
             // The scale is reset in onComplete because a Punch ease can end off scale one.
             // Resolving here means callers wait for the whole reveal.
-            Go.to(transform, 1, new GoTweenConfig().scale(4).setEaseType(GoEaseType.Punch).onComplete(goTween =>
+            Go.to(foreCasts[index].transform, 1, new GoTweenConfig().scale(4).setEaseType(GoEaseType.Punch).onComplete(goTween =>
             {
                 foreCasts[index].transform.localScale = Vector3.one;
                 def.Resolve();
