@@ -67,8 +67,8 @@ public class AddCardToStockpileHistory : MonoBehaviour
             feeType.SetActive(false);
         }
 
-        // The card face is shown only when every player knows it. Otherwise ShareTypes[6] is used
-        // as the hidden face.
+        // The card face is shown only when every player knows it. Otherwise the Unknown stock icon
+        // is used as the hidden face.
         if (card.KnownBy.Count == gameData.Players.Count)
         {
             switch (card.CardType)
@@ -91,7 +91,7 @@ public class AddCardToStockpileHistory : MonoBehaviour
         }
         else
         {
-           ShareTypes[6].SetActive(true);
+           ShareTypes[(int)garvoVo.Logic.SXP.Model.StockType.Unknown].SetActive(true);
         }
 
         for (int i = 0; i < StockPiles.Count; i++)

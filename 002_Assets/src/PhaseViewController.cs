@@ -23,7 +23,7 @@ public class PhaseViewController : zfMonoBehaviourSingleton<PhaseViewController>
 
         // The investor card lights up only while investor cards are bought or skipped and optional
         // rule 1 is on; at any other time it stays dimmed, never regular.
-        if (currentGame.Data.OptionalRules[1] && (phase == GamePhase.InvestorpickingPhase || phase == GamePhase.SetupPhase))
+        if (currentGame.Data.OptionalRules[(int)OptionalRules.Investors] && (phase == GamePhase.InvestorpickingPhase || phase == GamePhase.SetupPhase))
         {
             investorCard.GetComponent<CanvasGroup>().alpha = 1f;
             investorCard.color = activeColor;
@@ -36,7 +36,7 @@ public class PhaseViewController : zfMonoBehaviourSingleton<PhaseViewController>
 
         // Optional rule 3 enables the bond card; when it is off the card is dimmed whatever the
         // phase is.
-        if (currentGame.Data.OptionalRules[3])
+        if (currentGame.Data.OptionalRules[(int)OptionalRules.Bonds])
         {
             bondCard.GetComponent<CanvasGroup>().alpha = 1f;
             bondCard.color = phase == GamePhase.BondbuyingPhase? activeColor : regularColor;

@@ -157,7 +157,7 @@ public class PlayerInfo : MonoBehaviour
 			bool commodities = false;
 			bool knowledge = false;
             
-            if(GameHolder._.GetCurrentGameData().Data.OptionalRules[4])
+            if(GameHolder._.GetCurrentGameData().Data.OptionalRules[(int)OptionalRules.CommoditiesAndTaxes])
             {
                 smallCommodities.Setup(player.Id);
                 commodities = true;

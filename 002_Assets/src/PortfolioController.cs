@@ -131,7 +131,7 @@ public class PortfolioController : zfMonoBehaviourSingleton<PortfolioController>
             // Group bookkeeping: placements holds the share index where a group starts, mTypes the
             // marker index for that group. Bonds, when shown, always occupy slot 0, so their
             // marker starts at slot 1.
-            if (gameData.Data.OptionalRules[3] && BondCounter.Setup(zfMonoBehaviourSingleton<DataHolder>.@_.GetBonds(playerId), false))
+            if (gameData.Data.OptionalRules[(int)OptionalRules.Bonds] && BondCounter.Setup(zfMonoBehaviourSingleton<DataHolder>.@_.GetBonds(playerId), false))
             {
                 BondCounter.Deactivate();
                 shares.Add(BondCounter);
@@ -165,7 +165,7 @@ public class PortfolioController : zfMonoBehaviourSingleton<PortfolioController>
                 placements.Add(shares.Count);
                 mTypes.Add(2);
             }
-            if (gameData.Data.OptionalRules[4])
+            if (gameData.Data.OptionalRules[(int)OptionalRules.CommoditiesAndTaxes])
             {
                 bool containsCommodity = false;
                 for (int i = 0; i < zfMonoBehaviourSingleton<DataHolder>.@_.GetCommodities(playerId).Length; i++)
@@ -263,7 +263,7 @@ public class PortfolioController : zfMonoBehaviourSingleton<PortfolioController>
         List<int> mTypes = new List<int>();
 
         // The bond-group marker index uses slot 1 because bonds are always first.
-        if (gameData.Data.OptionalRules[3])
+        if (gameData.Data.OptionalRules[(int)OptionalRules.Bonds])
         {
             if (BondCounter.GetAmount() > 0 || bonds)
             {
@@ -320,7 +320,7 @@ public class PortfolioController : zfMonoBehaviourSingleton<PortfolioController>
 			placements.Add (shares.Count);
 			mTypes.Add (2);
 		}
-        if (gameData.Data.OptionalRules[4])
+        if (gameData.Data.OptionalRules[(int)OptionalRules.CommoditiesAndTaxes])
         {
             bool containsCommodity = false;
             for (int i = 0; i < commodityCounter.Count; i++)
@@ -401,11 +401,11 @@ public class PortfolioController : zfMonoBehaviourSingleton<PortfolioController>
 		Deferred def = new Deferred ();
         StockCounter counter;
 		if (drag.cardType == CardType.Stock) {
-            // Another player's face-down stock goes to the hidden counter at index 6 rather than
+            // Another player's face-down stock goes to the hidden Unknown counter rather than
             // its real stock type.
             if(drag.isSecret && !drag.isActiveSecret && playerID != zfMonoBehaviourSingleton<MainGameScreenManager>.@_.ActiveLocalPlayer)
             {
-                counter = portfolioCounter[6];
+                counter = portfolioCounter[(int)StockType.Unknown];
             }
             else
             {
@@ -453,7 +453,7 @@ public class PortfolioController : zfMonoBehaviourSingleton<PortfolioController>
                 if (count > amount)
                 {
                     int revealCount = count - amount;
-                    StockCounter hiddenStock = portfolioCounter[6];
+                    StockCounter hiddenStock = portfolioCounter[(int)StockType.Unknown];
                     // The hidden counter borrows the target's drag prefab so the flying token
                     // shows the revealed stock.
                     hiddenStock.DragPrefab = revealCounter.DragPrefab;
@@ -527,7 +527,7 @@ public class PortfolioController : zfMonoBehaviourSingleton<PortfolioController>
                 delay += zfMonoBehaviourSingleton<ParameterHolder>.@_.GUIMovementDuration * 0.5f;
                 UpdatePositions(newStocks);
             }
-            StockCounter hiddenStock = portfolioCounter[6];
+            StockCounter hiddenStock = portfolioCounter[(int)StockType.Unknown];
             int hAmount = hiddenStock.GetAmount();
             for (int i = 0; i < count.Length; i++)
             {
@@ -614,7 +614,7 @@ public class PortfolioController : zfMonoBehaviourSingleton<PortfolioController>
                 if (count > amount)
                 {
                     int hCount = count - amount;
-                    StockCounter hiddenStock = portfolioCounter[6];
+                    StockCounter hiddenStock = portfolioCounter[(int)StockType.Unknown];
                     hiddenStock.DragPrefab = pCounter.DragPrefab;
                     int hAmount = hiddenStock.GetAmount();
                     for (int i = 0; i < hCount; i++)
@@ -680,7 +680,7 @@ public class PortfolioController : zfMonoBehaviourSingleton<PortfolioController>
             }
             if (hiddenCount > 0)
             {
-                StockCounter hiddenCounter = portfolioCounter[6];
+                StockCounter hiddenCounter = portfolioCounter[(int)StockType.Unknown];
                 int hiddenAmount = hiddenCounter.GetAmount();
                 hiddenCounter.DragPrefab = regCounter.DragPrefab;
                 for(int i = 1; i <= hiddenCount; i++)
@@ -814,7 +814,7 @@ public class PortfolioController : zfMonoBehaviourSingleton<PortfolioController>
     {
         GameData<Game, garvoVo.Logic.SXP.Model.Player, Statistics> gameData = zfMonoBehaviourSingleton<GameHolderBase<Game, garvoVo.Logic.SXP.Model.Player, Statistics>>.@_.GetCurrentGameData();
         int income = 0;
-        if (gameData.Data.OptionalRules[0])
+        if (gameData.Data.OptionalRules[(int)OptionalRules.AdvancedBoard])
         {
             income = amount * StockMovementController.AdvancedStockValues[stockIndex][gameData.Data.StockValues[stockIndex]];
         }
@@ -905,8 +905,8 @@ public class PortfolioController : zfMonoBehaviourSingleton<PortfolioController>
 	public StockCounter GetPortfolioStock (int stockIndex, bool onlyFull = false) {
         if(onlyFull && portfolioCounter[stockIndex].GetAmount() <= 0)
         {
-            portfolioCounter[6].DragPrefab = portfolioCounter[stockIndex].DragPrefab;
-            return portfolioCounter[6];
+            portfolioCounter[(int)StockType.Unknown].DragPrefab = portfolioCounter[stockIndex].DragPrefab;
+            return portfolioCounter[(int)StockType.Unknown];
         }
 		return portfolioCounter [stockIndex];
 	}

@@ -41,8 +41,8 @@ public class Prefabholder : zfMonoBehaviourSingleton<Prefabholder>
 	/// </summary>
 	public GameObject GetStockMarketMarker(int type = 0)
 	{
-		if (type == 1) return StockMarketTrashMarker;
-		if (type == 2) return StockMarketSplitMarker;
+		if (type == (int)global::StockMarketMarker.IconType.Trash) return StockMarketTrashMarker;
+		if (type == (int)global::StockMarketMarker.IconType.Split) return StockMarketSplitMarker;
 		return StockMarketMarker;
 	}
 

@@ -317,7 +317,7 @@ public class SellingController : zfMonoBehaviourSingleton<SellingController>, ID
 		{			
 			// With the first optional rule on, the stock value level is mapped through the
 			// advanced value table for that stock.
-			var stockValue = game.Data.OptionalRules[0] ? StockMovementController.AdvancedStockValues[i][game.Data.StockValues[i]] : game.Data.StockValues[i];
+			var stockValue = game.Data.OptionalRules[(int)OptionalRules.AdvancedBoard] ? StockMovementController.AdvancedStockValues[i][game.Data.StockValues[i]] : game.Data.StockValues[i];
 			// With the insider trading investor, every share adds one extra unit on top of its
 			// value.
 			cash += stockValue * this.portfolioCounter[i].GetAmount();
@@ -331,7 +331,7 @@ public class SellingController : zfMonoBehaviourSingleton<SellingController>, ID
 		// Calculate all stockpile values from split stocks.
 		for (int i = 0; i < splitPortfolioCounter.Count; i++) 
 		{			
-			var stockValue = game.Data.OptionalRules[0] ? StockMovementController.AdvancedStockValues[i][game.Data.StockValues[i]] : game.Data.StockValues[i];
+			var stockValue = game.Data.OptionalRules[(int)OptionalRules.AdvancedBoard] ? StockMovementController.AdvancedStockValues[i][game.Data.StockValues[i]] : game.Data.StockValues[i];
 			// Split shares count double. Example: value 5 with 3 split shares gives 30, plus 6
 			// with insider trading.
 			cash += stockValue * this.splitPortfolioCounter[i].GetAmount() * 2;
@@ -345,7 +345,7 @@ public class SellingController : zfMonoBehaviourSingleton<SellingController>, ID
 		// Calculate all stockpiles values from downgraded stocks.
 		for (int i = 0; i < downGradeCounter.Count; i++) 
 		{
-			var stockValue = game.Data.OptionalRules[0] ? StockMovementController.AdvancedStockValues[i][game.Data.StockValues[i]] : game.Data.StockValues[i];
+			var stockValue = game.Data.OptionalRules[(int)OptionalRules.AdvancedBoard] ? StockMovementController.AdvancedStockValues[i][game.Data.StockValues[i]] : game.Data.StockValues[i];
 			cash += stockValue * this.downGradeCounter[i].GetAmount();
 
 			// Downgrades check the active player rather than the selling player for the insider

@@ -39,7 +39,7 @@ public class SmallPortfolioInfo : MonoBehaviour
         var activePlayerIndex = dataHolder.Data.PlayerGuidsSorted.IndexOf(player);
         hiddenGroup.alpha = player == activePlayer.Id ? 0 : 1;
         // Bonds are shown only when optional rule 3 is on.
-        bondGroup.alpha = dataHolder.Data.OptionalRules[3] ? 1 : 0;
+        bondGroup.alpha = dataHolder.Data.OptionalRules[(int)OptionalRules.Bonds] ? 1 : 0;
         // Indices 0–5 show regular and split shares as "r/s", for example "3/1". Index 6 of the
         // regular shares is the hidden stock shown apart.
         for (int i = 0; i < 6; i++ )

@@ -49,7 +49,7 @@ public class StockMarketInfo : MonoBehaviour
 
         ClearSlots();
 
-        trashMarker = TrashMan.spawn(Prefabholder._.GetStockMarketMarker(1));
+        trashMarker = TrashMan.spawn(Prefabholder._.GetStockMarketMarker((int)StockMarketMarker.IconType.Trash));
         AddMarkerToSlot(0, trashMarker);
 
         var cnt = 1;
@@ -59,7 +59,7 @@ public class StockMarketInfo : MonoBehaviour
         {
             var iconType = StockMarketMarker.IconType.Neutral;
 
-            if (gameData.Data.OptionalRules[0]) // Advanced Mode
+            if (gameData.Data.OptionalRules[(int)OptionalRules.AdvancedBoard]) // Advanced Mode
             {
                 if (i < StockMovementController.AdvancedStockValues[(int) stockType].Length)
                 {
@@ -121,7 +121,7 @@ public class StockMarketInfo : MonoBehaviour
 
         // The count starts at 1 for the crash slot and rises once per value marker, so the split
         // marker lands in the first slot after the last value. With 9 values, cnt is 10.
-        splitMarker = TrashMan.spawn(Prefabholder._.GetStockMarketMarker(2));
+        splitMarker = TrashMan.spawn(Prefabholder._.GetStockMarketMarker((int)StockMarketMarker.IconType.Split));
         AddMarkerToSlot(cnt, splitMarker);
     }
 
@@ -164,7 +164,7 @@ public class StockMarketInfo : MonoBehaviour
         // Punches the reset slot that matches the event. This needs Setup to have run, so that the
         // reset slot is assigned.
         Go.to(afterSplit ? splitReset.transform : trashReset.transform, ParameterHolder._.GUIMovementDuration, new GoTweenConfig().scale(2).setEaseType(GoEaseType.Punch));
-        if (gameData.Data.OptionalRules[0]) // Advanced Mode
+        if (gameData.Data.OptionalRules[(int)OptionalRules.AdvancedBoard]) // Advanced Mode
         {
             if (afterSplit) currentValue = StockMovementController.AdvancedStockSplitStarts[(int)stockType];
             else currentValue = StockMovementController.AdvancedStockStarts[(int)stockType];

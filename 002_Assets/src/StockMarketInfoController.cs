@@ -51,10 +51,10 @@ public class StockMarketInfoController : zfMonoBehaviourSingleton<StockMarketInf
 		{
 			foreCasts[i].text = "??";
             foreCasts[i].color = secretColor;
-            // With OptionalRules[0] set, the shown price is read from the advanced table, indexed
+            // With AdvancedBoard set, the shown price is read from the advanced table, indexed
             // first by stock and then by the stored step. Otherwise the raw step is shown. The
             // stored step must be a valid index into that stock's row.
-            positions[i].text = game.Data.OptionalRules[0] ? StockMovementController.AdvancedStockValues[i][game.Data.StockValues[i]] + "" : game.Data.StockValues[i] + "";
+            positions[i].text = game.Data.OptionalRules[(int)OptionalRules.AdvancedBoard] ? StockMovementController.AdvancedStockValues[i][game.Data.StockValues[i]] + "" : game.Data.StockValues[i] + "";
             upArrows[i].color = secretColor;
             upArrows[i].enabled = true;
             downArrows[i].color = secretColor;
@@ -134,7 +134,7 @@ public class StockMarketInfoController : zfMonoBehaviourSingleton<StockMarketInf
     public void UpdatePosition(StockType stockType, int stockValue)
     {
         var game = GameHolder.Instance.GetCurrentGameData();
-		positions[(int)stockType].text = game.Data.OptionalRules[0] ? StockMovementController.AdvancedStockValues[(int)stockType][stockValue] + "" : stockValue + "";
+		positions[(int)stockType].text = game.Data.OptionalRules[(int)OptionalRules.AdvancedBoard] ? StockMovementController.AdvancedStockValues[(int)stockType][stockValue] + "" : stockValue + "";
     }
 
 	/// <summary>
@@ -151,7 +151,7 @@ public class StockMarketInfoController : zfMonoBehaviourSingleton<StockMarketInf
 		{
 			foreCasts[i].text = "??";
             foreCasts[i].color = secretColor;
-            positions[i].text = game.Data.OptionalRules[0] ? StockMovementController.AdvancedStockValues[i][game.Data.StockValues[i]] + "" : game.Data.StockValues[i] + "";
+            positions[i].text = game.Data.OptionalRules[(int)OptionalRules.AdvancedBoard] ? StockMovementController.AdvancedStockValues[i][game.Data.StockValues[i]] + "" : game.Data.StockValues[i] + "";
             upArrows[i].color = secretColor;
             upArrows[i].enabled = true;
             downArrows[i].color = secretColor;

@@ -596,7 +596,7 @@ public class Stockpile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDragHa
         if (gameData.Data.Phase == GamePhase.InvestorBiddingPhase) {
             // During investor bidding the spendable amount is the investor's cash, not the
             // player's.
-            cash = GameComponentsController.GetInvestorCash(gameData.Data.InvestorToBid[PileIndex], gameData.Data.OptionalRules[2]);
+            cash = GameComponentsController.GetInvestorCash(gameData.Data.InvestorToBid[PileIndex], gameData.Data.OptionalRules[(int)OptionalRules.TwoPlayers]);
         }
         else {
             // Cash already committed to this player's leading bids on other piles, and this one,

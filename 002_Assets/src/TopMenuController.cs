@@ -77,7 +77,7 @@ public class TopMenuController : zfMonoBehaviourSingleton<TopMenuController>
         }
 
         // investor
-        if (gameData.Data.OptionalRules[1] && !WideScreenScaleController.I.IsWideScreen)
+        if (gameData.Data.OptionalRules[(int)OptionalRules.Investors] && !WideScreenScaleController.I.IsWideScreen)
         {
             expansion[activeExpansions].SetActive(true);
             button[activeExpansions].onClick.AddListener(() => ToggleInvestors());
@@ -88,7 +88,7 @@ public class TopMenuController : zfMonoBehaviourSingleton<TopMenuController>
             activeExpansions++;
         }
 
-        if (gameData.Data.OptionalRules[3])
+        if (gameData.Data.OptionalRules[(int)OptionalRules.Bonds])
         {
             expansion[activeExpansions].SetActive(true);
             button[activeExpansions].onClick.AddListener(() => ToggleBonds());
@@ -97,7 +97,7 @@ public class TopMenuController : zfMonoBehaviourSingleton<TopMenuController>
             activeExpansions++;
         }
 
-        if (gameData.Data.OptionalRules[4])
+        if (gameData.Data.OptionalRules[(int)OptionalRules.CommoditiesAndTaxes])
         {
             expansion[activeExpansions].SetActive(true);
             button[activeExpansions].onClick.AddListener(() => ToggleCommodities());
