@@ -336,7 +336,7 @@ public class CardDragController : MonoBehaviour, IBeginDragHandler, IDragHandler
         }));      
 		
 		var data = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData();
-		// While a DiscardCard action is waiting, a card taken off a pile makes that pile take
+		// While a PlaceCommodityCards action is waiting, a card taken off a pile makes that pile take
 		// drops again and pulse; currentSlot is then set to -1 so this happens once.
 		if (data.Data.RoundDescription.ActionToComplete != null && data.Data.RoundDescription.ActionToComplete.Type == ActionType.PlaceCommodityCards && this.currentSlot != -1) {
             zfMonoBehaviourSingleton<StockpileController>.@_.GetStockpile(this.currentSlot).AcceptDrop = true;

@@ -29,7 +29,7 @@ public class InvestorSheet : MonoBehaviour {
     }
 
     public void Clicked() {
-        // In tutorial 3 only Hermann can be picked, and only while he is not yet approved.
+        // In tutorial 3 only MayknowMartha can be picked, and only while she is not yet approved.
         if (zfMonoBehaviourSingleton<MainGameScreenManager>._.Tutorial == 3) {
             if (InvestorType != InvestorType.MayknowMartha || ApprovedText.activeSelf) {
                 return;
