@@ -35,8 +35,7 @@ public class AddCardToStockpileHistory : MonoBehaviour
 
     public void Setup(Guid playerId, garvoVo.Logic.SXP.Model.StockpileCard card, int stockPileIndex)
     {
-        var currentGameData = GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData();
-        var gameData = currentGameData.Data;
+        var gameData = GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData().Data;
       
         // An empty Guid marks a public placement, which shows the public image and a white ring
         // instead of an avatar.
@@ -68,8 +67,8 @@ public class AddCardToStockpileHistory : MonoBehaviour
             feeType.SetActive(false);
         }
 
-        // The card face is shown only when every player knows it. Otherwise ShareTypes[6] is used
-        // as the hidden face.
+        // The card face is shown only when every player knows it. Otherwise the Unknown stock icon
+        // is used as the hidden face.
         if (card.KnownBy.Count == gameData.Players.Count)
         {
             switch (card.CardType)
@@ -92,7 +91,7 @@ public class AddCardToStockpileHistory : MonoBehaviour
         }
         else
         {
-           ShareTypes[6].SetActive(true);
+           ShareTypes[(int)garvoVo.Logic.SXP.Model.StockType.Unknown].SetActive(true);
         }
 
         for (int i = 0; i < StockPiles.Count; i++)

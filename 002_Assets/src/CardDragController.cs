@@ -264,9 +264,9 @@ public class CardDragController : MonoBehaviour, IBeginDragHandler, IDragHandler
 		// at the raw pointer position; the first hit with an IDropHandler gets the drop and may
 		// call DragSuccess.
 		if(this.DragState == DragState.Dragging && !dragsuccess) {
-			var canvas = zfMonoBehaviourSingleton<zfTransitionQueueManager>.@_.gameObject.GetComponent<EventSystem>();
+			var eventSystem = zfMonoBehaviourSingleton<zfTransitionQueueManager>.@_.gameObject.GetComponent<EventSystem>();
 			//// Fire ray
-            var data = new PointerEventData(canvas);
+            var data = new PointerEventData(eventSystem);
 
             var mainCanvas = zfMonoBehaviourSingleton<zfTransitionQueueManager>.@_.GetComponent<Canvas>();
 
@@ -336,7 +336,7 @@ public class CardDragController : MonoBehaviour, IBeginDragHandler, IDragHandler
         }));      
 		
 		var data = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData();
-		// While a DiscardCard action is waiting, a card taken off a pile makes that pile take
+		// While a PlaceCommodityCards action is waiting, a card taken off a pile makes that pile take
 		// drops again and pulse; currentSlot is then set to -1 so this happens once.
 		if (data.Data.RoundDescription.ActionToComplete != null && data.Data.RoundDescription.ActionToComplete.Type == ActionType.PlaceCommodityCards && this.currentSlot != -1) {
             zfMonoBehaviourSingleton<StockpileController>.@_.GetStockpile(this.currentSlot).AcceptDrop = true;

@@ -49,7 +49,7 @@ public class StockMarketInfo : MonoBehaviour
 
         ClearSlots();
 
-        trashMarker = TrashMan.spawn(Prefabholder._.GetStockMarketMarker(1));
+        trashMarker = TrashMan.spawn(Prefabholder._.GetStockMarketMarker((int)StockMarketMarker.IconType.Trash));
         AddMarkerToSlot(0, trashMarker);
 
         var cnt = 1;
@@ -59,7 +59,7 @@ public class StockMarketInfo : MonoBehaviour
         {
             var iconType = StockMarketMarker.IconType.Neutral;
 
-            if (gameData.Data.OptionalRules[0]) // Advanced Mode
+            if (gameData.Data.OptionalRules[(int)OptionalRules.AdvancedBoard]) // Advanced Mode
             {
                 if (i < StockMovementController.AdvancedStockValues[(int) stockType].Length)
                 {
@@ -121,13 +121,13 @@ public class StockMarketInfo : MonoBehaviour
 
         // The count starts at 1 for the crash slot and rises once per value marker, so the split
         // marker lands in the first slot after the last value. With 9 values, cnt is 10.
-        splitMarker = TrashMan.spawn(Prefabholder._.GetStockMarketMarker(2));
+        splitMarker = TrashMan.spawn(Prefabholder._.GetStockMarketMarker((int)StockMarketMarker.IconType.Split));
         AddMarkerToSlot(cnt, splitMarker);
     }
 
     public void UpdateHighlight()
     {
-        var gameData = (GameData<Game, Player, Statistics>) GameHolder.Instance.GetCurrentGameData();
+        var gameData = GameHolder.Instance.GetCurrentGameData();
         currentValue = gameData.Data.StockValues[(int) stockType];
 
         Highlight(currentValue);
@@ -135,7 +135,7 @@ public class StockMarketInfo : MonoBehaviour
 
     private void Highlight(int highlightValue)
     {
-        var gameData = (GameData<Game, Player, Statistics>) GameHolder.Instance.GetCurrentGameData();
+        var gameData = GameHolder.Instance.GetCurrentGameData();
 
         // Out-of-range prices are pinned to the ends of the track. With 12 blend entries, -1 shows
         // as 0 and 15 shows as 11, but the unclamped value stays in currentValue.
@@ -164,7 +164,7 @@ public class StockMarketInfo : MonoBehaviour
         // Punches the reset slot that matches the event. This needs Setup to have run, so that the
         // reset slot is assigned.
         Go.to(afterSplit ? splitReset.transform : trashReset.transform, ParameterHolder._.GUIMovementDuration, new GoTweenConfig().scale(2).setEaseType(GoEaseType.Punch));
-        if (gameData.Data.OptionalRules[0]) // Advanced Mode
+        if (gameData.Data.OptionalRules[(int)OptionalRules.AdvancedBoard]) // Advanced Mode
         {
             if (afterSplit) currentValue = StockMovementController.AdvancedStockSplitStarts[(int)stockType];
             else currentValue = StockMovementController.AdvancedStockStarts[(int)stockType];
