@@ -83,20 +83,20 @@ namespace ServerStub
         }
 
         /// <summary>
-        /// Creates a custom game (GameType.OnlinePrivate) seated as invitedIds lists it, Guid.Empty for a seat of the
+        /// Creates a custom game (GameType.OnlinePrivate) seated as seatIds lists it, Guid.Empty for a seat of the
         /// server's AI, each account once: the creator first unless listed, the invited accounts (friends of the
         /// creator unless friendsOnly is false). Each invitee
         /// gets a NotifyCustomTwoPlayerGameCreated in the notifications thread and as a stream message, and plays
         /// once he accepted (CustomGameReply). The client asks for one with the game hub's CreateCustomGame; a host
         /// or a test may create it here. options: rule switches (its RandomSeed, when not 0, seeds the game).
         /// </summary>
-        public Guid CreateCustomGame(Guid creatorId, IEnumerable<Guid> invitedIds, SXPAdditionalData options = null,
+        public Guid CreateCustomGame(Guid creatorId, IEnumerable<Guid> seatIds, SXPAdditionalData options = null,
                                      int turnTimeInMinutes = 0, string prefix = "sxp", bool friendsOnly = true)
         {
             return Change(outbox =>
             {
                 var creator = RequireState(creatorId);
-                var listed = (invitedIds ?? Enumerable.Empty<Guid>()).ToList();
+                var listed = (seatIds ?? Enumerable.Empty<Guid>()).ToList();
                 if (!listed.Contains(creatorId))
                     listed.Insert(0, creatorId);
                 var order = listed.Where((id, i) => id == Guid.Empty || listed.IndexOf(id) == i).ToList();

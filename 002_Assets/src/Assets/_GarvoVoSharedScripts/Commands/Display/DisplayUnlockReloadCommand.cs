@@ -8,13 +8,13 @@ namespace Assets._GarvoVoSharedScripts.Commands.Display
 {
     public class DisplayUnlockReloadCommand : ICommand
     {
-        readonly DateTime timeleft;
+        readonly DateTime dueTime;
         readonly Action displayAction;
 
-        public DisplayUnlockReloadCommand(Action displayAction, DateTime timeleft)
+        public DisplayUnlockReloadCommand(Action displayAction, DateTime dueTime)
         {
             this.displayAction = displayAction;
-            this.timeleft = timeleft;
+            this.dueTime = dueTime;
         }
         public Promise<Exception> Execute()
         {
@@ -31,7 +31,7 @@ namespace Assets._GarvoVoSharedScripts.Commands.Display
                 {
                     // Assumes at least one player is awaiting input, and applies the time to the
                     // first of them.
-                    game.Data.MetaGameInfos.PlayerDueTimes[game.Data.AwaitingInputFromPlayers[0]] = timeleft;
+                    game.Data.MetaGameInfos.PlayerDueTimes[game.Data.AwaitingInputFromPlayers[0]] = dueTime;
                 }
                 // The reloading flag is cleared even when the display action is deferred or
                 // missing.
