@@ -179,17 +179,15 @@ namespace Assets.Scripts.Commands
 			// share arrays and with ForecastTypes.
 			game.StockValues = new int[6]{2,9,5,7,10,2};
 
-            // Parsing the id's own string gives back an equal Guid, so this is the same dictionary
-            // lookup as game.Players[player1Id].
-            game.Players[Guid.Parse(player1Id.ToString())].Cash = 20;
+            game.Players[player1Id].Cash = 20;
 
-            game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[0][0] = 1;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[0][1] = 1;
+            game.Players[player1Id].NumberRegularShares[0][0] = 1;
+            game.Players[player1Id].NumberRegularShares[0][1] = 1;
             // Stock 2 is held as a split share rather than a regular one.
-            game.Players[Guid.Parse(player1Id.ToString())].NumberSplitShares[0][2] = 1;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[0][3] = 1;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[0][4] = 1;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[0][5] = 1;
+            game.Players[player1Id].NumberSplitShares[0][2] = 1;
+            game.Players[player1Id].NumberRegularShares[0][3] = 1;
+            game.Players[player1Id].NumberRegularShares[0][4] = 1;
+            game.Players[player1Id].NumberRegularShares[0][5] = 1;
 
             // The forecast order is fixed so the tutorial text can point to a known forecast.
             game.ForecastTypes = new List<ForecastType>{ForecastType.Dividend2, ForecastType.Grow4, ForecastType.Grow2, ForecastType.Grow1, ForecastType.Bust2, ForecastType.Bust3 };
@@ -260,19 +258,19 @@ namespace Assets.Scripts.Commands
 
             // The first index selects a row of holdings. Rows 0 to 2 are filled, and stock 4
             // appears in every row.
-            game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[0][4] = 2;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberSplitShares[0][4] = 1;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[1][4] = 2;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[1][0] = 1;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberSplitShares[1][0] = 1;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[2][4] = 1;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[2][2] = 1;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberSplitShares[2][2] = 1;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[2][0] = 1;
+            game.Players[player1Id].NumberRegularShares[0][4] = 2;
+            game.Players[player1Id].NumberSplitShares[0][4] = 1;
+            game.Players[player1Id].NumberRegularShares[1][4] = 2;
+            game.Players[player1Id].NumberRegularShares[1][0] = 1;
+            game.Players[player1Id].NumberSplitShares[1][0] = 1;
+            game.Players[player1Id].NumberRegularShares[2][4] = 1;
+            game.Players[player1Id].NumberRegularShares[2][2] = 1;
+            game.Players[player1Id].NumberSplitShares[2][2] = 1;
+            game.Players[player1Id].NumberRegularShares[2][0] = 1;
 
-            game.Players[Guid.Parse(player2Id.ToString())].Cash = 20;
-            game.Players[Guid.Parse(player3Id.ToString())].Cash = 20;
-            game.Players[Guid.Parse(player1Id.ToString())].Cash = 20;
+            game.Players[player2Id].Cash = 20;
+            game.Players[player3Id].Cash = 20;
+            game.Players[player1Id].Cash = 20;
 
             game.ForecastTypes = new List<ForecastType>{ForecastType.Dividend2, ForecastType.Grow4, ForecastType.Grow2, ForecastType.Grow1, ForecastType.Bust2, ForecastType.Bust3 };
             
@@ -335,21 +333,21 @@ namespace Assets.Scripts.Commands
 
 			game.StockValues = new int[6]{3,5,5,3,9,5};
 
-            game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[0][4] = 2;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberSplitShares[0][4] = 1;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[1][4] = 2;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[1][0] = 1;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberSplitShares[1][0] = 1;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[2][4] = 1;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[2][2] = 1;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberSplitShares[2][2] = 1;
-            game.Players[Guid.Parse(player1Id.ToString())].NumberRegularShares[2][0] = 1;
+            game.Players[player1Id].NumberRegularShares[0][4] = 2;
+            game.Players[player1Id].NumberSplitShares[0][4] = 1;
+            game.Players[player1Id].NumberRegularShares[1][4] = 2;
+            game.Players[player1Id].NumberRegularShares[1][0] = 1;
+            game.Players[player1Id].NumberSplitShares[1][0] = 1;
+            game.Players[player1Id].NumberRegularShares[2][4] = 1;
+            game.Players[player1Id].NumberRegularShares[2][2] = 1;
+            game.Players[player1Id].NumberSplitShares[2][2] = 1;
+            game.Players[player1Id].NumberRegularShares[2][0] = 1;
 
-            game.Players[Guid.Parse(player2Id.ToString())].Cash = 20;
-            game.Players[Guid.Parse(player3Id.ToString())].Cash = 20;
+            game.Players[player2Id].Cash = 20;
+            game.Players[player3Id].Cash = 20;
             // Starting with no cash means that any money the player gets in this tutorial must
             // come from play.
-            game.Players[Guid.Parse(player1Id.ToString())].Cash = 0;
+            game.Players[player1Id].Cash = 0;
 
             game.ForecastTypes = new List<ForecastType>{ForecastType.Dividend2, ForecastType.Grow4, ForecastType.Grow2, ForecastType.Grow1, ForecastType.Bust2, ForecastType.Bust3 };
             

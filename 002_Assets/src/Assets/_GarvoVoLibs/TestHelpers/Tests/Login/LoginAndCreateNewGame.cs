@@ -60,7 +60,7 @@ namespace Assets._GarvoVoLibs.TestHelpers.Tests.Login
                                             instance.GetComponent<MenuPlayer>().FriendInfo = infos.Values.First();
                                             zfMonoBehaviourSingleton<NewGameManager>.Instance.SetPlayer(instance.GetComponent<MenuPlayer>(), 1);
                                             GameObject play = GameObject.Find("Play");
-                                            play.gameObject.SetActive(true);
+                                            play.SetActive(true);
 
                                             TestUtils.TestIsClickable(play);
 
