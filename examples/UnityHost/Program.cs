@@ -30,11 +30,10 @@ namespace UnityHost
                     Console.WriteLine(stack);
             };
             Boot();
-            var aiHolder = AIHolder.Instance;
 
             // The new-game screen's result: one player here, two AIs; AlwaysAI lets the AI play
             // the local seat too, so the game runs without input.
-            aiHolder.AlwaysAI = true;
+            AIHolder.Instance.AlwaysAI = true;
             var seats = new List<PlayerIdNamePic>
             {
                 new PlayerIdNamePic { Id = Guid.NewGuid(), Name = "You", ImageUrl = "sxp_STD" },

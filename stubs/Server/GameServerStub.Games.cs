@@ -496,9 +496,8 @@ namespace ServerStub
             entry.Count = Math.Min(20, entry.Count + Math.Max(1, count));
             foreach (var connection in connections.Where(c => c.AccountId == call.Caller).ToList())
             {
-                var target = connection;
                 var json = ServerJson.Write(new MatchMakingQueueJoinedStreamMessage { ServerTime = Clock(), MessageID = Guid.NewGuid() });
-                call.Outbox.Add(() => target.Deliver(json));
+                call.Outbox.Add(() => connection.Deliver(json));
             }
             Match(rankedQueue, call.Prefix, GameOrigin.Ranked, call.Outbox);
         }

@@ -177,11 +177,10 @@ namespace ServerStub
 
         internal void Dispatch(HubConnection connection, Hub hub, string method, object[] args, Action<HubCallResult> onResult)
         {
-            var hubName = hub == null ? null : hub.Name;
             var call = new HubCall
             {
                 Connection = connection,
-                Hub = hubName,
+                Hub = hub?.Name,
                 Method = method,
                 Json = args.Length > 0 ? AsJson(args[0]) : null,
                 CallId = args.Length > 1 && args[1] != null ? args[1].ToString() : null
@@ -295,9 +294,8 @@ namespace ServerStub
             {
                 if (json == null)
                     json = ServerJson.Write(message);
-                var target = connection;
                 var text = json;
-                outbox.Add(() => target.Deliver(text));
+                outbox.Add(() => connection.Deliver(text));
             }
         }
 

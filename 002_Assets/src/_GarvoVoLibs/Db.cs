@@ -116,8 +116,7 @@ namespace _GarvoVoLibs {
 					(GameHolderBase<garvoVo.Logic.SXP.Model.Game, garvoVo.Logic.SXP.Model.Player, garvoVo.Logic.SXP.Model.Statistics>.Instance.GetCurrentGameData().IsLocal || GameHolderBase<garvoVo.Logic.SXP.Model.Game, garvoVo.Logic.SXP.Model.Player, garvoVo.Logic.SXP.Model.Statistics>.Instance.GetCurrentGameData().Data.MetaGameInfos.GameType == garvoVo.BaseLogic.BaseModel.GameType.Local2Players)) {
 				if (GameHolderBase<garvoVo.Logic.SXP.Model.Game, garvoVo.Logic.SXP.Model.Player, garvoVo.Logic.SXP.Model.Statistics>.Instance.GetCurrentGameData().Data != null) {
 					var gamedata = Assets._GarvoVoLibs.Net.JsonHelper.SerializePretty(GameHolderBase<garvoVo.Logic.SXP.Model.Game, garvoVo.Logic.SXP.Model.Player, garvoVo.Logic.SXP.Model.Statistics>.Instance.GetCurrentGameData().Data);
-					var gamedatacomp = BestHTTP.Decompression.Zlib.GZipStream.CompressString(gamedata);
-					cmd.ZippedJsonLocalGame = gamedatacomp;
+					cmd.ZippedJsonLocalGame = BestHTTP.Decompression.Zlib.GZipStream.CompressString(gamedata);
 				}
 			}
 

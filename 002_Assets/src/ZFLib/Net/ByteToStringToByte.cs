@@ -3,13 +3,11 @@ using System;
 namespace ZFLib.Net {
 	public static class ByteToStringToByte {
 		public static byte[] StringToByteArray(string str) {
-			 byte[] bytes = Convert.FromBase64String(str);
-			return bytes;
+			return Convert.FromBase64String(str);
 		}
 
 		public static string ByteArrayToString(byte[] arr) {
-			string str = Convert.ToBase64String(arr);
-			return str;
+			return Convert.ToBase64String(arr);
 		}
 	}
 }

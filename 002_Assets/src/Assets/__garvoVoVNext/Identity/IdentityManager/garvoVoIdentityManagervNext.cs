@@ -135,12 +135,10 @@ namespace Assets.__garvoVoVNext.Identity.IdentityManager
             var def = new Deferred<string>();
 
             Db.Log("UserPricipalName: " + UserPrincipalName);
-            var userName = UserPrincipalName;
-            var passWord = Password;
 
             // Asks for the offline_access scope so the server also returns a refresh token that
             // AcquireAccessTokenByRefreshToken can use later.
-            tokenClient.RequestResourceOwnerPasswordAsync(userName, passWord, "offline_access " + ParameterHolder.Instance.GameApi).Done(
+            tokenClient.RequestResourceOwnerPasswordAsync(UserPrincipalName, Password, "offline_access " + ParameterHolder.Instance.GameApi).Done(
                 (response) =>
                 {
                     // Set CurrentTokenInfo before saving, because SaveAccessTokenToPlayerPrefs
@@ -525,8 +523,7 @@ namespace Assets.__garvoVoVNext.Identity.IdentityManager
         {
             if (CurrentTokenInfo != null)
             {
-                string jState = JsonConvert.SerializeObject(CurrentTokenInfo);
-                PPrefs.SetString(playerPrefsToken, jState);
+                PPrefs.SetString(playerPrefsToken, JsonConvert.SerializeObject(CurrentTokenInfo));
 
                 Debug.Log("Save Accesstoken to playerprefs");
             }
