@@ -108,9 +108,9 @@ namespace Assets._04_Scripts.Specific.History
             if (WideScreenScaleController.@_.IsWideScreen)
             {
                 var data = GameHolderBase<Game, Player, Statistics>.@_.GetCurrentGameData();
-                // With ScreenHeight 1080, the rule at index 1 gives a view 475 high at y -545
+                // With ScreenHeight 1080, the Investors rule gives a view 475 high at y -545
                 // (lower half); without it, the view is 1015 high at y -5.
-                if (data.Data.OptionalRules[1])
+                if (data.Data.OptionalRules[(int)OptionalRules.Investors])
                 {
                     wideScreenScrollView.sizeDelta = new Vector2(wideScreenScrollView.sizeDelta.x, WideScreenScaleController.@_.ScreenHeight * 0.5f - 65f);
                     wideScreenScrollView.anchoredPosition = new Vector2(wideScreenScrollView.anchoredPosition.x,  WideScreenScaleController.@_.ScreenHeight * -0.5f - 5f);
