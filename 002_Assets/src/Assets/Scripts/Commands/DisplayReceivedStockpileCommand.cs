@@ -55,7 +55,7 @@ namespace Assets.Scripts.Commands
 	        
 	        PlayerInfoController.@_.HideDemandMarker();
 
-	        // Kydex owners get the investor card shown alongside the purchase; that promise is not
+	        // DiscountDonald owners get the investor card shown alongside the purchase; that promise is not
 	        // awaited.
 	        if (currentGame.Data.Players[this.PlayerId].Investors.Contains(InvestorType.DiscountDonald))
 	        {

@@ -53,7 +53,7 @@ namespace Assets.Scripts.Commands {
 				Db.LogWarning(PlayerId + " Phase: " + data.Data.Phase, null);
 				StockMarketInfoController.Instance.Darken(true);
 
-				// The MavericksMigraineCurer panel is shown only to players who hold that
+				// The TacticalTalal panel is shown only to players who hold that
 				// investor.
 				if (data.Data.Players[PlayerId].Investors.Contains(InvestorType.TacticalTalal)) {
 					InvestorController.Instance.Show(InvestorType.TacticalTalal, false);
