@@ -71,7 +71,7 @@ public class LPManager : zfMonoBehaviourSingleton<LPManager> {
 	public void Logout() {
 		zfMonoBehaviourSingleton<SRManager>.Instance.Logout();
 		zfMonoBehaviourSingleton<ProfileRepo>.Instance.Logout();
-        if (ParameterHolder.Instance.IsNordadex)
+        if (ParameterHolder.Instance.IsAsmodee)
             CoreApplication.Instance.OAuthGate.LogOut();
 	}
 

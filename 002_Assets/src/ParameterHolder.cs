@@ -34,7 +34,7 @@ public class ParameterHolder : zfMonoBehaviourSingleton<ParameterHolder>
 	public string ProtectorBundle;
 	public string[] AIDifficulties;
 
-	public bool   IsNordadex;
+	public bool   IsAsmodee;
     public bool IsddNetVNext;
 
     //netplayer stuff

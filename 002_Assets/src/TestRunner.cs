@@ -23,7 +23,7 @@ public class TestRunner : MonoBehaviour
         Run.After(5, () =>
         {
             zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>.Instance.DisableSteam = true;
-            zfMonoBehaviourSingleton<ParameterHolder>.Instance.IsNordadex = false;
+            zfMonoBehaviourSingleton<ParameterHolder>.Instance.IsAsmodee = false;
             zfMonoBehaviourSingleton<ParameterHolder>.Instance.IsDRARINIX = false;
             zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>.Instance.UnitTestingMode = true;
             BaseManagerHolder.IntroManager.SkipAll();

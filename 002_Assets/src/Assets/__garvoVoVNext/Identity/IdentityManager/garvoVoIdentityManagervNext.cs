@@ -110,7 +110,7 @@ namespace Assets.__garvoVoVNext.Identity.IdentityManager
         {
             var def = new Deferred<string>();
 
-            if (ParameterHolder.instance.IsNordadex)
+            if (ParameterHolder.instance.IsAsmodee)
             {
                 AccountManagementView.Instance.Login()
                     .Done(s => def.Resolve(s))
