@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using NordadexNet.Foundation;
-using NordadexDigital.Common.Plugin.Utils;
+using AsmodeeNet.Foundation;
+using AsmodeeDigital.Common.Plugin.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -18,7 +18,7 @@ public class SampleCrossPromoView : MonoBehaviour
     [Tooltip("Used for Amplitude analytics")]
     public string AmplitudeAPIKey;
     [Tooltip("You can write the CrossPromoView here, or anywhere else. This reference is used to get the 'ScreenNameForAnalytics'.")]
-    public global::NordadexDigital.CrossPromo.Plugin.View.CrossPromoView		CrossPromoView;
+    public global::AsmodeeDigital.CrossPromo.Plugin.View.CrossPromoView		CrossPromoView;
 
     private void Awake()
     {
@@ -51,7 +51,7 @@ public class SampleCrossPromoView : MonoBehaviour
 	/// This will receive AnalyticsItem provided by the CrossPromoPlugin SDK and transform it to this proper project dependency implementation
 	/// </summary>
 	/// <param name="analyticsItem">Analytics item.</param>
-	private void Instance_AnalyticsEvent(NordadexDigital.CrossPromo.Plugin.Domain.AnalyticsItem analyticsItem)
+	private void Instance_AnalyticsEvent(AsmodeeDigital.CrossPromo.Plugin.Domain.AnalyticsItem analyticsItem)
 	{
 		Dictionary<string, object> dic = analyticsItem.ToDictionary();
 		Amplitude.Instance.logEvent(analyticsItem.MetricName, dic);
@@ -65,7 +65,7 @@ public class SampleCrossPromoView : MonoBehaviour
 
         // With no CoreApplication there is no scene transition manager, so the back action does
         // nothing.
-        if (NordadexNet.Foundation.CoreApplication.Instance == null)
+        if (AsmodeeNet.Foundation.CoreApplication.Instance == null)
         {
             return;
         }

@@ -1,5 +1,5 @@
-// Stand-in for the publisher's account SDK: the sign-in view and the OAuth gate. No account service
-// exists here: Login fails; LogOut is logged.
+// Stand-in for the publisher's account SDK: the sign-in view, and the app object with its OAuth gate, analytics and
+// scene transitions (CrossPromo.cs). No account service exists here: Login fails; LogOut is logged.
 using System;
 using UnityEngine;
 
@@ -50,6 +50,10 @@ namespace AsmodeeNet.Foundation
         public static CoreApplication Instance { get; } = new CoreApplication();
 
         public OAuthGate OAuthGate { get; } = new OAuthGate();
+
+        public AnalyticsManager AnalyticsManager { get; } = new AnalyticsManager();
+
+        public SceneTransitionManager SceneTransitionManager { get; } = new SceneTransitionManager();
     }
 
     public sealed class OAuthGate

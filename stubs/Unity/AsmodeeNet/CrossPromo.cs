@@ -1,12 +1,12 @@
-// Stand-in for the publisher SDK's foundation and cross-promotion plug-in under the names the client's sample view
-// uses (NordadexNet.Foundation, NordadexDigital.*): the app object with its analytics and scene transitions, and a
-// trace logger. No analytics service exists here: screens are reported to the AnalyticsEvent listeners and logged.
+// Stand-in for the publisher SDK's cross-promotion plug-in and the app object's analytics and scene transitions
+// (AccountManagement.cs holds the app object, CoreApplication), and its trace logger. No analytics service exists
+// here: screens are reported to the AnalyticsEvent listeners and logged.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-namespace NordadexDigital.CrossPromo.Plugin.Domain
+namespace AsmodeeDigital.CrossPromo.Plugin.Domain
 {
     public class AnalyticsItem
     {
@@ -21,7 +21,7 @@ namespace NordadexDigital.CrossPromo.Plugin.Domain
     }
 }
 
-namespace NordadexDigital.CrossPromo.Plugin.View
+namespace AsmodeeDigital.CrossPromo.Plugin.View
 {
     public class CrossPromoView : MonoBehaviour
     {
@@ -29,7 +29,7 @@ namespace NordadexDigital.CrossPromo.Plugin.View
     }
 }
 
-namespace NordadexDigital.Common.Plugin.Utils
+namespace AsmodeeDigital.Common.Plugin.Utils
 {
     public static class AsmoLogger
     {
@@ -40,9 +40,9 @@ namespace NordadexDigital.Common.Plugin.Utils
     }
 }
 
-namespace NordadexNet.Foundation
+namespace AsmodeeNet.Foundation
 {
-    using NordadexDigital.CrossPromo.Plugin.Domain;
+    using AsmodeeDigital.CrossPromo.Plugin.Domain;
 
     public class AnalyticsManager
     {
@@ -69,14 +69,5 @@ namespace NordadexNet.Foundation
         {
             SceneManager.LoadScene(sceneName);
         }
-    }
-
-    public class CoreApplication
-    {
-        public static CoreApplication Instance { get; } = new CoreApplication();
-
-        public AnalyticsManager AnalyticsManager { get; } = new AnalyticsManager();
-
-        public SceneTransitionManager SceneTransitionManager { get; } = new SceneTransitionManager();
     }
 }
