@@ -21,8 +21,8 @@ public class PhaseViewController : zfMonoBehaviourSingleton<PhaseViewController>
     {
         var currentGame = GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData();
 
-        // The investor card lights up only while investor cards are bought or skipped and optional
-        // rule 1 is on; at any other time it stays dimmed, never regular.
+        // The investor card lights up only while investor cards are bought or skipped and the
+        // Investors rule is on; at any other time it stays dimmed, never regular.
         if (currentGame.Data.OptionalRules[(int)OptionalRules.Investors] && (phase == GamePhase.InvestorpickingPhase || phase == GamePhase.SetupPhase))
         {
             investorCard.GetComponent<CanvasGroup>().alpha = 1f;
@@ -34,7 +34,7 @@ public class PhaseViewController : zfMonoBehaviourSingleton<PhaseViewController>
             investorCard.color = disabledColor;
         }
 
-        // Optional rule 3 enables the bond card; when it is off the card is dimmed whatever the
+        // The Bonds rule enables the bond card; when it is off the card is dimmed whatever the
         // phase is.
         if (currentGame.Data.OptionalRules[(int)OptionalRules.Bonds])
         {

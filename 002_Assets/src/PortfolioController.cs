@@ -806,7 +806,7 @@ public class PortfolioController : zfMonoBehaviourSingleton<PortfolioController>
     }
 
     /// <summary>
-    /// Value per share comes from the advanced table when optional rule 0 is on, otherwise straight
+    /// Value per share comes from the advanced table when the AdvancedBoard rule is on, otherwise straight
     /// from the stock value; split shares pay double, and DrasticOptimist adds 1 per share after
     /// doubling. Example: 3 split shares at value 4 with DrasticOptimist give 3*4*2+3 = 27.
     /// </summary>

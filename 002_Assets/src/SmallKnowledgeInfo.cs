@@ -27,13 +27,13 @@ public class SmallKnowledgeInfo : MonoBehaviour
         var activePlayerIndex = dataHolder.Data.PlayerGuidsSorted.IndexOf(MainGameScreenManager._.ActivePlayer);
         // The hidden-share overlay is shown only for players other than the active one.
         hiddenGroup.alpha = player == activePlayer.Id ? 0 : 1;
-        // Six visible stocks show regular knowledge and split knowledge as "r/s". Index 6 of the
+        // Six visible stocks show regular knowledge and split knowledge as "r/s". The Unknown slot of the
         // regular knowledge holds the hidden count shown apart.
         for (int i = 0; i < 6; i++)
         {
             regularCounter[i].text = DataHolder._.GetRegularKnowledge(player)[i] + "/";
             splitCounter[i].text = DataHolder._.GetSplitKnowledge(player)[i]+ string.Empty;
         }
-        hiddenCounter.text = DataHolder._.GetRegularKnowledge(player)[6]+ string.Empty;
+        hiddenCounter.text = DataHolder._.GetRegularKnowledge(player)[(int)StockType.Unknown]+ string.Empty;
     }
 }

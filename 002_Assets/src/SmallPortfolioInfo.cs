@@ -38,16 +38,16 @@ public class SmallPortfolioInfo : MonoBehaviour
         var activePlayer = dataHolder.Data.Players[MainGameScreenManager._.ActivePlayer];
         var activePlayerIndex = dataHolder.Data.PlayerGuidsSorted.IndexOf(player);
         hiddenGroup.alpha = player == activePlayer.Id ? 0 : 1;
-        // Bonds are shown only when optional rule 3 is on.
+        // Bonds are shown only when the Bonds rule is on.
         bondGroup.alpha = dataHolder.Data.OptionalRules[(int)OptionalRules.Bonds] ? 1 : 0;
-        // Indices 0–5 show regular and split shares as "r/s", for example "3/1". Index 6 of the
+        // Indices 0–5 show regular and split shares as "r/s", for example "3/1". The Unknown slot of the
         // regular shares is the hidden stock shown apart.
         for (int i = 0; i < 6; i++ )
         {
             regularCounter[i].text = DataHolder._.GetRegularShares(player)[i] + "/";
             splitCounter[i].text = DataHolder._.GetSplitShares(player)[i]+ string.Empty;
         }
-        hiddenCounter.text = DataHolder._.GetRegularShares(player)[6]+ string.Empty;
+        hiddenCounter.text = DataHolder._.GetRegularShares(player)[(int)StockType.Unknown]+ string.Empty;
         bondCounter.text = DataHolder._.GetBonds(player) + string.Empty;
     }
 }

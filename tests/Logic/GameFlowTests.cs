@@ -25,7 +25,7 @@ namespace Tests.Logic
                 true, false, false, false, false, false);
             Assert.Equal(endRound, game.EndRoundIndex);
             Assert.Equal(piles, game.StockPiles.Length);
-            Assert.Equal(players == 2, game.OptionalRules[2]);
+            Assert.Equal(players == 2, game.OptionalRules[(int)OptionalRules.TwoPlayers]);
             Assert.Equal(seats.Select(s => s.Id), game.PlayerGuidsSorted);
             Assert.Equal(StockMovementController.AdvancedStockStarts, game.StockValues);
         }
@@ -45,7 +45,7 @@ namespace Tests.Logic
             data.SortedPlayerNamePairs = Play.Seats(3);
             var game = (Game)controller.CreateNewGame(data);
             Assert.Equal(data.GameId, game.Id);
-            Assert.True(game.OptionalRules[1]);
+            Assert.True(game.OptionalRules[(int)OptionalRules.Investors]);
             Assert.Equal(5, game.RandomSeed);
             Assert.Equal(TimeSpan.FromMinutes(3), game.MetaGameInfos.TimeForTurn);
             Assert.Equal("pic2", game.Players[data.SortedPlayerNamePairs[2].Id].ImageUrl);

@@ -899,7 +899,7 @@ namespace garvoVo.Logic.SXP.AI
 
 
         /// <summary>
-        /// Without the volatility variant (OptionalRules[0]) every stock moves at 1.0. Otherwise
+        /// Without the volatility variant (OptionalRules.AdvancedBoard) every stock moves at 1.0. Otherwise
         /// the multiplier is looked up by stock index, which must be 0..5.
         /// </summary>
         public static double StockVolitility(Game game, StockType type, bool up)

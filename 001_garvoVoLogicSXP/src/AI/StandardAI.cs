@@ -497,7 +497,7 @@ namespace garvoVo.Logic.SXP.AI
                         if (moveList.Count==0)
                             throw new Exception("Cut all moves out!");
                     }
-                    // Under optional rule 2, with two unowned piles left and none of them mine,
+                    // Under the TwoPlayers rule, with two unowned piles left and none of them mine,
                     // the AI contests an owned pile where it can, picking the best value minus
                     // cost.
                     if ((game.OptionalRules[(int)OptionalRules.TwoPlayers]) && HeHasTwoIHaveNone(game, player))
@@ -1135,7 +1135,7 @@ namespace garvoVo.Logic.SXP.AI
                     continue;
                 }
                 bool lastRound = game.CurrentRoundIndex == game.EndRoundIndex;
-                // Under optional rule 0, StanfordSteel is held until the last round.
+                // Under the AdvancedBoard rule, StanfordSteel is held until the last round.
                 if ((game.OptionalRules[(int)OptionalRules.AdvancedBoard]) && (i == (int)StockType.StanfordSteel) && !lastRound)
                     continue;
                 // minority stock people want to hang on for a while, in case we go bust, unless I have I what I want out of it
@@ -1332,7 +1332,7 @@ namespace garvoVo.Logic.SXP.AI
         }
         private int CurrentStockValue(Game game, StockType type)
         {
-            // Under optional rule 0 the position index maps through the advanced value table.
+            // Under the AdvancedBoard rule the position index maps through the advanced value table.
             // Otherwise the position itself is the price.
             return game.OptionalRules[(int)OptionalRules.AdvancedBoard] ? StockMovementController.AdvancedStockValues[(int) type][game.StockValues[(int) type]] : game.StockValues[(int) type];
         }
@@ -1868,7 +1868,7 @@ namespace garvoVo.Logic.SXP.AI
                     // hidden forecast is not visible if optional rules is on
                     if (game.OptionalRules[(int)OptionalRules.InvestorBidding])
                     {
-                        // Under rule 6, Stuart loses 1.5 if Warren is among the investors up for
+                        // Under the InvestorBidding rule, Stuart loses 1.5 if Warren is among the investors up for
                         // bid. Otherwise it loses 1.5 for each player who holds Warren.
                         if (game.InvestorToBid.Contains(InvestorType.WiseWarren))
                             retVal -= 1.5;
@@ -2048,7 +2048,7 @@ namespace garvoVo.Logic.SXP.AI
         }
         private bool CausesRiskySplit(Game game, Player player, int stockIndex, int steps)
         {
-            // Only under optional rule 0, and only for a move of at least one step.
+            // Only under the AdvancedBoard rule, and only for a move of at least one step.
             if (!game.OptionalRules[(int)OptionalRules.AdvancedBoard] || (steps == 0))
                 return false;
             int maxPositions = StockMovementController.AdvancedStockValues[stockIndex].Length;

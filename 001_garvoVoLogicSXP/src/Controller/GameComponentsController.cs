@@ -397,7 +397,7 @@ namespace garvoVo.Logic.SXP.Controller
             foreach (var player in game.Players.Values)
             {
                 // The hidden slot funds only the shortfall: if the viewer already counts 2 and
-                // amount is 5, difference is 3, moved from index 6 to the stock slot. A viewer
+                // amount is 5, difference is 3, moved from the Unknown slot to the stock slot. A viewer
                 // already at or above amount is left unchanged.
                 int difference = amount - player.NumberRegularShares[indexofplayer][(int)stockType];
                 if (difference > 0)
@@ -418,7 +418,7 @@ namespace garvoVo.Logic.SXP.Controller
             foreach (var player in game.Players.Values)
             {
                 // The owner and anyone listed in KnownBy record the real stock type; every other
-                // viewer only gains an unknown card in slot 6.
+                // viewer only gains an unknown card in the Unknown slot.
                 if (game.PlayerGuidsSorted.IndexOf(player.Id) == indexofplayer || card.KnownBy.Contains(player.Id))
                 {
                     player.NumberRegularShares[indexofplayer][typeindex]++;
@@ -505,7 +505,7 @@ namespace garvoVo.Logic.SXP.Controller
         public static void EvaluateTaxes(Guid playerId, Game game, ISXPMessageManager messageManager)
         {
             var player = game.Players[playerId];
-            // Commodities[6] holds the tax cards. The table allows 0 to 7 of them, which matches
+            // The Taxes slot of Commodities holds the tax cards. The table allows 0 to 7 of them, which matches
             // the seven Taxes cards in the commerce deck. Three tax cards cost 12.
             int tax = TaxValue[player.Commodities[(int)CommodityType.Taxes]];
             if (tax < 0)
