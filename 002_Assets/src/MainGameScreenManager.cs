@@ -475,8 +475,7 @@ public class MainGameScreenManager :
                     TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotRight, "Tutorial_105", true, false);
                     // The reveal and the second bubble run in parallel here. The timer does not
                     // wait for the reveal promise.
-                    var f = StockMarketInfoController._.RevealForecast(new ForecastPair{StockType = StockType.EpicElectric,ForecastType = ForecastType.Bust3}, false, false);
-                    f.Done(() =>
+                    StockMarketInfoController._.RevealForecast(new ForecastPair{StockType = StockType.EpicElectric,ForecastType = ForecastType.Bust3}, false, false).Done(() =>
                     {
                         TutorialHelper._.Highlight(StockMarketInfoController._.GetForeCastText(StockType.EpicElectric));
                     });
@@ -565,8 +564,7 @@ public class MainGameScreenManager :
                     TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotLeft, "Tutorial_114", false);
                     break;
                 case 12:
-                    var g = StockMarketInfoController._.RevealForecast(new ForecastPair{StockType = StockType.AmericanAutomotive,ForecastType = ForecastType.Grow1}, false, false);
-                    g.Done(()=>
+                    StockMarketInfoController._.RevealForecast(new ForecastPair{StockType = StockType.AmericanAutomotive,ForecastType = ForecastType.Grow1}, false, false).Done(()=>
                     {
                         StockMarketInfoController._.MoveStock(StockType.AmericanAutomotive, 1, true, false).Done(() =>
                         {
@@ -1096,8 +1094,7 @@ public class MainGameScreenManager :
                                                                     StockMarketInfoController._.MoveStock(StockType.StanfordSteel, 2, false, false).Done(() =>
                                                                     {
                                                                         PlayerInfoController._.GetPlayerInfo(gd.Data.PlayerGuidsSorted[0]).ShowAlert(false, StockType.StanfordSteel, string.Empty);
-                                                                        Promise p = StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.EpicElectric, ForecastType = ForecastType.Grow1 }, false, false);
-                                                                        p.Done(() =>
+                                                                        StockMarketInfoController._.RevealForecast(new ForecastPair { StockType = StockType.EpicElectric, ForecastType = ForecastType.Grow1 }, false, false).Done(() =>
                                                                         {
                                                                             StockMarketInfoController._.MoveStock(StockType.EpicElectric, 1, true, false).Done(() =>
                                                                             {
@@ -1172,8 +1169,7 @@ public class MainGameScreenManager :
                         // them out of sync.
                         PlayerInfoController._.GetPlayerInfo(ActiveLocalPlayer).SetCash(22);
                         GameHolderBase<Game, Player, Statistics>.Instance.GetCurrentGameData().Data.Players[MainGameScreenManager._.ActiveLocalPlayer].Cash = 22;
-                        Promise p = PlayerInfoController._.GetPlayerInfo(ActiveLocalPlayer).HighlightInvestors(new List<InvestorType> { InvestorType.MayknowMartha });
-                        p.Done(() =>
+                        PlayerInfoController._.GetPlayerInfo(ActiveLocalPlayer).HighlightInvestors(new List<InvestorType> { InvestorType.MayknowMartha }).Done(() =>
                         {
                             if (WideScreenScaleController._.IsWideScreen)
                             {
@@ -1211,7 +1207,7 @@ public class MainGameScreenManager :
                 case 6:
                     // The roll lands on a fixed list, so the tutorial shows the same forecast
                     // every time.
-                    Promise p = ForeCastRollController._.RollForecast(new List<ForecastType>
+                    ForeCastRollController._.RollForecast(new List<ForecastType>
                     {
                         ForecastType.Bust2,
                         ForecastType.Grow3,
@@ -1220,15 +1216,14 @@ public class MainGameScreenManager :
                         ForecastType.Bust4,
                         ForecastType.Dividend1
 
-                    });
-                    p.Done(() =>
+                    }).Done(() =>
                     {
                         TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotRight, "Tutorial_306");
                     });
 
                     break;
                 case 7:
-                    Promise p2 = ForeCastRollController._.RollForecast(new List<ForecastType>
+                    ForeCastRollController._.RollForecast(new List<ForecastType>
                     {
                         ForecastType.Dividend3,
                         ForecastType.Bust3,
@@ -1237,8 +1232,7 @@ public class MainGameScreenManager :
                         ForecastType.Grow1,
                         ForecastType.Bust4
 
-                    });
-                    p2.Done(() =>
+                    }).Done(() =>
                     {
                         TutorialHelper._.ShowTutorial(TutorialHelper.Corner.BotRight, "Tutorial_307");
                     });
