@@ -5,7 +5,6 @@ using garvoVo.Logic.SXP.Controller;
 using UnityEngine;
 using UnityEngine.UI;
 using Game = garvoVo.Logic.SXP.Model.Game;
-using Player = garvoVo.Logic.SXP.Model.Player;
 using Statistics = garvoVo.Logic.SXP.Model.Statistics;
 
 /// <summary>
