@@ -161,6 +161,25 @@ namespace Tests.Client
             Assert.Equal(held - 1, game.Players[me].NumberRegularShares[game.PlayerGuidsSorted.IndexOf(me)][counter.Index]);
         }
 
+        [Fact]
+        public void A_seat_on_this_device_holding_Maverick_Mark_and_Wise_Warren_goes_on_to_both_in_the_given_order()
+        {
+            var game = Play.NewGame(3, true, investorBidding: false);
+            var mm = Play.Until(game, () => game.Phase == GamePhase.SupplyPhase);
+            var me = game.PlayerGuidsSorted[0];
+            Play.Own(game, me, InvestorType.MaverickMark);
+            Play.Own(game, me, InvestorType.WiseWarren);
+            mm.Answer(new garvoVo.Logic.SXP.AI.RandomAI(), 1, () => game.RoundDescription.ActionToComplete?.Type == ActionType.SelectInvestorPriority);
+            GameHolder.Instance.Games[game.Id] = new GameData<Game, Player, Statistics> { Data = game, IsLocal = true, LocalPlayers = { me }, AiPlayers = game.PlayerGuidsSorted.Skip(1).ToList() };
+            GameHolder.Instance.CurrentGameGuid = game.Id;
+
+            MessageManager.Instance.InteractionSelectInvestorPriority(me, game.CurrentInvestorChoice);
+            PlayerLoop.RunFrames(10);
+
+            Assert.Equal(ActionType.MaverickMark, game.RoundDescription.ActionToComplete.Type);
+            Assert.IsType<WiseWarrenAction>(game.RoundDescription.EnqueuedActions[0]);
+        }
+
         private static IEnumerable<string> Cards(IEnumerable<(CardType Type, StockType Stock)> cards)
         {
             return cards.Select(c => c.Type + (c.Type == CardType.Stock ? " " + c.Stock : "")).OrderBy(c => c);

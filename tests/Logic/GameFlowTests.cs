@@ -164,6 +164,26 @@ namespace Tests.Logic
         }
 
         [Fact]
+        public void A_player_holding_Maverick_Mark_and_Wise_Warren_orders_them_and_uses_both_before_the_bids()
+        {
+            var game = Play.NewGame(3, true, investorBidding: false);
+            var mm = Play.Until(game, () => game.Phase == GamePhase.SupplyPhase);
+            var holder = game.PlayerGuidsSorted[0];
+            Play.Own(game, holder, InvestorType.MaverickMark);
+            Play.Own(game, holder, InvestorType.WiseWarren);
+            var asked = new List<string>();
+            mm.Answer(new garvoVo.Logic.SXP.AI.RandomAI(), 1, () =>
+            {
+                if (game.Phase == GamePhase.DemandPhase && mm.Pending.Count > 0 && (Guid)mm.Pending.Peek().Value[0] == holder)
+                    asked.Add(mm.Pending.Peek().Key);
+                return game.RoundDescription.ActionToComplete?.Type == ActionType.Bid;
+            });
+            Assert.Equal("InteractionSelectInvestorPriority", asked[0]);
+            Assert.Contains("InteractionMaverickMark", asked);
+            Assert.Contains("InteractionWiseWarren", asked);
+        }
+
+        [Fact]
         public void Mayknow_Martha_after_the_bid_leaves_one_end_turn_to_give()
         {
             var game = Play.NewGame(3, true, investorBidding: false);

@@ -485,7 +485,7 @@ namespace garvoVo.Logic.SXP.AI
                 actions.Add(new AIActionHolder()
                 {
                     ActionIdentifier = "CompleteInteger",
-                    Arguments = new object[] { inv }
+                    Arguments = new object[] { investors.IndexOf(inv) }
                 });
             }
 

@@ -455,7 +455,7 @@ namespace garvoVo.Logic.SXP.Controller
                     var player = game.Players[playerId];
                     if (player.Investors.Contains(InvestorType.MaverickMark))
                         investorsInOrder.Add(InvestorType.MaverickMark);
-                    else if (player.Investors.Contains(InvestorType.WiseWarren))
+                    if (player.Investors.Contains(InvestorType.WiseWarren))
                         investorsInOrder.Add(InvestorType.WiseWarren);
 
                     if (investorsInOrder.Count > 0)

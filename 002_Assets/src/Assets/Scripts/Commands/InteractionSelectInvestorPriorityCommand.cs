@@ -9,8 +9,8 @@ using Promises;
 
 namespace Assets.Scripts.Commands {
 	/// <summary>
-	/// Turn step where only an AI orders its investors; human players get no screen and the step
-	/// resolves straight away.
+	/// Turn step where a player holding Maverick Mark and Wise Warren orders them: an AI chooses,
+	/// a human player gets no screen.
 	/// </summary>
 	public class InteractionSelectInvestorPriorityCommand : ICommand {
 		private Guid PlayerId { get; set; }
@@ -48,7 +48,10 @@ namespace Assets.Scripts.Commands {
 
 				def.Resolve();
 			} else {
-				// A human player's priority is not asked for here; the step just resolves.
+				// No screen asks a human player for the order: a seat on this device keeps the
+				// order given (Maverick Mark, then Wise Warren), another seat answers for itself.
+				if (data.LocalPlayers.Contains(PlayerId))
+					MessageManager.Instance.RequestCompleteInteger(PlayerId, 0);
 				def.Resolve();
 			}
 		}
