@@ -184,6 +184,22 @@ namespace Tests.Logic
         }
 
         [Fact]
+        public void A_supply_placement_with_no_card_or_two_cards_face_down_is_refused_before_any_card_is_placed()
+        {
+            var game = Play.NewGame(3, true, investorBidding: false);
+            var mm = Play.Until(game, () => game.RoundDescription.ActionToComplete?.Type == ActionType.PlaceSupplyCards);
+            var placer = game.GetCurrentPlayer();
+            game.Players[placer].Investors.Remove(InvestorType.SecretiveStuart);
+            var piles = game.StockPiles.Select(p => p.Count).ToList();
+
+            Assert.Equal("Must place a hidden card", Assert.Throws<Exception>(() =>
+                GameLogicController.RequestCompleteIntegerList(game, placer, mm.Self, new List<int> { 0, 0, 0, 1, 1, 0 })).Message);
+            Assert.Equal("Cant place two hidden cards", Assert.Throws<Exception>(() =>
+                GameLogicController.RequestCompleteIntegerList(game, placer, mm.Self, new List<int> { 0, 0, 1, 1, 1, 1 })).Message);
+            Assert.Equal(piles, game.StockPiles.Select(p => p.Count));
+        }
+
+        [Fact]
         public void Mayknow_Martha_after_the_bid_leaves_one_end_turn_to_give()
         {
             var game = Play.NewGame(3, true, investorBidding: false);

@@ -1650,6 +1650,11 @@ namespace garvoVo.Logic.SXP.Controller
 
             if (intList.Count % 3 != 0) throw new Exception("Wrong supply placement list size");
 
+            // Without SecretiveStuart exactly one card goes face down; checked before any card is placed.
+            var hiddenCards = Enumerable.Range(0, intList.Count / 3).Count(i => intList[i * 3 + 2] == 1);
+            if (hiddenCards != 1 && !activeplayer.Investors.Contains(InvestorType.SecretiveStuart))
+                throw new Exception(hiddenCards == 0 ? "Must place a hidden card" : "Cant place two hidden cards");
+
             var placedCardIndices = new HashSet<int>();
 
             for (int i = 0; i < intList.Count; i += 3)
