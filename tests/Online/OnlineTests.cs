@@ -81,6 +81,19 @@ namespace Tests.Online
         }
 
         [Fact]
+        public void Opening_a_game_that_the_server_refuses_hides_the_loading_block_and_lets_the_next_command_run()
+        {
+            client.LogIn();
+            LoadingBlockerManager.Instance.ShowBlock("Loading");
+
+            MessageManager.Instance.RequestChangeGame(Guid.NewGuid());
+            MessageManager.Instance.RequestChangeGame(Guid.NewGuid());
+
+            client.Wait(() => MessageManager.Instance.AreQueuesEmpty(), "the second request ran");
+            Assert.False(LoadingBlockerManager.Instance.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void A_chat_line_arrives_in_the_games_thread_and_a_bug_report_is_uploaded()
         {
             var me = client.LogIn();

@@ -24,8 +24,8 @@ namespace Assets.Scripts.Commands.Requests
                 MainGameScreenManager.Instance.SkipAnimations = false;
                 var hub = MessageManager.GameHub;
 
-                // The try block only covers sending the request. The promise resolves later,
-                // inside the reply callback.
+                // The try block only covers sending the request. The promise settles later,
+                // inside the reply or failure callback.
                 hub.Game(new GameSignal { GameId = gameid }).Done(reply =>
                 {
 
@@ -40,6 +40,10 @@ namespace Assets.Scripts.Commands.Requests
                     // menu.
                     LoadingBlockerManager.Instance.HideBlock();
                     def.Resolve();
+                }).Fail(() =>
+                {
+                    LoadingBlockerManager.Instance.HideBlock();
+                    def.Reject();
                 });
             }
             catch (Exception ex)
