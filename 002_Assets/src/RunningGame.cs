@@ -41,12 +41,14 @@ public class RunningGame : RunningGameBase<garvoVo.Logic.SXP.Model.Game, garvoVo
 
         Gametype.text = ScriptLocalization.Get(g.MetaGameInfos.GameType.ToString());
 
-        // Three-player custom games show no timer, turn or buttons, only a fixed waiting message.
+        // Three-player custom games show no timer, turn or buttons, only a fixed waiting message,
+        // and the periodic refresh leaves them alone.
         if (game.MetaGameInfos.GameType == GameType.PlayerIsAi)
         {
             TimeLeft.gameObject.SetActive(false);
             ActionPending.color = Color.cyan;
             ActionPending.text = ScriptLocalization.Get("Waiting for game to end");
+            updatetime = false;
             VictoryButton.gameObject.SetActive(false);
             SurrenderButton.gameObject.SetActive(false);
             Gametype.gameObject.SetActive(false);
@@ -86,8 +88,9 @@ public class RunningGame : RunningGameBase<garvoVo.Logic.SXP.Model.Game, garvoVo
             }
         }
 
-        // Local2Players rows hid the timer above, so the deadline is never computed for them.
-        if (game.MetaGameInfos.GameType != GameType.Local2Players)
+        // Local2Players and PlayerIsAi rows hid the timer above, so the deadline is never computed
+        // for them.
+        if (updatetime && game.MetaGameInfos.GameType != GameType.Local2Players)
         {
             UpdateTime();
         }

@@ -180,6 +180,20 @@ namespace Tests.Client
             Assert.IsType<WiseWarrenAction>(game.RoundDescription.EnqueuedActions[0]);
         }
 
+        [Fact]
+        public void A_running_games_row_for_a_game_that_the_ai_plays_for_this_player_offers_no_surrender()
+        {
+            var game = Play.NewGame(3, true);
+            game.MetaGameInfos.GameType = GameType.PlayerIsAi;
+            var row = new GameObject("Row").AddComponent<RunningGame>();
+            Scene.Wire(row.gameObject);
+
+            row.Init(game, false);
+
+            Assert.False(row.SurrenderButton.gameObject.activeSelf);
+            Assert.False(row.updatetime);
+        }
+
         private static IEnumerable<string> Cards(IEnumerable<(CardType Type, StockType Stock)> cards)
         {
             return cards.Select(c => c.Type + (c.Type == CardType.Stock ? " " + c.Stock : "")).OrderBy(c => c);
