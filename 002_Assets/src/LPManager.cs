@@ -89,6 +89,14 @@ public class LPManager : zfMonoBehaviourSingleton<LPManager> {
 		}
 	}
 
+	public void RemoveListener(Type listento, EventHandler<FeedMessageArgs> handler) {
+		if (listeners.ContainsKey(listento)) {
+			listeners[listento] -= handler;
+			if (listeners[listento] == null)
+				listeners.Remove(listento);
+		}
+	}
+
 	public void AddListener(Type listento, EventHandler<FeedMessageArgs> handler) {
 		if (!listeners.ContainsKey(listento)) {
 			listeners[listento] = handler;

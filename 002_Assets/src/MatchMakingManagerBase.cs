@@ -31,11 +31,13 @@ public abstract class MatchMakingManagerBase<T, Q, R> : zfMonoBehaviourSingleton
     /// </summary>
     private bool listenersInitialized = true;
 
+    /// <summary>The stream handlers this manager added; OnDisable takes them off again.</summary>
+    private readonly List<KeyValuePair<Type, EventHandler<LPManager.FeedMessageArgs>>> streamListeners = new List<KeyValuePair<Type, EventHandler<LPManager.FeedMessageArgs>>>();
+
     void OnEnable()
     {
 
-        // Listeners are never removed, so every disable and enable cycle adds another copy of each
-        // handler.
+        // OnDisable took the handlers off, so each enable adds them once.
         if (!this.listenersInitialized)
         {
             this.RegisterStreamListeners();
@@ -47,6 +49,16 @@ public abstract class MatchMakingManagerBase<T, Q, R> : zfMonoBehaviourSingleton
     void OnDisable()
     {
         this.listenersInitialized = false;
+        if (LPManager._ != null)
+            foreach (var listener in this.streamListeners)
+                LPManager._.RemoveListener(listener.Key, listener.Value);
+        this.streamListeners.Clear();
+    }
+
+    private void Listen(Type type, EventHandler<LPManager.FeedMessageArgs> handler)
+    {
+        this.streamListeners.Add(new KeyValuePair<Type, EventHandler<LPManager.FeedMessageArgs>>(type, handler));
+        LPManager._.AddListener(type, handler);
     }
 
     public void JoinMatchMakingQueue()
@@ -69,7 +81,7 @@ public abstract class MatchMakingManagerBase<T, Q, R> : zfMonoBehaviourSingleton
 
     protected void RegisterStreamListeners()
     {
-        LPManager._.AddListener(typeof(MatchMakingQueueJoinedStreamMessage), (sender, msg) =>
+        Listen(typeof(MatchMakingQueueJoinedStreamMessage), (sender, msg) =>
         {
             var foundMatch = msg.Message as MatchMakingQueueJoinedStreamMessage;
             // Keeps the server clock in sync with the time stamp on the queue-joined message.
@@ -77,14 +89,14 @@ public abstract class MatchMakingManagerBase<T, Q, R> : zfMonoBehaviourSingleton
             NetHelpers.CheckIfUserIsInRankedQueue(garvoVoIdentityManagervNext._.GamePrefix);
         });
 
-        LPManager._.AddListener(typeof(MatchMakedGameCreatedStreamMessage), (sender, msg) =>
+        Listen(typeof(MatchMakedGameCreatedStreamMessage), (sender, msg) =>
         {
             var createdMatch = msg.Message as MatchMakedGameCreatedStreamMessage;
             this.gameFoundCallbackAction(createdMatch);
             NetHelpers.CheckForOpenGamesWhereItIsMyTurn();
         });
 
-        LPManager._.AddListener(typeof(MatchmakingCanceledStreamMessage), (sender, msg) =>
+        Listen(typeof(MatchmakingCanceledStreamMessage), (sender, msg) =>
         {
             var cancelMessage = msg.Message as MatchmakingCanceledStreamMessage;
             // A user count of zero means matchmaking was aborted; otherwise the count goes into
@@ -104,7 +116,7 @@ public abstract class MatchMakingManagerBase<T, Q, R> : zfMonoBehaviourSingleton
             }
         });
 
-        LPManager._.AddListener(typeof(StartGameStreamMessage), (sender, msg) =>
+        Listen(typeof(StartGameStreamMessage), (sender, msg) =>
         {
             var startGameMessage = (StartGameStreamMessage)msg.Message;
 

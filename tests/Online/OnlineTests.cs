@@ -177,6 +177,25 @@ namespace Tests.Online
     
 
         [Fact]
+        public void A_matchmaking_manager_switched_off_and_on_again_hears_of_the_found_game_once()
+        {
+            client.LogIn();
+            var other = new OtherPlayer(client.Server, "queue@players.example");
+            var matchMaking = MatchMakingManagerBase<Game, Player, Statistics>.Instance;
+            var found = 0;
+            matchMaking.SetCallBacks(created => found++, gameId => { });
+            matchMaking.gameObject.SetActive(false);
+            matchMaking.gameObject.SetActive(true);
+
+            matchMaking.JoinMatchMakingQueue();
+            client.Get(other.GameHub.JoinQueue(new garvoVo.BaseLogic.garvoVoMessaging.Signals.Matchmaking.JoinQueueSignal { GameRequestCount = 1 }), "his queue");
+
+            client.Wait(() => found > 0, "the found game");
+            PlayerLoop.RunFrames(5);
+            Assert.Equal(1, found);
+        }
+
+        [Fact]
         public void Play_in_the_online_lobby_asks_the_server_for_the_game_with_the_seated_friend_and_an_ai()
         {
             var me = client.LogIn();
