@@ -12,6 +12,9 @@ public class PlayerInfo : MonoBehaviour
 
 	public int CurrentCash { get; private set; }
 
+	// The total the cash animations under way end on; CurrentCash reaches it when the last ends.
+	private int targetCash;
+
 	[SerializeField]
 	private RawImage avatar;
 
@@ -194,7 +197,7 @@ public class PlayerInfo : MonoBehaviour
 		playerName.text = player.Name;
 		// On init the dial starts at 0, so a later SetCash can animate the real amount in.
 		// Otherwise it jumps straight to player.Cash with no animation.
-		CurrentCash = init ? 0 : player.Cash;
+		CurrentCash = targetCash = init ? 0 : player.Cash;
 		radialCashMarker.localEulerAngles = Vector3.forward * CashToAngle(CurrentCash);
 		cash.text = CurrentCash.ToString() + "k";
 
@@ -426,10 +429,9 @@ public class PlayerInfo : MonoBehaviour
 			if (newCash > 0) {
 				SoundManager.Instance.Play("MoneyShares");
 			}
-			// The target total is computed from CurrentCash before the coroutine starts. Two
-			// overlapping calls both read the same starting value, so the later one to finish
-			// overwrites the other.
-			StartCoroutine(AnimateCash(CurrentCash + newCash, newCash, def));
+			// The target total adds to the target of any animation still under way, so
+			// overlapping calls add up.
+			StartCoroutine(AnimateCash(targetCash += newCash, newCash, def));
 		}
 
 		return def.Promise();
@@ -463,8 +465,8 @@ public class PlayerInfo : MonoBehaviour
 		while(timer < 1f)
 		{
 			timer += Time.deltaTime * (1f / duration);
-			// The lerp runs from CurrentCash, which stays unchanged until the loop ends, so each
-			// frame interpolates from the original start rather than compounding. The int cast
+			// The lerp runs from CurrentCash, which changes only when an animation ends, so each
+			// frame interpolates from that start rather than compounding. The int cast
 			// truncates toward zero.
 			display = (int)Mathf.Lerp(CurrentCash, newTotal, timer);
 			cash.text = display.ToString() + "k";

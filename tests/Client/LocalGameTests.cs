@@ -194,6 +194,30 @@ namespace Tests.Client
             Assert.False(row.updatetime);
         }
 
+        [Fact]
+        public void Agile_Anas_income_over_two_shares_shows_in_the_players_cash_in_full()
+        {
+            var me = StartSeededGame(10)[0].Id;
+            var game = GameHolder.Instance.GetCurrentGameData().Data;
+            var seat = new Seat(me, 3);
+            RunUntil(() =>
+            {
+                seat.Act();
+                return game.Phase == GamePhase.SupplyPhase && game.AwaitingInputFromPlayers.Contains(me) && MessageManager.Instance.AreQueuesEmpty();
+            });
+            var info = PlayerInfoController.Instance.GetPlayerInfo(me);
+            var shown = info.CurrentCash;
+            // As the rules leave it when Agile Ana pays: two split shares, one more in cash for each.
+            game.Players[me].NumberSplitShares[game.PlayerGuidsSorted.IndexOf(me)][0] = 1;
+            game.Players[me].NumberSplitShares[game.PlayerGuidsSorted.IndexOf(me)][1] = 1;
+            game.Players[me].Cash += 2;
+
+            MessageManager.Instance.DisplayAgileAna(me, 2, new List<StockType> { (StockType)0, (StockType)1 });
+            PlayerLoop.RunFrames(120);
+
+            Assert.Equal(shown + 2, info.CurrentCash);
+        }
+
         private static IEnumerable<string> Cards(IEnumerable<(CardType Type, StockType Stock)> cards)
         {
             return cards.Select(c => c.Type + (c.Type == CardType.Stock ? " " + c.Stock : "")).OrderBy(c => c);
