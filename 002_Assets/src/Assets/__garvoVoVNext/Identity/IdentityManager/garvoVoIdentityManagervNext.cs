@@ -420,8 +420,8 @@ namespace Assets.__garvoVoVNext.Identity.IdentityManager
 			    } );
 		    } );
 
-		    // Each successful call also starts an LPManager login; that login's failure logs out
-		    // through a different identity manager.
+		    // Each successful call also starts an LPManager login (SRManager.Connect answers with the
+		    // connection open or under way); that login's failure logs this manager out.
 		    singleTokenRequest.Done(()=> {
 			     zfMonoBehaviourSingleton<LPManager>.Instance.Login().Done(s => { /*ok*/ }).Fail(s => { zfMonoBehaviourSingleton<garvoVoIdentityManagervNext>.Instance.Logout(); zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.ShowBlock("Connection error: " + s, "OK", () => { zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.HideBlock(); }, 0f, true); });
 		    });
