@@ -165,10 +165,8 @@ namespace Tests.Client
         public void A_seat_on_this_device_holding_Maverick_Mark_and_Wise_Warren_goes_on_to_both_in_the_given_order()
         {
             var game = Play.NewGame(3, true, investorBidding: false);
-            var mm = Play.Until(game, () => game.Phase == GamePhase.SupplyPhase);
+            var mm = Play.ToSupplyWithMaverickAndWarren(game);
             var me = game.PlayerGuidsSorted[0];
-            Play.Own(game, me, InvestorType.MaverickMark);
-            Play.Own(game, me, InvestorType.WiseWarren);
             mm.Answer(new garvoVo.Logic.SXP.AI.RandomAI(), 1, () => game.RoundDescription.ActionToComplete?.Type == ActionType.SelectInvestorPriority);
             GameHolder.Instance.Games[game.Id] = new GameData<Game, Player, Statistics> { Data = game, IsLocal = true, LocalPlayers = { me }, AiPlayers = game.PlayerGuidsSorted.Skip(1).ToList() };
             GameHolder.Instance.CurrentGameGuid = game.Id;

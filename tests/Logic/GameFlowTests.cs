@@ -167,10 +167,8 @@ namespace Tests.Logic
         public void A_player_holding_Maverick_Mark_and_Wise_Warren_orders_them_and_uses_both_before_the_bids()
         {
             var game = Play.NewGame(3, true, investorBidding: false);
-            var mm = Play.Until(game, () => game.Phase == GamePhase.SupplyPhase);
+            var mm = Play.ToSupplyWithMaverickAndWarren(game);
             var holder = game.PlayerGuidsSorted[0];
-            Play.Own(game, holder, InvestorType.MaverickMark);
-            Play.Own(game, holder, InvestorType.WiseWarren);
             var asked = new List<string>();
             mm.Answer(new garvoVo.Logic.SXP.AI.RandomAI(), 1, () =>
             {

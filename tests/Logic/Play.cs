@@ -52,6 +52,15 @@ namespace Tests.Logic
             game.Players[player].Investors.Add(investor);
         }
 
+        /// <summary>Plays to the first supply phase and hands the first seat Maverick Mark and Wise Warren.</summary>
+        public static Scripted ToSupplyWithMaverickAndWarren(Game game)
+        {
+            var mm = Until(game, () => game.Phase == GamePhase.SupplyPhase);
+            Own(game, game.PlayerGuidsSorted[0], InvestorType.MaverickMark);
+            Own(game, game.PlayerGuidsSorted[0], InvestorType.WiseWarren);
+            return mm;
+        }
+
         /// <summary>
         /// Plays the whole game with one AI through AIMessageManager, as a headless caller does.
         /// </summary>
