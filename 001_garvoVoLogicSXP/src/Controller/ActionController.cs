@@ -1675,13 +1675,9 @@ namespace garvoVo.Logic.SXP.Controller
 
                 if (hidden)
                 {
+                    // A second hidden card is left only to SecretiveStuart (checked above).
                     if (pickedHiddenCard)
                     {
-                        if (!activeplayer.Investors.Contains(InvestorType.SecretiveStuart))
-                        {
-                            throw new Exception("Cant place two hidden cards");
-                        }
-
                         game.InvestorsTriggered.Add(InvestorType.SecretiveStuart);
                         messageManager.DisplayInvestorTriggered(activeplayer.Id, InvestorType.SecretiveStuart);
                     }
